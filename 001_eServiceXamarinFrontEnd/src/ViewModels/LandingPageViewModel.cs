@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using eServiceXamarinFrontEnd.Model;
+using ReactiveUI;
+using Akavache;
+using Splat;
+using System.Reactive.Linq;
+
+namespace eServiceXamarinFrontEnd.ViewModels
+{
+    public class LandingPageViewModel : ReactiveObject, IRoutableViewModel
+    {
+        public IScreen HostScreen { get; protected set; }
+
+
+        public ReactiveCommand Logout { get; protected set; }
+
+
+        public string UrlPathSegment
+        {
+            
+            get { return "Landing Page"; }
+        }
+
+        public LandingPageViewModel( IScreen screen = null)
+        {
+        
+            HostScreen = screen ?? Splat.Locator.Current.GetService<IScreen>();
+            LoginResponse response = new LoginResponse();
+
+            var token = BlobCache.LocalMachine.GetObject<LoginResponse>("TOKEN").Catch<LoginResponse, KeyNotFoundException>((ke) =>
+            {
+                return Observable.Return<LoginResponse>(response);
+            });
+            token.Subscribe((x) =>
+            {
+                if (x.access_token == null)
+                {
+
+                    HostScreen.Router.NavigateAndReset.Execute(new LoginViewModel(HostScreen)).Subscribe();
+                }
+                else
+                {
+                    HostScreen.Router.NavigateAndReset.Execute(new HomeViewModel(HostScreen, false)).Subscribe();
+                }
+            });
+        }
+    }
+}

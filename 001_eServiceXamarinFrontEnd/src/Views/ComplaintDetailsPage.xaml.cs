@@ -1,0 +1,217 @@
+using eServiceXamarinFrontEnd.Constants;
+using eServiceXamarinFrontEnd.Helpers;
+using eServiceXamarinFrontEnd.Resx;
+using eServiceXamarinFrontEnd.Services;
+using eServiceXamarinFrontEnd.ViewModels;
+using ReactiveUI;
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Reactive.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.Xaml;
+
+namespace eServiceXamarinFrontEnd.Views {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ComplaintDetailsPage : ContentPage, IViewFor<ComplaintDetailsViewModel>, IActivatable {
+
+        /// <summary>
+        /// Holds the closed state for the Close handler. Written by both the IsClosed and
+        /// IsResolved subscriptions, so whichever fired last decides which prompt text is shown.
+        /// </summary>
+        bool isComplaintClosed;
+
+        public ComplaintDetailsPage() {
+            InitializeComponent();
+
+          
+
+            this.Bind(ViewModel, vm => vm.ComplaintRefNumber, v => v.ComplaintRefNumber.Text);
+            this.Bind(ViewModel, vm => vm.ColorCode, v => v.ComplaintRefNumber.TextColor);
+            this.Bind(ViewModel, vm => vm.DateofComplaint, v => v.DateofComplaint.Text);
+            this.Bind(ViewModel, vm => vm.Status, v => v.Status.Text);
+            this.Bind(ViewModel, vm => vm.ComplaintCategory, v => v.ComplaintCategory.Text);
+            this.Bind(ViewModel, vm => vm.ComplaintDetails, v => v.ComplaintDetails.Text);
+            
+            
+            this.BindCommand(ViewModel, vm => vm.Escalate, v => v.Escalate);
+            this.BindCommand(ViewModel, vm => vm.Feedback, v => v.Feedback);
+            this.BindCommand(ViewModel, vm => vm.Replay, v => v.Reply);
+            this.BindCommand(ViewModel, vm => vm.Print, v => v.Print);
+            this.WhenAnyValue(x => x.ViewModel.IsLoading)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(busy =>
+            {
+               Close.IsEnabled = !busy;
+            });
+            this.WhenAnyValue(x => x.ViewModel.CanEscalate)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(visibile =>
+            {
+                Escalate.IsEnabled = visibile;
+            });
+            this.WhenAnyValue(x => x.ViewModel.TrackedComplaints)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(complaints => {
+                // Clearing ItemsSource first makes the list rebuild even when the same collection
+                // instance is assigned again.
+                ListView_ComplaintsTracker.ItemsSource = null;
+                // An empty history hides the list rather than showing an empty one. A null
+                // collection is not guarded here and would throw.
+                if (complaints.Count == 0) {
+                    ListView_ComplaintsTracker.IsVisible = false;
+                    return;
+                }
+                ListView_ComplaintsTracker.ItemsSource = complaints;
+                ListView_ComplaintsTracker.IsVisible = true;
+            });
+            this.WhenAnyValue(x => x.ViewModel.IsClosed)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(isClosed =>
+                {
+                    Escalate.IsVisible = !isClosed;
+                    Close.Text=(isClosed)?AppResources.Reopenbuttontext :AppResources.CloseButtonText;
+                    isComplaintClosed = isClosed;
+                });
+            this.WhenAnyValue(x => x.ViewModel.CanReply)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(canreply =>
+                {
+                    Reply.IsVisible = canreply;
+                });
+
+            this.WhenAnyValue(x => x.ViewModel.IsResolved)
+             .ObserveOn(RxApp.MainThreadScheduler)
+             .Subscribe(isresolved =>
+             {
+                 // This shares Escalate.IsVisible and isComplaintClosed with the IsClosed
+                 // subscription, so the last value emitted by either one wins.
+                 Escalate.IsVisible = !isresolved;
+                 isComplaintClosed = isresolved;
+             });
+            // The filter skips null and empty lists. Existing children are never removed, so a
+            // second non-empty list appends its items after the earlier ones.
+            this.WhenAnyValue(x => x.ViewModel.ComplaintAttachment)
+            .Where(x => x != null && x.Count() != 0)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(attachmentlist => {
+                attachmentlist.ToObservable()
+                .Subscribe(item => {
+                    AttachmentStack.Children.Add(new Image {
+                        Source = "attachment.png",
+                        VerticalOptions = LayoutOptions.Center
+                    });
+                    Label itemlabel = new Label {
+                        Text = item,
+                        VerticalOptions = LayoutOptions.Center,
+                        FontSize = 14,
+                        TextColor=Color.Black
+                    };
+                    AttachmentStack.Children.Add(itemlabel);
+                    // The tap recognizer goes on the whole stack, not on the label. Each
+                    // attachment adds one more recognizer, so a single tap runs the open command
+                    // for every attachment.
+                    AttachmentStack.GestureRecognizers.Add(new TapGestureRecognizer {
+                        Command = new Command(() => {                                                    
+                            // The URL is built as resturl + "/Upload/" + folder + "/" + name. For
+                            // example, folder "A1" and file "x.pdf" give ".../Upload/A1/x.pdf".
+                            // The file name is not escaped.
+                            Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" + ViewModel.AttachmentFolder + "/" + item));
+                        })
+                    });
+                    AttachmentStack.IsVisible = true;
+                });
+            });
+            Close.Clicked += async (sender, e) => {
+
+                var result = false;
+
+
+                // Only Android reaches the prompts. On iOS, result stays false and tapping Close
+                // does nothing.
+                Device.OnPlatform(
+                    Android: () => {
+                        result = true;
+                    },
+                    iOS: () => {
+                        result = false;
+                    });
+
+                if (result == true) {
+                    var info = string.Empty;
+                    var question = string.Empty;
+
+                    // When the complaint is not closed, the close prompt is shown. When it is
+                    // closed, the reopen prompt is shown instead.
+                    if (this.isComplaintClosed == false) {
+                        info = "Complaint is closed, login and reopen complaint incase you are not satisafied with solution provided.";
+                        question = "Do you want to close ?";
+                    } else {
+                        info = "Complaint will be reopened and forwarded to respective officer.";
+                        question = "Do you want to reopen ?";
+                    }
+
+                    await DisplayAlert("Info", info, "Ok");
+
+                    var answer = await DisplayAlert("Question?", question, "Yes", "No");
+                    // The answer is only displayed back to the user. No close or reopen request is
+                    // sent from here.
+                    await DisplayAlert("Answer", answer.ToString(), "Ok");
+                }
+                
+            };
+
+            ReadMore.GestureRecognizers.Add(new TapGestureRecognizer {
+                Command = new Command(() => {
+                    OnLabelClicked();
+                })
+            });
+            this.WhenAnyValue(x => x.ViewModel.ComplaintDetails)
+            .ObserveOn(RxApp.MainThreadScheduler)
+            .Subscribe(detailtext => {
+                // Text longer than 120 characters starts collapsed to two tail-truncated lines,
+                // with ReadMore shown. A null text would throw at Length.
+                if (detailtext.Length > 120) {
+                    ComplaintDetails.Lines = 2;
+                    ComplaintDetails.LineBreakMode = LineBreakMode.TailTruncation;
+                    ReadMore.IsVisible=true;
+                    return;
+                }
+                // Lines = -1 removes the line limit, so shorter text is shown in full.
+                ComplaintDetails.Lines = -1;
+                ComplaintDetails.LineBreakMode = LineBreakMode.WordWrap;
+                ReadMore.IsVisible = false;
+            });
+        }
+        void OnLabelClicked() {
+            // Toggling relies on ReadMore.Text matching the localized Read_more string. Any other
+            // text is treated as expanded, and the tap collapses it.
+            if (ReadMore.Text == AppResources.Read_more) {
+                ComplaintDetails.LineBreakMode = LineBreakMode.WordWrap;
+                ComplaintDetails.Lines = -1;
+                ReadMore.Text = AppResources.Read_less;
+            } else {
+                ComplaintDetails.LineBreakMode = LineBreakMode.TailTruncation;
+                ComplaintDetails.Lines = 2;
+                ReadMore.Text = AppResources.Read_more;
+            }
+        }
+        public static readonly BindableProperty ViewModelProperty =
+        BindableProperty.Create("ViewModel", typeof(ComplaintDetailsViewModel), typeof(ComplaintDetailsPage),null);
+
+        public ComplaintDetailsViewModel ViewModel {
+            get { return (ComplaintDetailsViewModel)GetValue(ViewModelProperty); }
+            set { SetValue(ViewModelProperty, value); }
+        }
+
+        /// <summary>
+        /// The non-generic IViewFor setter casts, so assigning a view model of another type throws
+        /// InvalidCastException.
+        /// </summary>
+        object IViewFor.ViewModel {
+            get { return ViewModel; }
+            set { ViewModel = (ComplaintDetailsViewModel)value; }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using Android.Content.Res;
+using Android.Graphics;
+using Android.OS;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+using eServiceXamarinFrontEnd.Controls;
+using eServiceXamarinFrontEnd.CustomPage;
+using eServiceXamarinFrontEnd.Droid.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(ExtendedPage), typeof(ExtendedPageRenderer))]
+
+namespace eServiceXamarinFrontEnd.Droid.Controls
+{
+    public class ExtendedPageRenderer : PageRenderer
+    {
+        private ContentPage page;
+        /// <summary>
+        /// Static, so every page renderer shares the toolbar last found in the activity.
+        /// </summary>
+        public static Android.Support.V7.Widget.Toolbar toolbar;
+        protected override void OnElementChanged(ElementChangedEventArgs<Page> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Context != null)
+            {
+                // Assumes the Forms context is a FormsAppCompatActivity and the element is a
+                // ContentPage; other types make these casts throw.
+                var activity = (FormsAppCompatActivity)Forms.Context;
+                page = (ContentPage)base.Element;
+                toolbar = activity.FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
+                if (toolbar != null)
+                {
+                    toolbar.SetTitleTextColor(Xamarin.Forms.Color.White.ToAndroid());
+                    var inset = toolbar.ContentInsetStartWithNavigation;
+                    // Using the same inset on both sides keeps the custom title centred.
+                    toolbar.SetContentInsetsRelative(inset, inset);
+                }
+
+
+                page.Appearing += (sender, ev3) =>
+                {
+                    if (toolbar != null)
+                    {
+                        Android.Widget.TextView tvar = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
+                        if(page.Title!=null)
+                        {
+                            tvar.Text = page.Title;
+                        }
+                        else
+                        {
+                            // Pages without a title show "Feedback".
+                            tvar.Text = "Feedback";
+                        }
+                        
+                        var navigationIcon = toolbar.NavigationIcon;
+                    }
+                };
+
+                page.Disappearing += (sender, ev3) =>
+                {
+                    if (toolbar != null)
+                    {
+
+                        Android.Widget.TextView tvar = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
+
+                        // Clearing on Disappearing stops the old title showing while the next page
+                        // loads.
+                        tvar.Text = "";
+
+                        var navigationIcon = toolbar.NavigationIcon;
+                    }
+                };
+            }
+            
+        }
+       
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Media;
+using Android.Util;
+using Firebase.Messaging;
+using Akavache;
+using System.Collections.Generic;
+using eServiceXamarinFrontEnd.Model;
+
+namespace eServiceXamarinFrontEnd.Droid
+{
+    [Service]
+    [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
+    public class FCMMessagingService : FirebaseMessagingService
+    {
+        const string TAG = "FCMMessagingService";
+        // Shows a system notification and appends the message to the list cached under
+        // "FCMMESSAGE".
+        public override void OnMessageReceived(RemoteMessage message)
+        {
+            Log.Debug(TAG, "From: " + message.From);
+            // GetNotification() is null for data-only messages, so this line expects a
+            // notification payload.
+            Log.Debug(TAG, "Notification Message Body: " + message.GetNotification().Body);
+            SendNotification(message.GetNotification().Body);
+            BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE")
+                .Subscribe(
+                    (List<NotificationMessage> notifications) =>
+                     {
+                       LstMessages = notifications;
+                       var localMessage=new NotificationMessage();
+                       localMessage.message=message.GetNotification().Body;
+                         if (LstMessages.Count > 0)
+                         {
+                             // The new count is the last entry's count plus one; with counts 1, 2,
+                             // 3 stored the new message gets 4.
+                             localMessage.msgCount = LstMessages[LstMessages.Count - 1].msgCount + 1;
+                             Log.Debug(TAG, "Message count : " + LstMessages.Count + " - " + localMessage.msgCount);
+                       }
+                       else
+                         {
+                             localMessage.msgCount = 1;
+                         }
+                       LstMessages.Add(localMessage);
+                         // The whole list is written back, replacing the previous entry under this
+                         // key.
+                         BlobCache.LocalMachine.InsertObject("FCMMESSAGE", LstMessages).Subscribe();
+                       // update badge
+                       Xamarin.Forms.MessagingCenter.Send<App>((App)Xamarin.Forms.Application.Current, "FCM");
+
+                   });
+
+        }
+        List<NotificationMessage> LstMessages = new List<NotificationMessage>();
+
+
+        
+
+        void SendNotification(string messageBody)
+        {
+            var intent = new Intent(this, typeof(MainActivity));
+            intent.AddFlags(ActivityFlags.ClearTop);
+            // OneShot lets the pending intent be used only once; ClearTop reuses an existing
+            // MainActivity.
+            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+
+            var notificationBuilder = new Notification.Builder(this)
+                .SetSmallIcon(Resource.Drawable.new_notification)
+                .SetContentTitle("Ixrinex Takaful Mobile") 
+                .SetContentText(messageBody)
+                .SetAutoCancel(true)
+                .SetContentIntent(pendingIntent);
+
+            var notificationManager = NotificationManager.FromContext(this);
+            // Id 0 is always used, so each new notification replaces the one before.
+            notificationManager.Notify(0, notificationBuilder.Build());
+        }
+    }
+}
