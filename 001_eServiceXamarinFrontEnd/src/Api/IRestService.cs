@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using eServiceXamarinFrontEnd.Model;
-using eServiceXamarinFrontEnd.ViewModels;
 
 namespace eServiceXamarinFrontEnd.Api
 {

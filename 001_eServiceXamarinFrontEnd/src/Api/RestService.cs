@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
-using Rg.Plugins.Popup.Extensions;
 using eServiceXamarinFrontEnd.Model;
 using System.Net.Http;
 using System.Net.Http.Headers;

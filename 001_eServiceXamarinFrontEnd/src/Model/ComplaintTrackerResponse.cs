@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using eServiceXamarinFrontEnd.Constants;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.ViewModels;
 using Xamarin.Forms;
 using XLabs;
 
