@@ -5,6 +5,7 @@ using eServiceXamarinFrontEnd.Views;
 using ReactiveUI;
 using ReactiveUI.XamForms;
 using Splat;
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reactive.Linq;
@@ -82,7 +83,7 @@ namespace eServiceXamarinFrontEnd
             Locator.CurrentMutable.Register(() => new HomePage(), typeof(IViewFor<HomeViewModel>));
             Locator.CurrentMutable.Register(() => new LandingPage(), typeof(IViewFor<LandingPageViewModel>));
             Locator.CurrentMutable.Register(() => new NewComplaintRequestPage(), typeof(IViewFor<NewComplaintRequestViewModel>));
-            Locator.CurrentMutable.Register(() => new EscalateComplaintPage(), typeof(IViewFor<EscalateComplaintViewModel>));
+            Locator.CurrentMutable.Register(() => new ComplaintEscalatePage(), typeof(IViewFor<EscalateComplaintViewModel>));
             Locator.CurrentMutable.Register(() => new ComplaintsListPage(), typeof(IViewFor<ComplaintsListViewModel>));
             Locator.CurrentMutable.Register(() => new ComplaintEscalatePage(), typeof(IViewFor<ComplaintEscalateViewModel>));
             Locator.CurrentMutable.Register(() => new ComplaintDetailsPage(), typeof(IViewFor<ComplaintDetailsViewModel>));
@@ -114,13 +115,13 @@ namespace eServiceXamarinFrontEnd
             {
                 // Navigation is queued on the router before MainPage exists; RoutedViewHost shows
                 // whatever is already on the stack when it is assigned.
-                Router.Navigate.Execute(new LoginViewModel());
+                Router.Navigate.Execute(new LoginViewModel()).Subscribe();
             }
             else {
                 // The stored access token is handed to the user manager before HomeViewModel is
                 // built, so requests from the home screen carry it.
                 userManager.setToken(tokenn.access_token);
-                Router.Navigate.Execute(new HomeViewModel(isFromLink:true));
+                Router.Navigate.Execute(new HomeViewModel(shouldshowhelp: true)).Subscribe();
             }
             MainPage = new RoutedViewHost();
         }

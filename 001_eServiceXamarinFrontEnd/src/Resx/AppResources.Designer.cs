@@ -1730,34 +1730,9 @@ namespace eServiceXamarinFrontEnd.Resx {
             }
         }
         
-        internal static string ConfirmMsg {
-            get {
-                return ResourceManager.GetString("ConfirmMsg", resourceCulture);
-            }
-        }
         
-        internal static string ClosingComplaint {
-            get {
-                return ResourceManager.GetString("ClosingComplaint", resourceCulture);
-            }
-        }
         
-        internal static string ReopenComplaint {
-            get {
-                return ResourceManager.GetString("ReopenComplaint", resourceCulture);
-            }
-        }
         
-        internal static string Yes {
-            get {
-                return ResourceManager.GetString("Yes", resourceCulture);
-            }
-        }
         
-        internal static string NoMessage {
-            get {
-                return ResourceManager.GetString("NoMessage", resourceCulture);
-            }
-        }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq.Expressions;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
+using System.Reactive;
 using Splat;
 using eServiceXamarinFrontEnd.Resx;
 using eServiceXamarinFrontEnd.Model;
@@ -141,7 +142,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
 
 
-            Close = ReactiveCommand.CreateFromTask(async (_) =>
+            Close = ReactiveCommand.CreateFromTask(async (object _) =>
             {
                 return await App.complaintsManager.EscalateComplaint(CloseComplaint);
             });
@@ -152,7 +153,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // The summary is rendered to HTML and put in an off-screen WebView for the platform
             // print service. The returned 1 has no meaning beyond completing the task.
-            Print = ReactiveCommand.CreateFromTask((_) => {
+            Print = ReactiveCommand.CreateFromTask((object _) => {
 
                 var template = new ListPrintTemplate() { Model = printcomplaint };
 
@@ -234,7 +235,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             get; protected set;
         }
 
-        public ReactiveCommand Escalate
+        public ReactiveCommand<Unit, IRoutableViewModel> Escalate
         {
             get; protected set;
         }
@@ -244,12 +245,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
             get; protected set;
         }
 
-        public ReactiveCommand Feedback
+        public ReactiveCommand<Unit, IRoutableViewModel> Feedback
         {
             get; protected set;
         }
 
-        public ReactiveCommand Replay
+        public ReactiveCommand<Unit, IRoutableViewModel> Replay
         {
             get; protected set;
         }

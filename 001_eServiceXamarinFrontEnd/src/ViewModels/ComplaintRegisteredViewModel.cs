@@ -1,6 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using ReactiveUI;
+using System.Reactive;
 using Splat;
 
 namespace eServiceXamarinFrontEnd.ViewModels
@@ -12,7 +13,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
     /// </summary>
     public class ComplaintRegisteredViewModel : ReactiveObject, IRoutableViewModel
     {
-        public ReactiveCommand GoBack { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> GoBack { get; protected set; }
         private string _complaintnumber;
         private bool _isPolicyHolder = true;
 

@@ -1,4 +1,5 @@
 using ReactiveUI;
+using System.Reactive;
 using Splat;
 using eServiceXamarinFrontEnd.Resx;
 
@@ -37,12 +38,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
             get; protected set;
         }
 
-        public ReactiveCommand Feedback
+        public ReactiveCommand<Unit, Unit> Feedback
         {
             get; protected set;
         }
 
-        public ReactiveCommand Escalate
+        public ReactiveCommand<Unit, Unit> Escalate
         {
             get; protected set;
         }
@@ -51,7 +52,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// Declared as an untyped ReactiveCommand and never created in the code shown, so binding
         /// to it gives a null command.
         /// </summary>
-        public ReactiveCommand Close
+        public ReactiveCommand<Unit, Unit> Close
         {
             get; protected set;
         }

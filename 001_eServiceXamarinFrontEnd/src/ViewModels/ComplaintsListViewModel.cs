@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ReactiveUI;
+using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Collections.Generic;
@@ -112,7 +113,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             return result;
         }
 
-        private ReactiveList<ComplaintModel> ComplaintList { get; }
+        private System.Collections.ObjectModel.ObservableCollection<ComplaintModel> ComplaintList { get; }
 
         private List<ComplaintModel> FullComplaints = new List<ComplaintModel>();
 
@@ -122,7 +123,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         public string UrlPathSegment { get { return AppResources.YourComplaintsText; } }
         public IScreen HostScreen { get; protected set; }
 
-        public ReactiveCommand ListView_Complaints { get; protected set; }
+        public ReactiveCommand<Unit, Unit> ListView_Complaints { get; protected set; }
         private bool isPolicyHolder;
 
 

@@ -1,5 +1,3 @@
-using eServiceXamarinFrontEnd.Models;
-using eServiceXamarinFrontEnd.Shared;
 using Splat;
 using ReactiveUI;
 

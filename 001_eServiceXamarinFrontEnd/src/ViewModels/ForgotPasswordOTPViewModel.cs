@@ -50,7 +50,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     return !string.IsNullOrWhiteSpace(otp);
                 }
                 );
-            OTPNext = ReactiveCommand.CreateFromTask(async _ =>
+            OTPNext = ReactiveCommand.CreateFromTask(async (object _) =>
                        await App.userManager.VerifyOtp(otpRequest), validSubjectText);
             OTPNext.ThrownExceptions
               .Subscribe(ex =>
@@ -77,7 +77,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                         OtpError = otpresponse.message;
                     }
                 });
-            ResendOTP = ReactiveCommand.CreateFromTask(async _ => await App.userManager.ResendOTP(otpRequest.Email));
+            ResendOTP = ReactiveCommand.CreateFromTask(async (object _) => await App.userManager.ResendOTP(otpRequest.Email));
         }
 
     }

@@ -1,5 +1,6 @@
 using System;
 using ReactiveUI;
+using System.Reactive;
 using eServiceXamarinFrontEnd.Views;
 using System.Reactive.Linq;
 using Xamarin.Forms;
@@ -22,19 +23,19 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
 		public IScreen HostScreen { get; protected set; }
 
-		public ReactiveCommand NewComlaintReqst { get; protected set; }
+		public ReactiveCommand<Unit, IRoutableViewModel> NewComlaintReqst { get; protected set; }
 
-		public ReactiveCommand ReOpenComplaint { get; protected set; }
+		public ReactiveCommand<Unit, IRoutableViewModel> ReOpenComplaint { get; protected set; }
 
-		public ReactiveCommand EscalateComplaint { get; protected set; }
+		public ReactiveCommand<Unit, IRoutableViewModel> EscalateComplaint { get; protected set; }
 
-		public ReactiveCommand StatusInformation { get; protected set; }
+		public ReactiveCommand<Unit, Unit> StatusInformation { get; protected set; }
 
-		public ReactiveCommand PolicyDetails { get; protected set; }
+		public ReactiveCommand<Unit, IRoutableViewModel> PolicyDetails { get; protected set; }
 
-		public ReactiveCommand ProfileInformation { get; protected set; }
+		public ReactiveCommand<Unit, IRoutableViewModel> ProfileInformation { get; protected set; }
 
-		public ReactiveCommand PaymentDues { get; protected set; }
+		public ReactiveCommand<Unit, Unit> PaymentDues { get; protected set; }
 
 		string emailid;
 

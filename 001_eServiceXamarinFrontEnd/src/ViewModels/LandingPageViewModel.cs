@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using eServiceXamarinFrontEnd.Model;
 using ReactiveUI;
+using System.Reactive;
 using Akavache;
 using Splat;
 using System.Reactive.Linq;
@@ -13,7 +14,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         public IScreen HostScreen { get; protected set; }
 
 
-        public ReactiveCommand Logout { get; protected set; }
+        public ReactiveCommand<Unit, Unit> Logout { get; protected set; }
 
 
         public string UrlPathSegment

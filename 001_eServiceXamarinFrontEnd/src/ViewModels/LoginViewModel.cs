@@ -7,7 +7,6 @@ using eServiceXamarinFrontEnd.Model;
 using Splat;
 using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Managers;
 using Xamarin.Forms;
 using Akavache;
 using Rg.Plugins.Popup.Services;
@@ -25,8 +24,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
 
         public ReactiveCommand<object, LoginResponse> Login { get; protected set; }
-        public ReactiveCommand Register { get; protected set; }
-        public ReactiveCommand ForgotPassword { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> Register { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> ForgotPassword { get; protected set; }
 
         string _email;
         public string Email
@@ -91,7 +90,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             ForgotPassword = ReactiveCommand.CreateFromObservable(() =>
                HostScreen.Router.Navigate.Execute(new ForgotPasswordViewModel()));
 
-            Login = ReactiveCommand.CreateFromTask(async _ =>
+            Login = ReactiveCommand.CreateFromTask(async (object _) =>
             {
 
                 UserPreLoginRequest userPreLoginRequest = new UserPreLoginRequest();
@@ -113,9 +112,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 }
             }, canLogin);
 
-            (Login as ReactiveCommand).IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
+            Login.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 
-            (Login as ReactiveCommand).ThrownExceptions.Subscribe(ex => LoginError = AppResources.CheckInternetConnection);
+            Login.ThrownExceptions.Subscribe(ex => LoginError = AppResources.CheckInternetConnection);
 
             // Success is judged only by a non-empty access_token.
             this.WhenAnyObservable(x => x.Login).Subscribe((response) =>
@@ -140,8 +139,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
             });
 
             // A cached "LASTREGISTERED" entry marks an unfinished registration and keeps it for
-            // later use.
-            BlobCache.LocalMachine.GetObject<UserRegistrationResponse>("LASTREGISTERED").Where(obj => obj != null).Subscribe(obj =>
+            // later use; a missing entry (none is kept on a first launch) is mapped to null.
+            BlobCache.LocalMachine.GetObject<UserRegistrationResponse>("LASTREGISTERED")
+                .Catch<UserRegistrationResponse, KeyNotFoundException>(ke => Observable.Return<UserRegistrationResponse>(null))
+                .Where(obj => obj != null).Subscribe(obj =>
             {
                 IsIncompleteRegistration = true;
                 lastRegisteredUser = obj;

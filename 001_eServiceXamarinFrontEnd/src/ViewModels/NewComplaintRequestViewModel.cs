@@ -9,7 +9,6 @@ using ReactiveUI.XamForms;
 using Splat;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;
-using eServiceXamarinFrontEnd.CustomRenderer;
 using System.Net.Http.Headers;
 using System.IO;
 using Plugin.Media;
@@ -409,7 +408,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
 
             // IsLoading is true only while Submit is executing and starts as false.
-            this._isLoading = Submit.IsExecuting.ToProperty(this, x => x.IsLoading, false);
+            this._isLoading = Submit.IsExecuting.ToProperty(this, x => x.IsLoading);
 
 
             this.WhenAnyObservable(x => x.UploadIos)

@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using Akavache;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Utils;
 using ModernHttpClient;
 using System.Net.Http;
 

@@ -203,7 +203,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // IsLoading is true only while the request runs and starts as false before any
             // execution.
-            UpdateProfile.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading, false);
+            UpdateProfile.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 
             // Any exception from the request is shown as the connection message, whatever its
             // cause. Subscribing here also keeps ReactiveUI from passing the error to its default

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reactive.Linq;
 using Akavache;
-using eServiceXamarinFrontEnd.Interfaces;
 using eServiceXamarinFrontEnd.Model;
-using eServiceXamarinFrontEnd.Pages;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Service;
-using eServiceXamarinFrontEnd.TableModels;
 using ReactiveUI;
-using Rg.Plugins.Popup;
+using System.Reactive;
 using Rg.Plugins.Popup.Pages;
 using Splat;
 using Xamarin.Forms;
@@ -37,7 +33,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// The escalate command.
         /// </summary>
         /// <value>The escalate.</value>
-        public ReactiveCommand Escalate { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> Escalate { get; protected set; }
 
         public ReactiveCommand<object, EscalateComplaintResponse> Close { get; protected set; }
 
@@ -45,7 +41,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// The feedback command.
         /// </summary>
         /// <value>The feedback.</value>
-        public ReactiveCommand Feedback { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> Feedback { get; protected set; }
 
         public bool CanEscalate { get { return _canEscalate; } set { this.RaiseAndSetIfChanged(ref _canEscalate, value); } }
         public bool IsClosed { get { return _isClosed; } set { this.RaiseAndSetIfChanged(ref _isClosed, value); } }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
 using ReactiveUI;

@@ -278,7 +278,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             #region Is Executing
 
             // Drives IsLoading from the command's running state, starting at false.
-            NonHolderRegister.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading, false);
+            NonHolderRegister.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 
             #endregion
 

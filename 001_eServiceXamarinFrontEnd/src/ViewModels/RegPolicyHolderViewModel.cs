@@ -1,6 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using ReactiveUI;
+using Splat;
 using System.Threading.Tasks;
 using ReactiveUI.XamForms;
 using Xamarin.Forms;
@@ -12,7 +13,6 @@ using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using eServiceXamarinFrontEnd.Constants;
 using System.Text.RegularExpressions;
-using eServiceXamarinFrontEnd.Services;
 using Akavache;
 
 namespace eServiceXamarinFrontEnd.ViewModels
@@ -21,7 +21,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
     {
         UserRegister user = new UserRegister();
         UserPolicyDetail userDetails = new UserPolicyDetail();
-        public ReactiveCommand Register { get; protected set; }
+        public ReactiveCommand<Unit, Unit> Register { get; protected set; }
         readonly ObservableAsPropertyHelper<bool> _isLoading;
         public bool IsLoading => _isLoading.Value;
         // Reactive Properties
@@ -67,7 +67,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             );
             // canexecute reruns validation on each change of the five watched fields. That updates
             // the Validationerror flags as a side effect.
-            HolderRegister = ReactiveCommand.CreateFromTask(async _ => await RegisterUserAsync(_),canexecute);
+            HolderRegister = ReactiveCommand.CreateFromTask(async (object _) => await RegisterUserAsync(_),canexecute);
 
             HolderRegister.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 

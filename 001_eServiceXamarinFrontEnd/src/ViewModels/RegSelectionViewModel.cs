@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Reactive.Linq;
 using System.Text.RegularExpressions;
-using eServiceXamarinFrontEnd.Helpers.DataHelpers;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
 using ReactiveUI;

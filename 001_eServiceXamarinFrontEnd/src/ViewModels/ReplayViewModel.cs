@@ -7,6 +7,7 @@ using eServiceXamarinFrontEnd.Resx;
 using Xamarin.Forms;
 
 using ReactiveUI;
+using Splat;
 
 using System.IO;
 using System.Net.Http;
@@ -66,7 +67,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             { replyRequest.Comments = n; });
             this.WhenAnyValue(x => x.ReplyComments).Subscribe((n) =>
             { replyRequest.Reasons = n; });
-            Reply = ReactiveCommand.CreateFromTask(async _ =>
+            Reply = ReactiveCommand.CreateFromTask(async (object _) =>
                        await App.complaintsManager.ReOpenComplaint(replyRequest), validSubjectText);
 
             this.WhenAnyObservable(x => x.Reply)
@@ -74,8 +75,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             {
                 this.HostScreen.Router.NavigateAndReset.Execute(new HomeViewModel(null,false)).Subscribe();
             });
-            UploadIos = ReactiveCommand.CreateFromTask(async _ => await CrossMedia.Current.PickPhotoAsync());
-            UploadAndroid = ReactiveCommand.CreateFromTask(async _ => await CrossFilePicker.Current.PickFile());
+            UploadIos = ReactiveCommand.CreateFromTask(async (object _) => await CrossMedia.Current.PickPhotoAsync());
+            UploadAndroid = ReactiveCommand.CreateFromTask(async (object _) => await CrossFilePicker.Current.PickFile());
             this.WhenAnyObservable(x =>x.UploadIos)
         .Catch<MediaFile, Exception>(ex => Observable.Return<MediaFile>(null))
         .Where(filedata => filedata != null)

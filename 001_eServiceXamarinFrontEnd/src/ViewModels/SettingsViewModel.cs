@@ -101,7 +101,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // Any time the UpdateSettings command is executing, IsLoading should be
             // set to true. When false, false.
-            UpdateSettings.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading, false);
+            UpdateSettings.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 
 
 

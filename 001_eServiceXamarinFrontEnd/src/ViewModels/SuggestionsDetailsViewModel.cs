@@ -32,9 +32,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
         }
 
         public IScreen HostScreen { get; protected set; }
-        public ReactiveCommand Escalate { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> Escalate { get; protected set; }
         public ReactiveCommand<object, EscalateComplaintResponse> Close { get; protected set; }
-        public ReactiveCommand Feedback { get; protected set; }
+        public ReactiveCommand<Unit, IRoutableViewModel> Feedback { get; protected set; }
 
         public ReactiveCommand<object, int> Print { get; protected set; }
 

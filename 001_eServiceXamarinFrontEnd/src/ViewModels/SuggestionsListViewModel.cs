@@ -4,7 +4,6 @@ using System.Linq;
 
 using ReactiveUI.XamForms;
 using ReactiveUI;
-using ReactiveUI.Legacy;
 
 using Xamarin.Forms;
 using System.Reactive.Linq;
@@ -15,13 +14,8 @@ using System.Reactive.Threading.Tasks;
 using Splat;
 
 using Akavache;
-using eServiceXamarinFrontEnd.Interfaces;
-using eServiceXamarinFrontEnd.Pages;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Service;
-using eServiceXamarinFrontEnd.TableModels;
 
-using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Pages;
 using eServiceXamarinFrontEnd.Model;
 using System.Collections.Generic;
@@ -48,7 +42,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// The tap Command.
         /// </summary>
         /// <value>The tap Command.</value>
-        public ReactiveCommand ListView_Complaints { get; protected set; }
+        public ReactiveCommand<Unit, Unit> ListView_Complaints { get; protected set; }
 
         private bool isPolicyHolder;
         public SuggestionsListViewModel(UserProfile user, bool isHolder, StatusTypes complaintstatustype, IScreen screen = null)
@@ -150,7 +144,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         string _searchstringByType;
         public string SearchString { get { return _searchstring; } set { this.RaiseAndSetIfChanged(ref _searchstring, value); } }
         public string SearchStringByType { get { return _searchstringByType; } set { this.RaiseAndSetIfChanged(ref _searchstringByType, value); } }
-        ReactiveList<ComplaintModel> ComplaintList { get; }
+        System.Collections.ObjectModel.ObservableCollection<ComplaintModel> ComplaintList { get; }
 
         IObservable<List<ComplaintModel>> GetComplaints()
         {

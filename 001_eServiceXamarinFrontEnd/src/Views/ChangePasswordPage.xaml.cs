@@ -9,7 +9,7 @@ using Xamarin.Forms;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-    public partial class ChangePasswordPage : ContentPage, IViewFor<ChangePasswordViewModel>, IActivatable
+    public partial class ChangePasswordPage : ContentPage, IViewFor<ChangePasswordViewModel>
     {
         /// <summary>
         /// OneWayToSource means the page pushes its ViewModel into the property rather than reading

@@ -1,7 +1,5 @@
 using eServiceXamarinFrontEnd.Constants;
-using eServiceXamarinFrontEnd.Helpers;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Services;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
 using System;
@@ -14,7 +12,7 @@ using Xamarin.Forms.Xaml;
 
 namespace eServiceXamarinFrontEnd.Views {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ComplaintDetailsPage : ContentPage, IViewFor<ComplaintDetailsViewModel>, IActivatable {
+    public partial class ComplaintDetailsPage : ContentPage, IViewFor<ComplaintDetailsViewModel> {
 
         /// <summary>
         /// Holds the closed state for the Close handler. Written by both the IsClosed and
@@ -196,6 +194,30 @@ namespace eServiceXamarinFrontEnd.Views {
                 ComplaintDetails.Lines = 2;
                 ReadMore.Text = AppResources.Read_more;
             }
+        }
+        /// <summary>
+        /// Executes the close command.
+        /// </summary>
+        private async void ExecuteCloseCommandAsync()
+        {
+            // The prompt inserts the Close control's current text, so the question always names
+            // the button the user pressed. DisplayAlert returns true only for the yes button.
+            bool result = await this.DisplayAlert(
+                AppResources.alert,
+                string.Format(AppResources.complaint_close_alert, this.Close.Text),
+                AppResources.alert_yes,
+                AppResources.alert_no);
+
+            // Any answer other than yes leaves the complaint open and never reaches the view model
+            // command.
+            if (!result)
+            {
+                return;
+            }
+
+            // Awaiting the observable returned by Execute subscribes to it, which is what makes
+            // the command run. The method finishes only after the close has completed.
+            await this.ViewModel.Close.Execute();
         }
         public static readonly BindableProperty ViewModelProperty =
         BindableProperty.Create("ViewModel", typeof(ComplaintDetailsViewModel), typeof(ComplaintDetailsPage),null);

@@ -11,12 +11,11 @@
     using System.IO;
     using Plugin.Media;
     using System.Linq.Expressions;
-    using eServiceXamarinFrontEnd.Services;
     using eServiceXamarinFrontEnd.Resx;
     namespace eServiceXamarinFrontEnd.Views
     {
         [XamlCompilation(XamlCompilationOptions.Compile)]
-        public partial class ComplaintEscalatePage : ContentPage, IViewFor<ComplaintEscalateViewModel>, IActivatable
+        public partial class ComplaintEscalatePage : ContentPage, IViewFor<ComplaintEscalateViewModel>
         {
           
             /// <summary>

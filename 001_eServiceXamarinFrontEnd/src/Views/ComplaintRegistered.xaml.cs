@@ -1,7 +1,5 @@
 using System;
 
-using eService.Services;
-using eService.Utils;
 using ModernHttpClient;
 using Newtonsoft.Json;
 using ReactiveUI;
@@ -14,7 +12,6 @@ using Xamarin.Forms.Xaml;
 using System.Reactive;
 using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.ViewModels;
-using eService.Entities;
 using eServiceXamarinFrontEnd.Resx;
 using SlideOverKit;
 

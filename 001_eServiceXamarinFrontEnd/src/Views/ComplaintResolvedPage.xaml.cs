@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ComplaintResolvedPage : ContentPage, IViewFor<ComplaintResolvedViewModel>, IActivatable
+    public partial class ComplaintResolvedPage : ContentPage, IViewFor<ComplaintResolvedViewModel>
     {
         public ComplaintResolvedPage()
         {

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
-using eServiceXamarinFrontEnd.Services;
 using eServiceXamarinFrontEnd.Resx;
 using System.Threading.Tasks;
 using eServiceXamarinFrontEnd.Controls;
@@ -14,7 +13,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ComplaintsListPage : ContentPage, IViewFor<ComplaintsListViewModel>, IActivatable
+    public partial class ComplaintsListPage : ContentPage, IViewFor<ComplaintsListViewModel>
     {
         public ComplaintsListPage()
         {

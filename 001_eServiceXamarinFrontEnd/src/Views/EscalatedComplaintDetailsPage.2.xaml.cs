@@ -9,8 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class EscalatedComplaintDetailsPage : ContentPage, IViewFor<EscalatedComplaintDetailsViewModel>, IViewFor, IActivatable
+	public partial class EscalatedComplaintDetailsPage : ContentPage, IViewFor<EscalatedComplaintDetailsViewModel>, IViewFor
 	{
 		private Label ComplaintRefNumber;
 		private Label DateofComplaint;
@@ -22,15 +21,6 @@ namespace eServiceXamarinFrontEnd.Views
 		private StackLayout AttachmentStack;
 		private ListView ListView_ComplaintsTracker;
 		private Button Close;
-
-		// Constructor
-		public EscalatedComplaintDetailsPage()
-		{
-
-			InitializeComponent();
-
-
-		}
 
 		/// <summary>
 		/// Resolves a localized string through TranslateExtension with a null service provider, so
@@ -214,7 +204,7 @@ namespace eServiceXamarinFrontEnd.Views
 
 			// Complaint tracker
 			ListView_ComplaintsTracker = new ListView { HasUnevenRows = true };
-			ListView_ComplaintsTracker.ItemTemplate = new DataTemplate(LoadDataTemplate);
+			ListView_ComplaintsTracker.ItemTemplate = new DataTemplate(CreateResponseCell);
 			scrollContent.Children.Add(ListView_ComplaintsTracker);
 
 			scroll.Content = scrollContent;

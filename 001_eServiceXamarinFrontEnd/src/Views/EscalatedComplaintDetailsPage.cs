@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using System.Net.Http;
-using eServiceXamarinFrontEnd.Models;
 using eServiceXamarinFrontEnd.Constants;
 using ModernHttpClient;
 using Plugin.FilePicker;
@@ -15,7 +14,7 @@ using eServiceXamarinFrontEnd.ViewModels;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-	public partial class EscalatedComplaintDetailsPage : ContentPage, IViewFor<EscalatedComplaintDetailsViewModel>, IActivatable
+	public partial class EscalatedComplaintDetailsPage : ContentPage, IViewFor<EscalatedComplaintDetailsViewModel>
 	{
 		/// <summary>
 		/// Builds one list cell per complaint response; every binding path is resolved against that
@@ -123,13 +122,6 @@ namespace eServiceXamarinFrontEnd.Views
 			{
 				View = content
 			};
-		}
-
-		private static string Translate(string key)
-		{
-			// ProvideValue is called with a null service provider, so the extension must resolve
-			// the text from Text alone.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
 
 		private Color GetResourceColor(string key)

@@ -58,15 +58,7 @@ namespace eServiceXamarinFrontEnd.Views
 				});
 
 			//event block
-            Close.Clicked += async (sender, e) =>
-            {
-                // Both calls start before either is awaited, so the close or reopen request and
-                // the tracking refresh run at the same time.
-                var closecomplainttask = ViewModel.CloseOrReOpenComplaint();
-                var trackcomplainttask = ViewModel.TrackComplaint();
-                await closecomplainttask;
-                await trackcomplainttask;
-            };
+            Close.Clicked += Button_Close_Clicked_;
 
 			this.WhenAnyValue(x => x.ViewModel.ComplaintAttachment)
 				.Where(x => x != null && x.Count() != 0)
@@ -154,7 +146,27 @@ namespace eServiceXamarinFrontEnd.Views
 			}
 		}
 
+		/// <summary>
+		/// Being async void, any exception thrown by Close.Execute escapes to the UI thread instead
+		/// of the caller.
+		/// </summary>
+		async void Button_Close_Clicked_(object sender, EventArgs e)
+		{
+			// Nothing happens on "no": DisplayAlert returns true only for the accept button
+			// (alert_yes). The prompt text is built by inserting the Close control's current text
+			// into complaint_close_alert.
+			if (await DisplayAlert(AppResources.alert, String.Format(AppResources.complaint_close_alert, Close.Text), AppResources.alert_yes, AppResources.alert_no))
+				await ViewModel.Close.Execute();
+		}
+
 		#region IViewFor
+
+		public static readonly BindableProperty ViewModelProperty = BindableProperty.Create(
+			"ViewModel",
+			typeof(EscalatedComplaintDetailsViewModel),
+			typeof(EscalatedComplaintDetailsPage),
+			default(EscalatedComplaintDetailsViewModel),
+			BindingMode.TwoWay, null, null, null, null);
 
 		public EscalatedComplaintDetailsViewModel ViewModel
 		{

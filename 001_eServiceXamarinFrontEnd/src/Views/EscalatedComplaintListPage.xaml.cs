@@ -9,12 +9,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using eServiceXamarinFrontEnd.ViewModels;
 using eServiceXamarinFrontEnd.Model;
-using eServiceXamarinFrontEnd.Util;
  
 namespace eServiceXamarinFrontEnd.Views
 {
 	[XamlCompilation (XamlCompilationOptions.Compile)]
-	public partial class EscalatedComplaintListPage : ContentPage, IViewFor<EscalatedComplaintListViewModel>, IActivatable {
+	public partial class EscalatedComplaintListPage : ContentPage, IViewFor<EscalatedComplaintListViewModel> {
 		
 		public static readonly BindableProperty ViewModelProperty =
 			BindableProperty.Create("ViewModel", typeof(EscalatedComplaintListViewModel), typeof(EscalatedComplaintListPage), default(EscalatedComplaintListViewModel), BindingMode.OneWay);

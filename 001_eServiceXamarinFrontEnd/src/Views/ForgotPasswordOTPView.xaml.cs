@@ -11,7 +11,7 @@ namespace eServiceXamarinFrontEnd.Views {
     using eServiceXamarinFrontEnd.ViewModels;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ForgotPasswordOTPView : ContentPage, IViewFor<OTPVerificationViewModel>, IActivatable {
+    public partial class ForgotPasswordOTPView : ContentPage, IViewFor<OTPVerificationViewModel> {
         /// <summary>
         /// Backing store for ViewModel. The declaring type given here is OTPVerificationPage rather
         /// than this view; BindingMode.OneWay means changes flow only from the source into this

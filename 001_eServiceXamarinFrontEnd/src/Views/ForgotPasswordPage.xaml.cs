@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ForgotPasswordPage : ContentPage, IViewFor<ForgotPasswordViewModel>, IActivatable
+    public partial class ForgotPasswordPage : ContentPage, IViewFor<ForgotPasswordViewModel>
     {
         public ForgotPasswordPage()
         {

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using eServiceXamarinFrontEnd.Controls;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Services;
 using eServiceXamarinFrontEnd.ViewModels;
 using Rg.Plugins.Popup.Services;
 using ReactiveUI;
@@ -14,7 +13,7 @@ using System.Globalization;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-    public partial class HomePage : MenuContainerPage,IViewFor<HomeViewModel>, IActivatable
+    public partial class HomePage : MenuContainerPage,IViewFor<HomeViewModel>
     {
         public static readonly BindableProperty ViewModelProperty =
             BindableProperty.Create(nameof(ViewModel), typeof(HomeViewModel),

@@ -14,7 +14,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class LoginPage : MenuContainerPage, IViewFor<LoginViewModel>, IActivatable
+	public partial class LoginPage : MenuContainerPage, IViewFor<LoginViewModel>
 	{
 		private Button loginButton;
 		private bool shouldShowIncomplete = false;

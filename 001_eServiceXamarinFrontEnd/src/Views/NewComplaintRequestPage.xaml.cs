@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.Controls;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
-using eServiceXamarinFrontEnd.Utils;
 using eServiceXamarinFrontEnd.ViewModels;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Media.Abstractions;
@@ -16,7 +15,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class NewComplaintRequestPage : ContentPage, IViewFor<NewComplaintRequestViewModel>, IActivatable
+	public partial class NewComplaintRequestPage : ContentPage, IViewFor<NewComplaintRequestViewModel>
 	{
 		public static readonly BindableProperty ViewModelProperty =
 			BindableProperty.Create(nameof(ViewModel), typeof(NewComplaintRequestViewModel), 

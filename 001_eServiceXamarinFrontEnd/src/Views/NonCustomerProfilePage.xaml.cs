@@ -8,15 +8,13 @@ namespace eServiceXamarinFrontEnd.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using eServiceXamarinFrontEnd.ViewModels;
-    using eServiceXamarinFrontEnd.FrontEnd;
     using eServiceXamarinFrontEnd.Resx;
-    using eServiceXamarinFrontEnd.Components;
     using eServiceXamarinFrontEnd.Constants;
     using SlideOverKit;
     using System.Text.RegularExpressions;
     using System.Globalization;
 
-    public partial class NonCustomerProfilePage : ContentPage, IViewFor<NonCustomerProfileViewModel>, IActivatable
+    public partial class NonCustomerProfilePage : ContentPage, IViewFor<NonCustomerProfileViewModel>
     {
         #region Lifecycle
 
@@ -539,6 +537,13 @@ namespace eServiceXamarinFrontEnd.Views
         #endregion  
 
         #region IViewFor implementation
+
+        /// <summary>
+        /// Bindable backing store for the ViewModel property, so the page's view model can be set
+        /// through Xamarin.Forms binding.
+        /// </summary>
+        public static readonly BindableProperty ViewModelProperty =
+            BindableProperty.Create(nameof(ViewModel), typeof(NonCustomerProfileViewModel), typeof(NonCustomerProfilePage));
 
         /// <summary>
         /// This is backed by a bindable property, so the WhenAnyValue chains above see the view

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Xaml;
 using eServiceXamarinFrontEnd.Model;

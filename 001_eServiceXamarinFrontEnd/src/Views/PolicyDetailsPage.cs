@@ -3,18 +3,14 @@ using Xamarin.Forms.Xaml;
 using ReactiveUI.XamForms;
 using eServiceXamarinFrontEnd.ViewModels;
 using System.Reactive;
-using eServiceXamarinFrontEnd.ListItem;
 using SlideOverKit;
 using Plugin.Media;
 
 
 using System.Reactive.Disposables;
-using Rg.Plugins.Popup.Extensions;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using ReactiveUI;
-using eServiceXamarinFrontEnd.Responses;
-using eServiceXamarinFrontEnd.Service;
 using eServiceXamarinFrontEnd.Converter;
 using eServiceXamarinFrontEnd.Resx;
 namespace eServiceXamarinFrontEnd.Views
@@ -37,11 +33,6 @@ namespace eServiceXamarinFrontEnd.Views
 		private Label PaymentAmountDue;
 		private Label ProductCode;
 		private Label BranchCode;
-
-		public PolicyDetailsPage()
-		{
-			InitializeComponent();
-		}
 
 		/// <summary>
 		/// Builds the page in code. The main grid has nine auto-height rows, and rows 0 to 7 are

@@ -6,8 +6,7 @@ using ReactiveUI;
 using ReactiveUI.XamForms;
 namespace eServiceXamarinFrontEnd.Views
 {
-	[XamlFilePath("Views/PolicyDetailsPage.xaml")]
-	public partial class PolicyDetailsPage : ContentPage, IViewFor<PolicyDetailsViewModel>, IActivatable
+	public partial class PolicyDetailsPage : ContentPage, IViewFor<PolicyDetailsViewModel>
 	{
 		public PolicyDetailsPage()
 		{
@@ -34,6 +33,9 @@ namespace eServiceXamarinFrontEnd.Views
 		}
 
 		#region IViewFor
+		public static readonly BindableProperty ViewModelProperty =
+			BindableProperty.Create(nameof(ViewModel), typeof(PolicyDetailsViewModel), typeof(PolicyDetailsPage));
+
 		/// <summary>
 		/// Stored in a bindable property, so the bindings above follow later assignments.
 		/// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using eServiceXamarinFrontEnd.CustomCells;
 using Xamarin.Forms;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;

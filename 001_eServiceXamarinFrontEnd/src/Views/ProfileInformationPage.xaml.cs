@@ -14,6 +14,9 @@ namespace eServiceXamarinFrontEnd.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfileInformationPage : ContentPage, ReactiveUI.IViewFor<ProfileInformationViewModel>
     {
+        public static readonly BindableProperty ViewModelProperty =
+            BindableProperty.Create(nameof(ViewModel), typeof(ProfileInformationViewModel), typeof(ProfileInformationPage));
+
         public ProfileInformationViewModel ViewModel
         {
             get { return (ProfileInformationViewModel)GetValue(ViewModelProperty); }

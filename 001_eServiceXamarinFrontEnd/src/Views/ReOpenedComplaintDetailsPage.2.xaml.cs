@@ -26,17 +26,6 @@ namespace eServiceXamarinFrontEnd.Views
 		private Button Escalate;
 		private Button Close;
 
-		public ReOpenedComplaintDetailsPage()
-		{
-			// Builds the whole layout in code and already sets the white background and empty
-			// back-button title, so these two lines repeat it.
-			InitializeComponent();
-			BackgroundColor = Color.White;
-
-			NavigationPage.SetBackButtonTitle(this, "");
-
-		} 
-
 		/// <summary>
 		/// Casts the application-wide resource to T; a missing key or a resource of another type
 		/// throws here, while the page is still being built.
@@ -214,8 +203,8 @@ namespace eServiceXamarinFrontEnd.Views
 			ListView_ComplaintsTracker = new ListView
 			{
 				HasUnevenRows = true,
-				ItemTemplate = new DataTemplate(CreateComplaintsTrackerCell)
 			};
+			LoadDataTemplate();
 			scrollContent.Children.Add(ListView_ComplaintsTracker);
 
 			mainLayout.Children.Add(new ScrollView { Content = scrollContent });

@@ -20,8 +20,7 @@ using i18n = eServiceXamarinFrontEnd.Resx;
 namespace eServiceXamarinFrontEnd.Views
 {
 	public partial class ReOpenedComplaintDetailsPage : ContentPage,
-	IViewFor<ReOpenedComplaintDetailsViewModel>,
-	IActivatable
+	IViewFor<ReOpenedComplaintDetailsViewModel>
 	{
 		/// <summary>
 		/// Builds one row template for the responses list; every binding path below resolves
@@ -30,11 +29,11 @@ namespace eServiceXamarinFrontEnd.Views
 		/// </summary>
 		void LoadDataTemplate()
 		{
-			returncomplaintfeedbacklistview.ItemTemplate = new DataTemplate(() =>
+			ListView_ComplaintsTracker.ItemTemplate = new DataTemplate(() =>
 						{
 							Label ResponseOn = new Label()
 							{
-								Text = i18n.Translations.ResponseonText,
+								Text = i18n.AppResources.ResponseonText,
 								VerticalOptions = LayoutOptions.Center,
 								TextColor = (Color)Application.Current.Resources["Color_Grey"]
 							};
@@ -59,7 +58,7 @@ namespace eServiceXamarinFrontEnd.Views
 							};
 							Label Agent = new Label()
 							{
-								Text = i18n.Translations.AgentTextYourComplaints,
+								Text = i18n.AppResources.AgentTextYourComplaints,
 								VerticalOptions = LayoutOptions.Center
 							};
 							Agent.TextColor = (Color)Application.Current.Resources["Color_Grey"];

@@ -12,7 +12,7 @@ using eServiceXamarinFrontEnd.Constants;
 namespace eServiceXamarinFrontEnd.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class ReOpenedComplaintDetailsPage : ContentPage, IViewFor<ReOpenedComplaintDetailsViewModel>, IActivatable
+	public partial class ReOpenedComplaintDetailsPage : ContentPage, IViewFor<ReOpenedComplaintDetailsViewModel>
 	{
 		public ReOpenedComplaintDetailsPage()
 		{
@@ -76,11 +76,7 @@ namespace eServiceXamarinFrontEnd.Views
                                          Close.Text = isClosed ? AppResources.Reopenbuttontext:AppResources.CloseButtonText;
                                      });
 
-         Close.Clicked += async (sender,e)=>{
-				
-				await HandleStatusAction();
-				
-			};
+            Close.Clicked += Close_Clicked;
             // Null or empty attachment lists are filtered out, so AttachmentStack stays hidden
             // when there are no files.
             this.WhenAnyValue(x => x.ViewModel.ComplaintAttachment).Where(x => x != null && x.Count() != 0).ObserveOn(RxApp.MainThreadScheduler).Subscribe(attachmentlist =>
@@ -170,6 +166,27 @@ namespace eServiceXamarinFrontEnd.Views
 			}
 
 		}
+        /// <summary>
+        /// Event handlers must return void, so this method is async void and the page cannot await
+        /// it.
+        /// </summary>
+        async void Close_Clicked(object sender, EventArgs e)
+        {
+            var result = await DisplayAlert(AppResources.alert, string.Format(AppResources.complaint_close_alert, Close.Text),
+                                        AppResources.alert_yes, AppResources.alert_no);
+
+            // DisplayAlert returns true only when the user taps the yes button.
+            if (result)
+            {
+                // Awaiting the command's observable waits for it to finish before the handler
+                // returns.
+                await (ViewModel.Close.Execute(null));
+            }
+
+        }
+        public static readonly BindableProperty ViewModelProperty =
+            BindableProperty.Create("ViewModel", typeof(ReOpenedComplaintDetailsViewModel), typeof(ReOpenedComplaintDetailsPage), null, BindingMode.TwoWay);
+
         public ReOpenedComplaintDetailsViewModel ViewModel
         {
             // The view model is stored in a bindable property, so the bindings above react when it

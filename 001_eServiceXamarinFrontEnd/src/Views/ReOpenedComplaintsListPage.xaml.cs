@@ -3,13 +3,12 @@ using ReactiveUI.XamForms;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.ViewModels;
 using System;
-using eServiceXamarinFrontEnd.Helpers;
 using Xamarin.Forms;
 using System.Reactive.Linq;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-	public partial class ReOpenedComplaintsListPage : ContentPage , IViewFor<ReOpenedComplaintsListViewModel>, IActivatable
+	public partial class ReOpenedComplaintsListPage : ContentPage , IViewFor<ReOpenedComplaintsListViewModel>
     {
         /// <summary>
         /// Two-way so a ViewModel assigned from either side stays in sync with the page.

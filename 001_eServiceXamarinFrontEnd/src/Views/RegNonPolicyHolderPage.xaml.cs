@@ -17,7 +17,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation (XamlCompilationOptions.Compile)]
-    public partial class RegNonPolicyHolderPage : ContentPage, IViewFor<RegNonPolicyHolderViewModel>, IActivatable {
+    public partial class RegNonPolicyHolderPage : ContentPage, IViewFor<RegNonPolicyHolderViewModel> {
         private readonly Button registerButton;
 
         /// <summary>

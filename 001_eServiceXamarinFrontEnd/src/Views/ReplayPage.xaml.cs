@@ -1,6 +1,5 @@
 using System.IO;
 using eServiceXamarinFrontEnd.Model;
-using eServiceXamarinFrontEnd.Services;
 using eServiceXamarinFrontEnd.ViewModels;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Media.Abstractions;

@@ -1,4 +1,3 @@
-using eServiceXamarinFrontEnd.Base;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
 using System.Reactive.Linq;
@@ -18,7 +17,7 @@ using System.Net.Http;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SetPasswordPage : ContentPage, IViewFor<SetPasswordViewModel>, IActivatable
+    public partial class SetPasswordPage : ContentPage, IViewFor<SetPasswordViewModel>
     {
         /// <summary>
         /// Two-way mode lets a value set through a Xamarin.Forms binding reach the ReactiveUI

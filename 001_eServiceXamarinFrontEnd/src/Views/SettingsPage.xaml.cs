@@ -12,7 +12,7 @@ using System.Reactive.Disposables;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SettingsPage : ContentPage, IViewFor<SettingsViewModel>, IActivatable
+    public partial class SettingsPage : ContentPage, IViewFor<SettingsViewModel>
     {
         /// <summary>
         /// The backing store lets ViewModel be set from XAML or binding, and the Bind calls below

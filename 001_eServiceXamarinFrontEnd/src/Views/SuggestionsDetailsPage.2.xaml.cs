@@ -1,131 +1,33 @@
 using System;
 using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.Controls;
-using eServiceXamarinFrontEnd.Models;
 using eServiceXamarinFrontEnd.Resx;
 using Newtonsoft.Json;
 using ReactiveUI;
 using ReactiveUI.XamForms;
-using SlideOverKit;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static eServiceXamarinFrontEnd.Constants.ComplaintStatusType;
 
 namespace eServiceXamarinFrontEnd.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SuggestionsDetailsPage : ContentPage, IViewFor<ViewModels.SuggestionsDetailsViewModel>
     {
-        public SuggestionsDetailsPage()
-        {
-            InitializeComponent();
-			// Header font sizes depend on the locale: th-TH uses sizes 2 points smaller than
-			// en-US. Any other locale keeps the sizes set in InitializeComponent, such as 20 for
-			// the reference number.
-			switch (Settings.Locale)
-			{
-				case "en-US":
-					ComplaintRefNumber.SetValue(Label.FontSizeProperty, 17);
-					DateofComplaint.SetValue(Label.FontSizeProperty, 11);
-					Status.SetValue(Label.FontSizeProperty, 15);
-					Print.SetValue(Button.FontSizeProperty, 17);
-					ComplaintCategory.SetValue(Label.FontSizeProperty, 17);
-					break;
-				case "th-TH":
-					ComplaintRefNumber.SetValue(Label.FontSizeProperty, 15);
-					DateofComplaint.SetValue(Label.FontSizeProperty, 9);
-					Status.SetValue(Label.FontSizeProperty, 13);
-					Print.SetValue(Button.FontSizeProperty, 15);
-					ComplaintCategory.SetValue(Label.FontSizeProperty, 15);
-					break;
-			}
-
-			this.BackgroundColor = Color.White; 
-            NavigationPage.SetBackButtonTitle (this, "");         
-
-            InitTextStrings ();
-            InitButtons ();
-            bindUI();   
-            this.Bind(              ViewModel,
-                viewModel => viewModel.ComplaintRefNumber,
-                view => view.ComplaintRefNumber.Text
-            );
-
-            this.Bind(              ViewModel,
-                viewModel => viewModel.DateofComplaint,
-                view => view.DateofComplaint.Text
-            );
-
-            this.Bind(              ViewModel,
-                viewModel => viewModel.Status,
-                view => view.Status.Text
-            );
-
-            this.Bind(              ViewModel,
-                viewModel => viewModel.StatusColor,
-                view => view.Status.TextColor
-            );
-
-            this.Bind(              ViewModel,
-                viewModel => viewModel.ComplaintCategory,
-                view => view.ComplaintCategory.Text
-            );
-
-            this.Bind(              ViewModel,
-                viewModel => viewModel.ComplaintDetails,
-                view => view.ComplaintDetails.Text
-            );
-        }
-
-        void InitTextStrings()
-        {
-            Device.BeginInvokeOnMainThread(() =>
-            {
-                // The template replaces the plain ViewCell template set in InitializeComponent. It
-                // is assigned on a later main-thread pass, so the list can render with the earlier
-                // template until then.
-                this.ListView_ComplaintsTracker.ItemTemplate = new DataTemplate(() =>
-                {
-                    var r = new Grid();
-
-                    // The label is added to the grid after the template delegate has already
-                    // returned the grid. Each row gets its content only once this queued call
-                    // runs.
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        var label = new MultiLineLabel()
-                        {
-                            FontSize = 13,
-                            TextColor = (Color)App.Current.Resources["Color_Black"],
-                            LineBreakMode = LineBreakMode.TailTruncation,
-                            Lines = 4
-                        };
-                        label.SetBinding(Label.TextProperty, "Description");
-                        r.Children.Add(label);
-                    });
-
-                    return r;
-
-                });
-            });
-
-            this.ReadMore.Text = Suggestions_ReadMore;
-            this.Feedback.Text = FeedbackButtonText;
-            this.Escalate.Text = EscalateButtonText;
-            this.Close.Text = CloseButtonText;
-        }
-
-        void bindAttachment()
-        {
-            this.BindCommand(              ViewModel,
-                viewModel => viewModel.ShowAttachments,
-                view => view.AttachmentStack
-            );
-        }
+        private Label ComplaintRefNumber;
+        private Label DateofComplaint;
+        private Label Status;
+        private RoundedButton Print;
+        private Label ComplaintCategory;
+        private MultiLineLabel ComplaintDetails;
+        private Label ReadMore;
+        private StackLayout AttachmentStack;
+        private ListView ListView_ComplaintsTracker;
+        private Button Feedback;
+        private Button Escalate;
+        private Button Close;
 
         /// <summary>
         /// This builds the whole page in code and assigns the named controls. It must run before
-        /// the locale switch and the bindings, which all dereference those fields.
+        /// the bindings, which all dereference those fields.
         /// </summary>
         void InitializeComponent()
         {
@@ -317,7 +219,7 @@ namespace eServiceXamarinFrontEnd.Views
             ListView_ComplaintsTracker = new ListView
             {
                 HasUnevenRows = true,
-                ItemTemplate = new DataTemplate(typeof(ViewCell))
+                ItemTemplate = new DataTemplate(CreateResponseCell)
             };
             trackerStack.Children.Add(ListView_ComplaintsTracker);
             contentStack.Children.Add(trackerStack);
@@ -372,6 +274,92 @@ namespace eServiceXamarinFrontEnd.Views
             rootStack.Children.Add(buttonStack);
 
             this.Content = rootStack;
+        }
+
+        /// <summary>
+        /// One cell is built per response, and every binding path below resolves against that
+        /// response item.
+        /// </summary>
+        ViewCell CreateResponseCell()
+        {
+            //heading
+            var heading = new Label { Text = Translate("ResponseonText"), VerticalOptions = LayoutOptions.Center };
+            // A dynamic resource lets the colour follow resource changes at runtime, which a
+            // fixed colour would not.
+            heading.SetDynamicResource(Label.TextColorProperty, "Color_Grey");
+
+            var HeadingLabel = new StackLayout { Orientation = StackOrientation.Horizontal };
+
+            HeadingLabel.Children.Add(heading);
+
+            //heading part 2 LayoutDate
+
+            var LayoutDate = new Label { FontSize = 12, VerticalOptions = LayoutOptions.Center };
+            LayoutDate.SetDynamicResource(Label.TextColorProperty, "Color_Black");
+
+            LayoutDate.SetBinding(Label.TextProperty, "lastStatusChangedon");
+
+            HeadingLabel.Children.Add(LayoutDate);
+
+            //agent
+            var agentstatus = new Label { Text = Translate("AgentTextYourComplaints"), VerticalOptions = LayoutOptions.Center };
+            agentstatus.SetDynamicResource(Label.TextColorProperty, "Color_Grey");
+            var agentlabel = new StackLayout { Orientation = StackOrientation.Horizontal };
+            agentlabel.Children.Add(agentstatus);
+
+            var agentname = new Label { FontSize = 18, VerticalOptions = LayoutOptions.Center };
+            agentname.SetDynamicResource(Label.TextColorProperty, "Color_Black");
+
+            agentname.SetBinding(Label.TextProperty, "agentname");
+            agentlabel.Children.Add(agentname);
+
+            //comment
+            var comment = new Label { FontSize = 15 };
+            comment.SetDynamicResource(Label.TextColorProperty, "Color_Black");
+            comment.SetBinding(Label.TextProperty, "comments");
+            var commentlabel = new StackLayout();
+            commentlabel.Children.Add(comment);
+
+            //attachment
+            var attachment = new StackLayout { Orientation = StackOrientation.Horizontal };
+            // The attachment row stays hidden unless the item's attachmentVisiblity is true, so
+            // responses without a file show no empty row.
+            attachment.SetBinding(StackLayout.IsVisibleProperty, "attachmentVisiblity");
+            var tapGestureRecognizer = new TapGestureRecognizer();
+            // The command is looked up on each response item, not on the page, and "." passes
+            // that whole item as the parameter so the handler knows which response's file to
+            // open.
+            tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, "OnClickableLabel");
+            tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+
+            attachment.GestureRecognizers.Add(tapGestureRecognizer);
+
+            var attachmentimage = new Image();
+            attachmentimage.Source = ImageSource.FromFile("attachment.png");
+            attachmentimage.VerticalOptions = LayoutOptions.Center;
+
+            var filename = new Label { FontSize = 18, VerticalOptions = LayoutOptions.Center };
+            filename.SetDynamicResource(Label.TextColorProperty, "Color_Black");
+            // Only the first entry of filelist is shown, even if a response carries several
+            // files.
+            filename.SetBinding(Label.TextProperty, "filelist[0]");
+             
+            attachment.Children.Add(attachmentimage);
+
+            attachment.Children.Add(filename);
+
+             
+            // There is no bottom padding, and a spacing of 20 separates the heading, agent,
+            // comment and attachment rows.
+            var stack = new StackLayout { Padding = new Thickness(10, 10, 10, 0), Spacing = 20 };
+            stack.Children.Add(HeadingLabel);
+            stack.Children.Add(agentlabel);
+
+            stack.Children.Add(commentlabel);
+
+            stack.Children.Add(attachment);
+
+            return new ViewCell { View = stack };
         }
 
         /// <summary>

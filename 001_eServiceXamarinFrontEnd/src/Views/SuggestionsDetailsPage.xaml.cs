@@ -12,7 +12,7 @@ using eServiceXamarinFrontEnd.Constants;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SuggestionsDetailsPage : ContentPage, IViewFor<SuggestionsDetailsViewModel>, IActivatable
+    public partial class SuggestionsDetailsPage : ContentPage, IViewFor<SuggestionsDetailsViewModel>
     {
 		/// <summary>
 		/// Mirrors ViewModel.IsClosed so the Close button handler knows whether to close or reopen
@@ -121,35 +121,7 @@ namespace eServiceXamarinFrontEnd.Views
 					});
 				});
 				
-			// The same button closes an open item and reopens a closed one, depending on
-			// isComplaintClosed. CloseComplaint is awaited even when the user answers No, and it
-			// receives that false answer.
-			Close.Clicked += async (sender , e) =>
-			{
-				//Close complaint
-				if (!isComplaintClosed)
-				{
-					var savetask = await App.Current.MainPage.DisplayAlert(AppResources.ConfirmMsg , AppResources.ClosingComplaint , AppResources.Yes , AppResources.NoMessage);
-					if (savetask == true)
-					{
-						// ClosingComplaintText is set only when the user confirms. After a No it
-						// keeps its previous value.
-						ViewModel.ClosingComplaintText = "Closing";
-					}
-					//Close the Complaint
-					var Response = await ViewModel.CloseComplaint(savetask);
-				}
-				else //re-open complaint
-				{
-					var savetask = await App.Current.MainPage.DisplayAlert(AppResources.ConfirmMsg , AppResources.ReopenComplaint , AppResources.Yes , AppResources.NoMessage);
-					if (savetask == true)
-					{
-						ViewModel.ClosingComplaintText = "Reopen";
-					}
-					var Response = await ViewModel.CloseComplaint(savetask);
-				}
-
-			};
+			Close.Clicked += OnClose;
 
 			ReadMore.GestureRecognizers.Add(new TapGestureRecognizer()
 			{
@@ -208,6 +180,26 @@ namespace eServiceXamarinFrontEnd.Views
                 ReadMore.Text = "Read more";
             }
         }
+
+        /// <summary>
+        /// Handler for the close control; async void so the confirmation dialog can be awaited
+        /// without blocking the UI thread. Exceptions from the close command are not caught here.
+        /// </summary>
+        async void OnClose(object sender, EventArgs args) {
+            // The prompt embeds the close control's current text into the localized message.
+            if (await DisplayAlert(AppResources.alert, string.Format(AppResources.suggestion_close_alert,Close.Text), AppResources.alert_yes, AppResources.alert_no))
+            {
+                // Runs only when the user answers yes; a no or dismissed dialog leaves the case
+                // open.
+                await ViewModel.Close.Execute(null);
+            }
+        }
+
+
+        public static readonly BindableProperty ViewModelProperty =
+            BindableProperty.Create("ViewModel", typeof(SuggestionsDetailsViewModel), typeof(SuggestionsDetailsPage),
+                null, BindingMode.OneWay);
+
 
 		public SuggestionsDetailsViewModel ViewModel
 		{

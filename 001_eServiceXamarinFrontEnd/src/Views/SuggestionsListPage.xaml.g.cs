@@ -28,12 +28,12 @@ namespace eServiceXamarinFrontEnd.Views {
 	
 	
 	[Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class SuggestionsListPage : Xamarin.Forms.ContentPage, ReactiveUI.IViewFor<SuggestionsListViewModel>, ReactiveUI.IViewFor, ReactiveUI.IActivatable {
+	public partial class SuggestionsListPage : Xamarin.Forms.ContentPage, ReactiveUI.IViewFor<SuggestionsListViewModel>, ReactiveUI.IViewFor {
 		
 		public SuggestionsListPage() {
 			this.InitializeComponent();
-			ReactiveUI.BindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, string, string>(this, ViewModel, vm => vm.SearchString, v => v.SearchString.Text, null, null);
-			ReactiveUI.BindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, eServiceXamarinFrontEnd.Model.ComplaintModel, object>(this, ViewModel, vm => vm.SelectedComplaint, v => v.ListView_Complaints.SelectedItem, null, null);
+			ReactiveUI.PropertyBindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, string, string>(this, ViewModel, vm => vm.SearchString, v => v.SearchString.Text);
+			ReactiveUI.PropertyBindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, eServiceXamarinFrontEnd.Model.ComplaintModel, object>(this, ViewModel, vm => vm.SelectedComplaint, v => v.ListView_Complaints.SelectedItem);
 
 			System.ObservableExtensions.Subscribe(System.Reactive.Linq.Observable.ObserveOn(this.WhenAnyValue(x => x.ViewModel.FilteredComplaints), ReactiveUI.RxApp.MainThreadScheduler), 
 				(System.Action<System.Collections.ObjectModel.ObservableCollection<eServiceXamarinFrontEnd.Model.ComplaintModel>>)((complaints) => {

@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using eServiceXamarinFrontEnd.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace eServiceXamarinFrontEnd.Tests
+{
+	public class AppStartTests
+	{
+		[Fact]
+		public void FirstLaunchShowsTheSignInPage()
+		{
+			Environment.SetEnvironmentVariable("ESERVICE_CACHE_DIR", Path.Combine(Path.GetTempPath(), "eservice-tests-" + Guid.NewGuid()));
+			AndroidHost.Platform.Init();
+			AndroidHost.Platform.Loop.Invoke(() => new App());
+			System.Threading.Thread.Sleep(500);
+			var top = AndroidHost.Platform.Loop.Invoke(() => ((NavigationPage)Application.Current.MainPage).CurrentPage);
+			Assert.IsType<LoginPage>(top);
+		}
+	}
+}
