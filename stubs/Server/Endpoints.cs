@@ -31,7 +31,7 @@ public static class Endpoints
 	static IResult Bad(Dictionary<string, string[]> modelState) =>
 		Results.Json(new { Message = "The request is invalid.", ModelState = modelState }, statusCode: 400);
 
-	public static object Profile(User u) => new {
+	static object Profile(User u) => new {
 		id = u.Id, userName = u.UserName, email = u.Email, firstName = u.FirstName, lastName = u.LastName, customerId = u.CustomerId,
 		policyNo = u.PolicyNo, mobileNo = u.Mobile, oMobileNo = u.OMobile, nationality = u.Nationality, city = u.City,
 		callTime = u.CallTime, contractAddress = u.ContractAddress, isCustomer = u.IsCustomer, emailConfirmed = u.Confirmed,
@@ -342,7 +342,7 @@ public static class Endpoints
 				return Bad("PolicyNo", "Choose one of your policies.");
 			if (r["ComplaintDetails"] == null)
 				return Bad("ComplaintDetails", "The ComplaintDetails field is required.");
-			var c = new Complaint { Id = s.Next(), CategoryId = cat.complaintCategoryId, CategoryName = cat.categoryName,
+			var c = new Complaint { Id = s.Complaints.Count + 1, CategoryId = cat.complaintCategoryId, CategoryName = cat.categoryName,
 				SubCategoryId = int.TryParse(r["ComplaintSubCategoryId"], out var sub) ? sub : 0, Details = r["ComplaintDetails"],
 				OwnerId = r.U.Id, Owner = r.U.UserName, CustomerId = r.U.CustomerId, PolicyNo = policyNo, Created = DateTime.Now };
 			c.No = $"{c.Created:yyyy}{c.Id:D6}";

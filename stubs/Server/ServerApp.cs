@@ -11,7 +11,8 @@ public static class ServerApp
 	/// <summary>Starts a server with fresh seed data on 127.0.0.1:port; stop it with StopAsync.</summary>
 	public static WebApplication Start(int port)
 	{
-		var builder = WebApplication.CreateBuilder();
+		// No configuration file watchers: tests may start many servers in one process.
+		var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = new[] { "--hostBuilder:reloadConfigOnChange=false" } });
 		builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, port));
 		builder.Logging.SetMinimumLevel(LogLevel.Warning);
 		builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);

@@ -73,7 +73,7 @@ public class Store
 {
 	public const string CareNumber = "8001240000", AgentName = "Customer Care";
 	static readonly byte[] Key = Encoding.UTF8.GetBytes("eServiceServer stand-in token signing key");
-	static readonly string[] Words = { "assigned", "assigned", "initiated", "escalated", "resolved", "escalated", "closed", "reopened" };
+	static readonly string[] Words = { "assigned", "assigned", "registered", "escalated", "resolved", "escalated", "closed", "reopened" };
 
 	public readonly List<User> Users = new();
 	public readonly List<Customer> Customers = new();
