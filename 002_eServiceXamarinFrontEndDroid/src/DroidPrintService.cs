@@ -3,6 +3,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.Print;
 using Android.OS;
 
+[assembly: Xamarin.Forms.Dependency(typeof(eServiceXamarinFrontEnd.Droid.DroidPrintService))]
+
 namespace eServiceXamarinFrontEnd.Droid
 {
     public class DroidPrintService : IPrintService

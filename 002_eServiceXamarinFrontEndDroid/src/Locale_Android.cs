@@ -3,6 +3,8 @@ using System.Threading;
 using eServiceXamarinFrontEnd.Resx;
 using Java.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(eServiceXamarinFrontEnd.Droid.Locale_Android))]
+
 namespace eServiceXamarinFrontEnd.Droid
 {
 

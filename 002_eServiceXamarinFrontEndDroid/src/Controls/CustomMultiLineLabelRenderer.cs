@@ -19,7 +19,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             base.OnElementChanged(e);
             MultiLineLabel element = (MultiLineLabel)Element;
             Control.Invalidate();
-            Rect bounds = new Rect();
+            Android.Graphics.Rect bounds = new Android.Graphics.Rect();
             Paint textPaint = new Paint();
             textPaint.TextSize = 40;
             string text = Element?.Text ?? string.Empty;

@@ -1,5 +1,5 @@
 using eServiceXamarinFrontEnd.Controls;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using eServiceXamarinFrontEnd.Droid.Controls;

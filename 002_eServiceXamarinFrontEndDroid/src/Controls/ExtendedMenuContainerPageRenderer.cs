@@ -1,7 +1,7 @@
 using System;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using eServiceXamarinFrontEnd.Controls;

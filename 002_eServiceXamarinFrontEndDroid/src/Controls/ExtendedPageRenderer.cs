@@ -1,7 +1,7 @@
 using Android.Content.Res;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V7.Widget;
+using AndroidX.AppCompat.Widget;
 using Android.Views;
 using Android.Widget;
 using eServiceXamarinFrontEnd.Controls;
@@ -21,7 +21,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
         /// <summary>
         /// Static, so every page renderer shares the toolbar last found in the activity.
         /// </summary>
-        public static Android.Support.V7.Widget.Toolbar toolbar;
+        public static AndroidX.AppCompat.Widget.Toolbar toolbar;
         protected override void OnElementChanged(ElementChangedEventArgs<Page> e)
         {
             base.OnElementChanged(e);
@@ -32,7 +32,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                 // ContentPage; other types make these casts throw.
                 var activity = (FormsAppCompatActivity)Forms.Context;
                 page = (ContentPage)base.Element;
-                toolbar = activity.FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
+                toolbar = activity.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
                 if (toolbar != null)
                 {
                     toolbar.SetTitleTextColor(Xamarin.Forms.Color.White.ToAndroid());

@@ -1,6 +1,6 @@
 using Android.Graphics;
-using Android.Support.V4.App;
-using Android.Support.V7.Widget;
+using AndroidX.Fragment.App;
+using AndroidX.AppCompat.Widget;
 using eServiceXamarinFrontEnd.Droid.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

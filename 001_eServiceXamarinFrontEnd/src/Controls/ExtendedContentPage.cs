@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace eServiceXamarinFrontEnd.Controls
+{
+    /// <summary>
+    /// A page whose title the Android ExtendedMenuContainerPageRenderer shows in the toolbarX bar.
+    /// </summary>
+    public class ExtendedContentPage : ContentPage
+    {
+    }
+}
