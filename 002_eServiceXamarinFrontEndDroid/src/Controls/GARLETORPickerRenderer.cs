@@ -9,6 +9,7 @@ using Java.Lang;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Picker), typeof(GARLETORPickerRenderer))]
 namespace eServiceXamarinFrontEnd.Droid.Controls
 {
     /// <summary>

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(NVPageRenderer))]
 namespace eServiceXamarinFrontEnd.Droid.Controls
 {
     public class NVPageRenderer : Xamarin.Forms.Platform.Android.AppCompat.NavigationPageRenderer

@@ -6,6 +6,7 @@ using eServiceXamarinFrontEnd.Droid.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(RoundedButton), typeof(RoundedButtonRenderer))]
 namespace eServiceXamarinFrontEnd.Droid.Controls
 {
     public class RoundedButtonRenderer : ButtonRenderer
