@@ -1,11 +1,12 @@
 using Android.Graphics;
-using Android.Support.V4.App;
-using Android.Support.V7.Widget;
+using AndroidX.Fragment.App;
+using AndroidX.AppCompat.Widget;
 using eServiceXamarinFrontEnd.Droid.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(NavigationPage), typeof(NVPageRenderer))]
 namespace eServiceXamarinFrontEnd.Droid.Controls
 {
     public class NVPageRenderer : Xamarin.Forms.Platform.Android.AppCompat.NavigationPageRenderer
