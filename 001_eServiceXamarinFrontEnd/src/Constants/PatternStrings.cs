@@ -19,20 +19,16 @@ namespace eServiceXamarinFrontEnd.Constants
 
 		// Countries and Abbreviations are parallel: the code at an index is that country's.
 		public static string[] Countries = {
-			"Saudi Arabia", "Bahrain", "Egypt", "India", "Jordan", "Kuwait", "Lebanon", "Oman",
-			"Pakistan", "Philippines", "Qatar", "Sudan", "United Arab Emirates", "United Kingdom",
-			"United States", "Yemen"
+			"Saudi Arabia", "United Arab Emirates", "Kuwait", "Bahrain", "Qatar", "Oman", "Egypt", "Jordan"
 		};
 
 		public static string[] Abbreviations = {
-			"SA", "BH", "EG", "IN", "JO", "KW", "LB", "OM",
-			"PK", "PH", "QA", "SD", "AE", "GB",
-			"US", "YE"
+			"SA", "AE", "KW", "BH", "QA", "OM", "EG", "JO"
 		};
 
 		public static string[] cities = {
-			"Abha", "Al Khobar", "Buraidah", "Dammam", "Hail", "Jazan", "Jeddah", "Jubail",
-			"Khamis Mushait", "Mecca", "Medina", "Najran", "Riyadh", "Tabuk", "Taif", "Yanbu"
+			"Abha", "Buraydah", "Dammam", "Dhahran", "Hail", "Jazan", "Jeddah", "Jubail", "Khobar",
+			"Mecca", "Medina", "Najran", "Riyadh", "Tabuk", "Taif", "Yanbu"
 		};
 
 		public static byte[] ReadFully(Stream input)
