@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using eServiceXamarinFrontEnd.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -11,12 +9,13 @@ namespace eServiceXamarinFrontEnd.Tests
 		[Fact]
 		public void FirstLaunchShowsTheSignInPage()
 		{
-			Environment.SetEnvironmentVariable("ESERVICE_CACHE_DIR", Path.Combine(Path.GetTempPath(), "eservice-tests-" + Guid.NewGuid()));
-			AndroidHost.Platform.Init();
-			AndroidHost.Platform.Loop.Invoke(() => new App());
-			System.Threading.Thread.Sleep(500);
-			var top = AndroidHost.Platform.Loop.Invoke(() => ((NavigationPage)Application.Current.MainPage).CurrentPage);
-			Assert.IsType<LoginPage>(top);
+			using (new BackEnd())
+			{
+				AndroidHost.Platform.Loop.Invoke(() => new App());
+				System.Threading.Thread.Sleep(500);
+				var top = AndroidHost.Platform.Loop.Invoke(() => ((NavigationPage)Application.Current.MainPage).CurrentPage);
+				Assert.IsType<LoginPage>(top);
+			}
 		}
 	}
 }
