@@ -155,6 +155,7 @@ namespace AndroidHost
 			if (head is CarouselPage cp)
 				sb.Append($" page {cp.Children.IndexOf((ContentPage)page) + 1}/{cp.Children.Count}");
 			sb.AppendLine();
+			Own(head);
 			Own(page);
 			var tools = new List<string>();
 			for (Element e = page; e is Page p; e = e.Parent)
@@ -192,7 +193,7 @@ namespace AndroidHost
 		/// <summary>The x:Names: fields of the app's own elements (pages, XAML views, cells) that hold an element.</summary>
 		void Own(Element owner)
 		{
-			var prefix = fields.TryGetValue(owner, out var n) && !(owner is Page) ? n + "." : "";
+			var prefix = fields.TryGetValue(owner, out var n) && !(owner is Page || owner is SlideMenuView) ? n + "." : "";
 			for (var t = owner.GetType(); t != null && t.Assembly != typeof(Element).Assembly; t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (f.GetValue(owner) is Element x && x != owner && !fields.ContainsKey(x))
