@@ -28,12 +28,19 @@ namespace AndroidHost
 		{
 			if (Loop != null)
 				return;
+			// A phone is no unit-test runner: ReactiveUI then keeps its main thread on the UI loop.
+			Splat.ModeDetector.OverrideModeDetector(new PhoneMode());
 			Loop = new UiLoop();
 			Device.PlatformServices = new Services();
 			Device.Info = new Info();
 			Device.SetIdiom(TargetIdiom.Phone);
 			DependencyService.Register<ISystemResourcesProvider, SystemResources>();
 			RxApp.MainThreadScheduler = new SynchronizationContextScheduler(Loop, false);
+		}
+
+		class PhoneMode : Splat.IModeDetector
+		{
+			public bool? InUnitTestRunner() => false;
 		}
 
 		class Services : IPlatformServices

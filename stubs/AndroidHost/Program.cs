@@ -29,7 +29,7 @@ namespace AndroidHost
 			Console.WriteLine(screen.Render() + "\n");
 		}
 
-		// CreateApp: LoadApplication(new App()). Until App compiles: new eServiceXamarinFrontEnd.App() by reflection.
-		static Application CreateApp() => (Application)Activator.CreateInstance(Type.GetType("eServiceXamarinFrontEnd.App, eServiceXamarinFrontEnd", true));
+		// As MainActivity's LoadApplication(new App()).
+		static Application CreateApp() => new eServiceXamarinFrontEnd.App();
 	}
 }

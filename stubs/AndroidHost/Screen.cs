@@ -178,6 +178,11 @@ namespace AndroidHost
 			if (e is VisualElement v && !v.IsVisible)
 				return;
 			Own(e);
+			// A named control of the app's own that wraps a button (ButtonWithBusyIndicator) is
+			// that button to the user: the button takes the control's name.
+			if (e is ContentView cv && cv.Content != null && cv.GetType().Assembly != typeof(Element).Assembly && fields.TryGetValue(cv, out var own))
+				foreach (var b in ((IElementController)cv.Content).LogicalChildren.OfType<Button>())
+					fields[b] = own;
 			var text = Describe(e);
 			if (text != null)
 			{

@@ -1,5 +1,3 @@
-using eServiceXamarinFrontEnd.Views;
-using Xamarin.Forms;
 using Xunit;
 
 namespace eServiceXamarinFrontEnd.Tests
@@ -7,14 +5,18 @@ namespace eServiceXamarinFrontEnd.Tests
 	public class AppStartTests
 	{
 		[Fact]
-		public void FirstLaunchShowsTheSignInPage()
+		public void SignInReachesHomeAndARestartStaysSignedIn()
 		{
-			using (new BackEnd())
+			using (var phone = new Phone())
 			{
-				AndroidHost.Platform.Loop.Invoke(() => new App());
-				System.Threading.Thread.Sleep(500);
-				var top = AndroidHost.Platform.Loop.Invoke(() => ((NavigationPage)Application.Current.MainPage).CurrentPage);
-				Assert.IsType<LoginPage>(top);
+				var login = phone.Do("type Email ahmed@example.com");
+				Assert.StartsWith("LoginPage", login);
+				Assert.Contains("Login Button \"Sign In\" [disabled]", login);
+				var home = phone.Do("type Password Passw0rd!", "tap Login");
+				Assert.StartsWith("HomePage", home);
+				Assert.Contains("CustomerName Label \"Ahmed Al-Salem!\"", home);
+				phone.Restart();
+				Assert.StartsWith("HomePage", phone.Do());
 			}
 		}
 	}

@@ -306,7 +306,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 			// Unsubscribing runs on its own and may finish after the logout below. Errors from it
 			// are discarded so they cannot stop sign-out.
-			BlobCache.UserAccount.GetObject<UserFCMRequest>("FCM_TOKEN").Subscribe(async (fcmToken) =>
+			BlobCache.UserAccount.GetObject<UserFCMRequest>("FCM_TOKEN")
+				.Catch<UserFCMRequest, KeyNotFoundException>(ke => Observable.Return<UserFCMRequest>(null))
+				.Where(obj => obj != null).Subscribe(async (fcmToken) =>
 				{
 					try
 					{
@@ -326,8 +328,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		async Task<UserFCMRequest> UnSubcribeFCM(UserFCMRequest fcmToken)
 		{
 
-			// The token is copied into LocalMachine, while SubcribeFCM reads it from UserAccount.
-			BlobCache.LocalMachine.InsertObject<UserFCMRequest>("FCM_TOKEN", fcmToken).Subscribe(x => {});
+			// The token is kept in UserAccount, where SubcribeFCM reads it.
+			BlobCache.UserAccount.InsertObject<UserFCMRequest>("FCM_TOKEN", fcmToken).Subscribe(x => {});
 			var result = await App.userManager.RemoveFCMPushNotification(fcmToken, this.ID);
 			// This navigates to login as well, so login can be pushed both here and in signOut.
 			HostScreen.Router.NavigateAndReset.Execute(new LoginViewModel(HostScreen)).Subscribe();
@@ -415,9 +417,11 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public void SubcribeFCM()
 		{
 			UserFCMRequest fcmToken = null;
-			// Null tokens are skipped. RegisterFCMPushNotification is not awaited, so its result
-			// and errors are not observed.
-			BlobCache.UserAccount.GetObject<UserFCMRequest>("FCM_TOKEN").Where(obj => obj != null).Subscribe(obj =>
+			// Null tokens are skipped, as is a phone that has given no token yet.
+			// RegisterFCMPushNotification is not awaited, so its result and errors are not observed.
+			BlobCache.UserAccount.GetObject<UserFCMRequest>("FCM_TOKEN")
+				.Catch<UserFCMRequest, KeyNotFoundException>(ke => Observable.Return<UserFCMRequest>(null))
+				.Where(obj => obj != null).Subscribe(obj =>
 				{
 					fcmToken = obj;
 					App.userManager.RegisterFCMPushNotification(obj, this.ID);
