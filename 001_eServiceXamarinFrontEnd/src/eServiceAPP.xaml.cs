@@ -91,6 +91,7 @@ namespace eServiceXamarinFrontEnd
             Locator.CurrentMutable.Register(() => new ComplaintRegistered(), typeof(IViewFor<ComplaintRegisteredViewModel>));
             Locator.CurrentMutable.Register(() => new SetPasswordPage(), typeof(IViewFor<SetPasswordViewModel>));
             Locator.CurrentMutable.Register(() => new ForgotPasswordPage(), typeof(IViewFor<ForgotPasswordViewModel>));
+            Locator.CurrentMutable.Register(() => new ForgotPasswordOTPView(), typeof(IViewFor<ForgotPasswordOTPViewModel>));
             Locator.CurrentMutable.Register(() => new ReviewPage(), typeof(IViewFor<FeedBackViewModel>));
             Locator.CurrentMutable.Register(() => new EscalatedComplaintListPage(), typeof(IViewFor<EscalatedComplaintListViewModel>));
             Locator.CurrentMutable.Register(() => new EscalatedComplaintDetailsPage(), typeof(IViewFor<EscalatedComplaintDetailsViewModel>));

@@ -20,7 +20,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
         User user = new User();
         LoginResponse loginResponse = new LoginResponse();
-        UserRegistrationResponse lastRegisteredUser = new UserRegistrationResponse();
+        NFUserRegistrationResponse lastRegisteredUser = new NFUserRegistrationResponse();
 
 
         public ReactiveCommand<object, LoginResponse> Login { get; protected set; }
@@ -140,8 +140,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // A cached "LASTREGISTERED" entry marks an unfinished registration and keeps it for
             // later use; a missing entry (none is kept on a first launch) is mapped to null.
-            BlobCache.LocalMachine.GetObject<UserRegistrationResponse>("LASTREGISTERED")
-                .Catch<UserRegistrationResponse, KeyNotFoundException>(ke => Observable.Return<UserRegistrationResponse>(null))
+            BlobCache.LocalMachine.GetObject<NFUserRegistrationResponse>("LASTREGISTERED")
+                .Catch<NFUserRegistrationResponse, KeyNotFoundException>(ke => Observable.Return<NFUserRegistrationResponse>(null))
                 .Where(obj => obj != null).Subscribe(obj =>
             {
                 IsIncompleteRegistration = true;
@@ -153,8 +153,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
             BlobCache.LocalMachine.InsertObject<List<NotificationMessage>>("FCMMESSAGE", nm).Subscribe();
         }
 
+        /// <summary>
+        /// Continues the registration kept under "LASTREGISTERED" on its OTP page.
+        /// </summary>
         public void GotoOtpScreen()
         {
+            HostScreen.Router.Navigate.Execute(new OTPVerificationViewModel(lastRegisteredUser.customerId?.ToString(), lastRegisteredUser.policyNo?.ToString(), lastRegisteredUser)).Subscribe();
         }
 
         /// <summary>

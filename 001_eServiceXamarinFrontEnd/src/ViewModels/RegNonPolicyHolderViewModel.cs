@@ -342,18 +342,18 @@ namespace eServiceXamarinFrontEnd.ViewModels
             });
 
 
-            // Only a City value of exactly three characters starts a lookup; a null City would
-            // throw on Length here. The throttle waits one quiet second before searching.
+            // Only a City value of exactly three characters, with a nationality from Countries,
+            // starts a lookup; a null City would throw on Length here. The throttle waits one
+            // quiet second before searching.
             this.WhenAnyValue(x => x.City)
-                .Where(x => x.Length == 3)
+                .Where(x => x.Length == 3 && PatternStrings.Countries.Contains(Nationality))
                 .DistinctUntilChanged()
                 .Throttle(TimeSpan.FromSeconds(1))
                 .Subscribe((n) =>
                 {
 
                     // The country code is taken from the Abbreviations entry at the same index as
-                    // Nationality in Countries, so the two arrays must stay in step; a nationality
-                    // not in Countries gives index -1 and throws.
+                    // Nationality in Countries, so the two arrays must stay in step.
                     string abbrevation = PatternStrings.Abbreviations[Array.IndexOf(PatternStrings.Countries, Nationality)];
 
                     GetAllCitiesFor(abbrevation,n).ObserveOn(RxApp.MainThreadScheduler).Subscribe((cities) =>

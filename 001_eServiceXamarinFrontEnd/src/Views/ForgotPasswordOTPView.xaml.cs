@@ -11,13 +11,12 @@ namespace eServiceXamarinFrontEnd.Views {
     using eServiceXamarinFrontEnd.ViewModels;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ForgotPasswordOTPView : ContentPage, IViewFor<OTPVerificationViewModel> {
+    public partial class ForgotPasswordOTPView : ContentPage, IViewFor<ForgotPasswordOTPViewModel> {
         /// <summary>
-        /// Backing store for ViewModel. The declaring type given here is OTPVerificationPage rather
-        /// than this view; BindingMode.OneWay means changes flow only from the source into this
-        /// property.
+        /// Backing store for ViewModel; BindingMode.OneWay means changes flow only from the source
+        /// into this property.
         /// </summary>
-        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create(nameof(ViewModel), typeof(OTPVerificationViewModel), typeof(OTPVerificationPage), default(OTPVerificationViewModel), BindingMode.OneWay);
+        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create(nameof(ViewModel), typeof(ForgotPasswordOTPViewModel), typeof(ForgotPasswordOTPView), default(ForgotPasswordOTPViewModel), BindingMode.OneWay);
 
         public ForgotPasswordOTPView()
         {
@@ -39,17 +38,17 @@ namespace eServiceXamarinFrontEnd.Views {
                 });
         }
 
-        public OTPVerificationViewModel ViewModel
+        public ForgotPasswordOTPViewModel ViewModel
         {
-            get { return (OTPVerificationViewModel)GetValue(ViewModelProperty); }
+            get { return (ForgotPasswordOTPViewModel)GetValue(ViewModelProperty); }
             set { SetValue(ViewModelProperty, value); }
         }
 
         object IViewFor.ViewModel
         {
             get { return ViewModel; }
-            // Throws InvalidCastException if given a non-OTPVerificationViewModel object.
-            set { ViewModel = (OTPVerificationViewModel)value; }
+            // Throws InvalidCastException if given a non-ForgotPasswordOTPViewModel object.
+            set { ViewModel = (ForgotPasswordOTPViewModel)value; }
         }
     }
 }

@@ -6,6 +6,7 @@ using eServiceXamarinFrontEnd.Extensions;
 using eServiceXamarinFrontEnd.Resx;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
+using Rg.Plugins.Popup.Services;
 using SlideOverKit;
 using Splat;
 using Xamarin.Forms;
@@ -148,6 +149,13 @@ namespace eServiceXamarinFrontEnd.Views
 			{
 				ViewModel.GotoOtpScreen();
 			});
+
+			// An unfinished registration is offered once per page, in the popup that sends "GotoOTP".
+			if (shouldShowIncomplete)
+			{
+				shouldShowIncomplete = false;
+				PopupNavigation.PushAsync(new IncompleteUserRegistration());
+			}
 		}
 
 		protected override void OnDisappearing()

@@ -1,3 +1,4 @@
+using System;
 using System.Reactive.Linq;
 
 using Xamarin.Forms;
@@ -6,6 +7,7 @@ using ReactiveUI;
 using ReactiveUI.XamForms;
 using eServiceXamarinFrontEnd.ViewModels;
 using Newtonsoft.Json;
+using eServiceXamarinFrontEnd.Constants;
 using eServiceXamarinFrontEnd.Controls;
 using eServiceXamarinFrontEnd.Behaviours;
 using eServiceXamarinFrontEnd.Resx;
@@ -54,10 +56,49 @@ namespace eServiceXamarinFrontEnd.Views
         private TimePicker TimeToCall;
         private StackLayout formlayout;
         private ButtonWithBusyIndicator HolderRegister;
+        private Button registerButton;
 
         public RegPolicyHolderPage()
         {
             InitializeComponent();
+            registerButton = ButtonWithBusyIndicator.GetButton(HolderRegister);
+            Nationality.DataSource = PatternStrings.Countries;
+            City.DataSource = PatternStrings.cities;
+
+            // Joined as on RegNonPolicyHolderPage: fields, command on the inner button, busy state,
+            // the error alert and one hint label per validation flag.
+            this.OneWayBind(ViewModel, vm => vm.FirstName, v => v.FirstName.Text);
+            this.Bind(ViewModel, vm => vm.CustomerID, v => v.CustomerID.Text);
+            this.Bind(ViewModel, vm => vm.PolicyNo, v => v.PolicyNo.Text);
+            this.Bind(ViewModel, vm => vm.Mobile1, v => v.Mobile1.Text);
+            this.Bind(ViewModel, vm => vm.Mobile2, v => v.Mobile2.Text);
+            this.Bind(ViewModel, vm => vm.Nationality, v => v.Nationality.Text);
+            this.Bind(ViewModel, vm => vm.Email, v => v.Email.Text);
+            this.Bind(ViewModel, vm => vm.City, v => v.City.Text);
+            this.Bind(ViewModel, vm => vm.TimeToCall, v => v.TimeToCall.Time);
+            this.BindCommand(ViewModel, vm => vm.HolderRegister, v => v.registerButton);
+            this.WhenAnyValue(x => x.ViewModel.IsLoading).ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(busy =>
+                {
+                    HolderRegister.IsBusy = busy;
+                    foreach (View input in new View[] { CustomerID, PolicyNo, Mobile1, Mobile2, Nationality, Email, City, TimeToCall })
+                        input.IsEnabled = !busy;
+                });
+            this.WhenAnyValue(x => x.ViewModel.RegisterError).Where(message => message != null && message.Length > 0)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(message => { DisplayAlert(AppResources.alert, message, AppResources.Ok); });
+            this.OneWayBind(ViewModel, vm => vm.ValidationerrorCustomerID, v => v.CustomerIDValidationMessage.IsVisible);
+            this.OneWayBind(ViewModel, vm => vm.ValidationerrorPolicyNumber, v => v.PolicyNoValidationMessage.IsVisible);
+            this.OneWayBind(ViewModel, vm => vm.ValidationerrorMobileNumber, v => v.MobileNoValidationMessage.IsVisible);
+            this.OneWayBind(ViewModel, vm => vm.ValidationerrorEmail, v => v.EmailValidationMessage.IsVisible);
+            this.OneWayBind(ViewModel, vm => vm.ValidationerrorCity, v => v.CityValidationMessage.IsVisible);
+
+            // One asterisk per required field: the left one for Arabic, the right one otherwise.
+            var arabic = DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic");
+            foreach (var asterisk in new[] { CustomerIDLabel_Asterisk_left, PolicyNoLabel_Asterisk_left, MobNumber_asterisk_left, NationalityLabel_asterisk_left, EmailIdLabel_Asterisk_left, CityLabel_Asterisk_left })
+                asterisk.IsVisible = arabic;
+            foreach (var asterisk in new[] { CustomerIDLabel_Asterisk_right, PolicyNoLabel_Asterisk_right, MobNumber_asterisk_right, NationalityLabel_asterisk_right, EmailIdLabel_Asterisk_right, CityLabel_Asterisk_right })
+                asterisk.IsVisible = !arabic;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
 using System.Reactive.Linq;
@@ -35,6 +36,11 @@ namespace eServiceXamarinFrontEnd.Views
             this.Bind(ViewModel, vm => vm.Password, v => v.Password.Text);
             this.Bind(ViewModel, vm => vm.ConfirmPassword, v => v.ConfirmPassword.Text);
             this.BindCommand(ViewModel, vm => vm.SubmitPassword, v => v.Submit);
+            // A refused password is told in an alert, as the OTP page tells its errors.
+            this.WhenAnyValue(x => x.ViewModel.PasswordError)
+                .Where(message => message != null && message.Length > 0)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(message => DisplayAlert("Alert", message, "OK"));
             // Moving on from the first password box jumps focus to the confirm box; the XAML gives
             // only the first box a Next return key.
             this.Password.NextView = this.ConfirmPassword;
