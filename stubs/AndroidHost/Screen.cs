@@ -58,9 +58,11 @@ namespace AndroidHost
 			Later();
 		}
 
+		/// <summary>The app's process ends: the pages shown go (Disappearing), so none of them still listens to messages.</summary>
 		public void Dispose()
 		{
 			disposed = true;
+			Platform.Loop.Invoke(() => shown.ForEach(p => ((IPageController)p).SendDisappearing()));
 			MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
 			MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
 			Platform.Loop.UnhandledException -= OnError;
@@ -107,7 +109,7 @@ namespace AndroidHost
 			shown = now;
 		}
 
-		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period and no HTTP request is under way.</summary>
+		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period, no HTTP request is under way and no work waits for a pool thread.</summary>
 		public bool WaitSettled(int timeoutMs = 15000)
 		{
 			if (Platform.Loop.IsUiThread)
@@ -116,7 +118,7 @@ namespace AndroidHost
 			while (DateTime.UtcNow < end)
 			{
 				var last = Platform.Loop.LastActivity > lastHttp ? Platform.Loop.LastActivity : lastHttp;
-				if (Platform.Loop.IsIdle && inFlight == 0 && DateTime.UtcNow - last >= QuietPeriod)
+				if (Platform.Loop.IsIdle && inFlight == 0 && ThreadPool.PendingWorkItemCount == 0 && DateTime.UtcNow - last >= QuietPeriod)
 					return true;
 				Thread.Sleep(20);
 			}
