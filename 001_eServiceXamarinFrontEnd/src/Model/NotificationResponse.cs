@@ -12,6 +12,9 @@ namespace eServiceXamarinFrontEnd.Model
 		public bool isRead { get; set; }
 		public DateTime addedOn { get; set; }
 		public int actionId{ get; set; }
+		// The row colour of the notification list: the complaint lists' colours for the status
+		// (actionId), green once resolved (4) or closed (6), orange while open.
+		public string ColorForStatus => actionId == 4 || actionId == 6 ? "#0ab363" : "#dd8900";
 	}
 
 	/// <summary>

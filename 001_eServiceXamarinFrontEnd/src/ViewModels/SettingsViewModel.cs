@@ -103,6 +103,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // set to true. When false, false.
             UpdateSettings.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
 
+            // A request that fails on the way is shown as the connection message.
+            UpdateSettings.ThrownExceptions.Subscribe(ex => UpdateError = AppResources.CheckInternetConnection);
 
 
             // Invoke 'UpdateSettings' and see what we received.
@@ -111,11 +113,15 @@ namespace eServiceXamarinFrontEnd.ViewModels
             this.WhenAnyObservable(x => x.UpdateSettings)
                 .Subscribe(response =>
             {
-                // A false result leaves ShowAlert unchanged; nothing here resets it to false after
-                // an earlier success.
+                // A false result (the server refused the save) is shown through UpdateError;
+                // nothing here resets ShowAlert to false after an earlier success.
                 if (response)
                 {
                     ShowAlert = true;
+                }
+                else
+                {
+                    UpdateError = AppResources.RequestInvalid;
                 }
             });
         }

@@ -361,8 +361,8 @@ namespace eServiceXamarinFrontEnd.Views
 
             });
 
-            // "FCM_SUBSCRIBE" is sent by App, which asks this page to register for push
-            // notifications.
+            // "FCM_SUBSCRIBE" is sent as App by the phone's token service once it has stored a new
+            // push token, which asks this page to register it.
             MessagingCenter.Subscribe<App>(this, "FCM_SUBSCRIBE", (obj) => {
                 
                 try
