@@ -58,8 +58,10 @@ namespace AndroidHost
 			Later();
 		}
 
+		/// <summary>The app closes: the pages it shows disappear (and drop the messages they listen to).</summary>
 		public void Dispose()
 		{
+			Platform.Loop.Invoke(() => shown.ForEach(p => ((IPageController)p).SendDisappearing()));
 			disposed = true;
 			MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
 			MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);

@@ -22,6 +22,8 @@ namespace eServiceXamarinFrontEnd.Tests
 		public void Restart()
 		{
 			screen?.Dispose();
+			// As in a new process, the XAML texts follow the culture App sets, not one chosen before.
+			typeof(Resx.TranslateExtension).GetField("ci", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			screen = Platform.Loop.Invoke(() => new Screen(new App()));
 			Do("");
 		}
@@ -38,8 +40,15 @@ namespace eServiceXamarinFrontEnd.Tests
 			return screen.Render();
 		}
 
-		public string SignIn(string user = "ahmed@example.com", string password = "Passw0rd!") =>
-			Do("type Email " + user, "type Password " + password, "tap Login");
+		/// <summary>Signs in and closes the user guide as a user would (back): gives the home screen, or the sign-in page with its message.</summary>
+		public string SignIn(string user = "ahmed@example.com", string password = "Passw0rd!")
+		{
+			var shown = Do("type Email " + user, "type Password " + password, "tap Login");
+			// Home comes once the sign-in is through (a refused one leaves its message), then the guide on a 2 s timer.
+			for (var end = DateTime.UtcNow.AddSeconds(10); (shown.StartsWith("HomePage") || shown.Contains("Status Label \"\"")) && DateTime.UtcNow < end; shown = Do(""))
+				System.Threading.Thread.Sleep(100);
+			return shown.StartsWith("UserGuide") ? Do("back") : shown;
+		}
 
 		public void Dispose()
 		{
