@@ -112,12 +112,16 @@ namespace AndroidHost
 				=> new SizeRequest(new Size(Math.Min(widthConstraint, 320), 40));
 		}
 
+		/// <summary>True while an animation runs (a popup fading in or out): the screen has not settled yet.</summary>
+		public static bool Animating { get; private set; }
+
 		class LoopTicker : Ticker
 		{
 			Timer timer;
 
 			protected override void EnableTimer()
 			{
+				Animating = true;
 				timer = new Timer(_ => Loop.Post(() => SendSignals()), null, 0, 16);
 			}
 
@@ -125,6 +129,7 @@ namespace AndroidHost
 			{
 				timer?.Dispose();
 				timer = null;
+				Animating = false;
 			}
 		}
 

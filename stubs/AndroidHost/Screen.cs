@@ -107,7 +107,7 @@ namespace AndroidHost
 			shown = now;
 		}
 
-		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period and no HTTP request is under way.</summary>
+		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period and no HTTP request or animation is under way.</summary>
 		public bool WaitSettled(int timeoutMs = 15000)
 		{
 			if (Platform.Loop.IsUiThread)
@@ -116,7 +116,7 @@ namespace AndroidHost
 			while (DateTime.UtcNow < end)
 			{
 				var last = Platform.Loop.LastActivity > lastHttp ? Platform.Loop.LastActivity : lastHttp;
-				if (Platform.Loop.IsIdle && inFlight == 0 && DateTime.UtcNow - last >= QuietPeriod)
+				if (Platform.Loop.IsIdle && inFlight == 0 && !Platform.Animating && DateTime.UtcNow - last >= QuietPeriod)
 					return true;
 				Thread.Sleep(20);
 			}
