@@ -43,7 +43,7 @@ public static class Endpoints
 		attachementfolder = c.Folder, complaintDetails = c.Details, owner = c.Owner, customerID = c.CustomerId, policyNo = c.PolicyNo,
 		priority = c.Priority, status = c.Status, assignedTo = c.AssignedTo, statusModifiedDate = Store.Iso(c.StatusModified),
 		statusModifiedBy = c.StatusModifiedBy, createdDate = Store.Iso(c.Created), modifiedDate = Store.Iso(c.Modified),
-		categoryname = c.CategoryName, filelist = c.Files, extensionData = (object)null };
+		complaintRegarding = c.Regarding, categoryname = c.CategoryName, filelist = c.Files, extensionData = (object)null };
 
 	static object TrackerJson(Tracker t) => new {
 		complainttrackerId = t.Id, complaintId = t.ComplaintId, laststatus = t.Status, substatus = "0",
@@ -343,7 +343,7 @@ public static class Endpoints
 			if (r["ComplaintDetails"] == null)
 				return Bad("ComplaintDetails", "The ComplaintDetails field is required.");
 			var c = new Complaint { Id = s.Complaints.Count + 1, CategoryId = cat.complaintCategoryId, CategoryName = cat.categoryName,
-				SubCategoryId = int.TryParse(r["ComplaintSubCategoryId"], out var sub) ? sub : 0, Details = r["ComplaintDetails"],
+				SubCategoryId = int.TryParse(r["ComplaintSubCategoryId"], out var sub) ? sub : 0, Details = r["ComplaintDetails"], Regarding = r["complaintRegarding"],
 				OwnerId = r.U.Id, Owner = r.U.UserName, CustomerId = r.U.CustomerId, PolicyNo = policyNo, Created = DateTime.Now };
 			c.No = $"{c.Created:yyyy}{c.Id:D6}";
 			if (r.File != null)

@@ -38,7 +38,7 @@ public record Question(string name, string[] options);
 public class Complaint
 {
 	public int Id, SubCategoryId, Priority = 1, Status;
-	public string No, CategoryId, CategoryName, Details, OwnerId, Owner, CustomerId, PolicyNo, AssignedTo, StatusModifiedBy, Folder;
+	public string No, CategoryId, CategoryName, Details, Regarding, OwnerId, Owner, CustomerId, PolicyNo, AssignedTo, StatusModifiedBy, Folder;
 	public List<string> Files;
 	public DateTime Created, Modified, StatusModified;
 }

@@ -221,10 +221,9 @@ namespace eServiceXamarinFrontEnd.Api
 				if (complaint.PolicyNo != null) {
 					PolicyNoContent = new StringContent(complaint.PolicyNo);
 				}
-				// The content built here is never added to the form, so complaintRegarding is not
-				// sent.
+				StringContent ComplaintRegardingContent=null;
 				if (complaint.complaintRegarding != null) {
-					var ComplaintRegardingContent = new StringContent(complaint.complaintRegarding);
+					ComplaintRegardingContent = new StringContent(complaint.complaintRegarding);
 				}
 				StringContent ComplaintSubCategoryIdContent=null;
 				if (complaint.ComplaintSubCategoryId != null) {
@@ -257,6 +256,9 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 				if (ComplaintDetailsContent != null) {
 					content1.Add(ComplaintDetailsContent, "ComplaintDetails");
+				}
+				if (ComplaintRegardingContent != null) {
+					content1.Add(ComplaintRegardingContent, "complaintRegarding");
 				}
 				content1.Add(CategorynameContent, "Categoryname");
 
