@@ -109,7 +109,7 @@ namespace AndroidHost
 			shown = now;
 		}
 
-		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period, no HTTP request is under way and no work waits for a pool thread.</summary>
+		/// <summary>Waits (not on the UI loop) until the loop has been idle a quiet period, no HTTP request or animation is under way and no work waits for a pool thread.</summary>
 		public bool WaitSettled(int timeoutMs = 15000)
 		{
 			if (Platform.Loop.IsUiThread)
@@ -118,7 +118,7 @@ namespace AndroidHost
 			while (DateTime.UtcNow < end)
 			{
 				var last = Platform.Loop.LastActivity > lastHttp ? Platform.Loop.LastActivity : lastHttp;
-				if (Platform.Loop.IsIdle && inFlight == 0 && ThreadPool.PendingWorkItemCount == 0 && DateTime.UtcNow - last >= QuietPeriod)
+				if (Platform.Loop.IsIdle && inFlight == 0 && !Platform.Animating && ThreadPool.PendingWorkItemCount == 0 && DateTime.UtcNow - last >= QuietPeriod)
 					return true;
 				Thread.Sleep(20);
 			}
