@@ -52,7 +52,7 @@ namespace Akavache
 			var entry = Store(cache).Get(key);
 			return entry == null
 				? Observable.Throw<T>(new KeyNotFoundException("The given key '" + key + "' was not present in the cache."))
-				: Observable.Return(entry.Value.ToObject<T>());
+				: Observable.Defer(() => Observable.Return(entry.Value.ToObject<T>()));
 		}
 
 		public static IObservable<Unit> InsertObject<T>(this IBlobCache cache, string key, T value)
@@ -68,16 +68,20 @@ namespace Akavache
 		}
 
 		/// <summary>
-		/// Gives the stored object first, if there is one, then fetches, stores and gives the fresh
-		/// one when there was none or when fetchPredicate says the stored one is stale.
+		/// Gives the stored object first, if there is one that can be read, then fetches, stores
+		/// and gives the fresh one when there was none or when fetchPredicate says the stored one
+		/// is stale.
 		/// </summary>
 		public static IObservable<T> GetAndFetchLatest<T>(this IBlobCache cache, string key, Func<Task<T>> fetchFunc, Func<DateTimeOffset, bool> fetchPredicate = null)
 		{
 			var entry = Store(cache).Get(key);
 			var fetch = Observable.FromAsync(fetchFunc).Do(fresh => cache.InsertObject(key, fresh));
+			T value;
+			try { value = entry == null ? default(T) : entry.Value.ToObject<T>(); }
+			catch (Exception) { entry = null; value = default(T); }
 			if (entry == null)
 				return fetch;
-			var stored = Observable.Return(entry.Value.ToObject<T>());
+			var stored = Observable.Return(value);
 			return fetchPredicate == null || fetchPredicate(entry.Created) ? stored.Concat(fetch) : stored;
 		}
 	}
