@@ -44,12 +44,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     });
 
                 // Disposing the timer when the user leaves first stops a second, late navigation
-                // to home.
+                // to home. Leaving by a reset (OK) only completes the observable.
                 this.WhenNavigatingFromObservable()
                     .Subscribe(_ =>
                     {
                         timer.Dispose();
-                    });
+                    }, () => timer.Dispose());
 
             }
         }

@@ -156,10 +156,6 @@ namespace eServiceXamarinFrontEnd.Views
 			.ObserveOn(RxApp.MainThreadScheduler)
 			.Subscribe(isHolder => {
 				Escalate.IsVisible = isHolder;
-
-				Close.Text = AppResources.CloseButtonText;
-				// Close stays disabled while the item is closed.
-				Close.IsEnabled = !isComplaintClosed;
 			});
 	}
 
