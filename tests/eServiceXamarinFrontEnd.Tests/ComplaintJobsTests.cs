@@ -19,7 +19,7 @@ namespace eServiceXamarinFrontEnd.Tests
 		static readonly string Today = DateTime.Now.Day + ", " + DateTime.Now.ToString("MMMM yyyy", new CultureInfo("en"));
 
 		/// <summary>A complaint of the seeded holder put straight in the server's store, as its create endpoint does, then given a status by the back office.</summary>
-		static Complaint Filed(Phone phone, string categoryId, string details, int status = 2, string file = null)
+		internal static Complaint Filed(Phone phone, string categoryId, string details, int status = 2, string file = null)
 		{
 			var s = phone.BackEnd.Store;
 			lock (s)
@@ -38,14 +38,14 @@ namespace eServiceXamarinFrontEnd.Tests
 			}
 		}
 
-		static string Picked(Phone phone, string path, string command)
+		internal static string Picked(Phone phone, string path, string command)
 		{
 			Environment.SetEnvironmentVariable("ESERVICE_PICK_FILE", path);
 			try { return phone.Do(command); }
 			finally { Environment.SetEnvironmentVariable("ESERVICE_PICK_FILE", null); }
 		}
 
-		static string TempFile(string name, int size)
+		internal static string TempFile(string name, int size)
 		{
 			var path = Path.Combine(Path.GetTempPath(), "cmp1-" + Environment.ProcessId, name);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));

@@ -44,12 +44,13 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     });
 
                 // Disposing the timer when the user leaves first stops a second, late navigation
-                // to home.
+                // to home. A reset of the stack (OK goes home so) ends the observable without a
+                // value, so its end disposes the timer too.
                 this.WhenNavigatingFromObservable()
                     .Subscribe(_ =>
                     {
                         timer.Dispose();
-                    });
+                    }, () => timer.Dispose());
 
             }
         }

@@ -14,12 +14,6 @@ namespace eServiceXamarinFrontEnd.Views {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ComplaintDetailsPage : ContentPage, IViewFor<ComplaintDetailsViewModel> {
 
-        /// <summary>
-        /// Holds the closed state for the Close handler. Written by both the IsClosed and
-        /// IsResolved subscriptions, so whichever fired last decides which prompt text is shown.
-        /// </summary>
-        bool isComplaintClosed;
-
         public ComplaintDetailsPage() {
             InitializeComponent();
 
@@ -70,7 +64,6 @@ namespace eServiceXamarinFrontEnd.Views {
                 {
                     Escalate.IsVisible = !isClosed;
                     Close.Text=(isClosed)?AppResources.Reopenbuttontext :AppResources.CloseButtonText;
-                    isComplaintClosed = isClosed;
                 });
             this.WhenAnyValue(x => x.ViewModel.CanReply)
                 .ObserveOn(RxApp.MainThreadScheduler)
@@ -83,10 +76,8 @@ namespace eServiceXamarinFrontEnd.Views {
              .ObserveOn(RxApp.MainThreadScheduler)
              .Subscribe(isresolved =>
              {
-                 // This shares Escalate.IsVisible and isComplaintClosed with the IsClosed
-                 // subscription, so the last value emitted by either one wins.
-                 Escalate.IsVisible = !isresolved;
-                 isComplaintClosed = isresolved;
+                 // Escalate stays hidden for a closed complaint, as the IsClosed subscription set it.
+                 Escalate.IsVisible = !isresolved && !ViewModel.IsClosed;
              });
             // The filter skips null and empty lists. Existing children are never removed, so a
             // second non-empty list appends its items after the earlier ones.
@@ -121,44 +112,7 @@ namespace eServiceXamarinFrontEnd.Views {
                     AttachmentStack.IsVisible = true;
                 });
             });
-            Close.Clicked += async (sender, e) => {
-
-                var result = false;
-
-
-                // Only Android reaches the prompts. On iOS, result stays false and tapping Close
-                // does nothing.
-                Device.OnPlatform(
-                    Android: () => {
-                        result = true;
-                    },
-                    iOS: () => {
-                        result = false;
-                    });
-
-                if (result == true) {
-                    var info = string.Empty;
-                    var question = string.Empty;
-
-                    // When the complaint is not closed, the close prompt is shown. When it is
-                    // closed, the reopen prompt is shown instead.
-                    if (this.isComplaintClosed == false) {
-                        info = "Complaint is closed, login and reopen complaint incase you are not satisafied with solution provided.";
-                        question = "Do you want to close ?";
-                    } else {
-                        info = "Complaint will be reopened and forwarded to respective officer.";
-                        question = "Do you want to reopen ?";
-                    }
-
-                    await DisplayAlert("Info", info, "Ok");
-
-                    var answer = await DisplayAlert("Question?", question, "Yes", "No");
-                    // The answer is only displayed back to the user. No close or reopen request is
-                    // sent from here.
-                    await DisplayAlert("Answer", answer.ToString(), "Ok");
-                }
-                
-            };
+            Close.Clicked += (sender, e) => ExecuteCloseCommandAsync();
 
             ReadMore.GestureRecognizers.Add(new TapGestureRecognizer {
                 Command = new Command(() => {

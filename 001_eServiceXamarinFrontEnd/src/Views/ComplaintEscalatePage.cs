@@ -1,3 +1,4 @@
+    using System;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
@@ -31,10 +32,11 @@
                 this.Bind(ViewModel, vm => vm.EscalateComments, v => v.EscalateComments.Text);
                 this.BindCommand(ViewModel, vm => vm.Escalate, v => v.Escalate);
             
-                // Option 1 starts selected, yet SelectedState is only written from
-                // SelectionChanged, so it stays unset until the user changes the selection.
+                // Option 1 starts selected; it is put into SelectedState once the view model is
+                // set, and SelectionChanged writes every later choice.
                 _sampleOptionGroup.Add(new iOption() { Id = 1, Label = AppResources.AgenthasnotrespondedText, IsSelected = true });
                 _sampleOptionGroup.Add(new iOption() { Id = 2, Label = AppResources.UnsatisfiedwiththesolutionText, IsSelected = false });
+                this.WhenAnyValue(x => x.ViewModel).Where(vm => vm != null).Subscribe(vm => vm.SelectedState = _sampleOptionGroup.SelectedItem.Label);
 
 
                 this.optionsCtrl.BindingContext = _sampleOptionGroup;

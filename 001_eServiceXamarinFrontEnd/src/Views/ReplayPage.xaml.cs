@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reactive.Linq;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.ViewModels;
 using Plugin.FilePicker.Abstractions;
@@ -44,6 +46,12 @@ namespace eServiceXamarinFrontEnd.Views {
                 this.BindCommand(ViewModel, vm => vm.UploadIos, v => v.Upload);
 
             }
+            // A refused file (too large or of a wrong type) is told in an alert; blank messages
+            // (the upload clears it first) show nothing.
+            this.WhenAnyValue(x => x.ViewModel.SavingError)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Where(message => !string.IsNullOrWhiteSpace(message))
+                .Subscribe(message => DisplayAlert(Resx.AppResources.Error, message, Resx.AppResources.Ok));
             
         }
     }
