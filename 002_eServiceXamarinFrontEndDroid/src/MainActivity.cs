@@ -1,6 +1,9 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
+using System.Reactive.Concurrency;
+using System.Threading;
+using ReactiveUI;
 using Xamarin.Forms.Platform.Android;
 
 namespace eServiceXamarinFrontEnd.Droid
@@ -23,6 +26,8 @@ namespace eServiceXamarinFrontEnd.Droid
             // From Android 13 notifications show only once the user allows them.
             if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
                 RequestPermissions(new[] { Android.Manifest.Permission.PostNotifications }, 0);
+            // ReactiveUI's netstandard build leaves its main thread on the pool; App navigates on it at once.
+            RxApp.MainThreadScheduler = new SynchronizationContextScheduler(SynchronizationContext.Current);
             LoadApplication(new App());
         }
     }
