@@ -1,7 +1,7 @@
 // Part of the Android host's stand-in: the phone's screen, as text. It does for the app what the
 // Android platform does (LoadApplication's start, Appearing/Disappearing of the pages shown, the
-// dialogs of DisplayAlert/DisplayActionSheet, the back button), prints the page on top and plays
-// the user's touches and typing.
+// dialogs of DisplayAlert/DisplayActionSheet, the back button), prints the page on top with the
+// notifications of the pushes that came, and plays the user's touches and typing.
 using System;
 using System.Collections.Generic;
 using DiagnosticListener = System.Diagnostics.DiagnosticListener;
@@ -35,6 +35,7 @@ namespace AndroidHost
 		readonly List<string> said = new List<string>();
 		readonly HashSet<Page> hooked = new HashSet<Page>();
 		List<Page> shown = new List<Page>();
+		List<string> notices = new List<string>();
 		Dictionary<string, object> names = new Dictionary<string, object>();
 		Dictionary<object, string> fields;
 		int unnamed;
@@ -55,6 +56,7 @@ namespace AndroidHost
 			app.ModalPushed += (s, e) => Later();
 			app.ModalPopped += (s, e) => Later();
 			app.SendStart();
+			PushClient.Start();
 			Later();
 		}
 
@@ -172,6 +174,7 @@ namespace AndroidHost
 			}
 			else
 				Walk(sb, page, 0);
+			notices.ForEach(n => sb.AppendLine("[notification] " + n));
 			return sb.ToString().TrimEnd();
 		});
 
@@ -279,6 +282,9 @@ namespace AndroidHost
 		/// <summary>Runs a command on the UI loop and waits until the app settles; returns what the screen says about it (errors), or "".</summary>
 		public string Execute(string command)
 		{
+			// Pushes that came since the last touch arrive now, each shown as a notification.
+			notices = PushClient.Fetch();
+			Platform.Loop.Invoke(() => notices.ForEach(PushClient.Receive));
 			var words = command.Trim().Split(new[] { ' ' }, 2);
 			string error = null;
 			if (words[0] != "")

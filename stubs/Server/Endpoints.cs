@@ -1,5 +1,6 @@
 // Stands in for the insurer's back end: the REST endpoints the app calls (accounts, OTP, policies,
-// complaints, notifications, settings, reviews, cities), plus one back-office endpoint.
+// complaints, notifications, settings, reviews, cities), plus one back-office endpoint and the push
+// service's one (a device takes its waiting pushes).
 using System.Text.Json;
 using Microsoft.AspNetCore.StaticFiles;
 
@@ -317,6 +318,9 @@ public static class Endpoints
 		}
 		Post("/api/complaints/registerforpushnotification", r => PushToken(r, true));
 		Post("/api/complaints/deletepushnotificationtoken", r => PushToken(r, false));
+
+		// The push service (not the app's back end): a device takes the pushes waiting for its token.
+		Get("/push/{token}", r => Ok(s.Pushes.Remove(r["token"], out var waiting) ? waiting : new List<string>()), true);
 
 		// The app sends the time of the call as afterDate, so it would filter everything out: it is not used.
 		Get("/api/complaints/getusernotifications", r => Ok(s.Notifications.Where(n => n.UserId == r.U.Id)

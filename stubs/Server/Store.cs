@@ -1,5 +1,6 @@
 // Stands in for the insurer's back end: its data (customers and policies, app users, complaints
-// with their tracker history, notifications, reviews, uploads), kept in memory per started server.
+// with their tracker history, notifications, reviews, uploads), kept in memory per started server;
+// and for the push service: the pushes waiting for each device token.
 using System.Buffers.Text;
 using System.Security.Cryptography;
 using System.Text;
@@ -80,6 +81,8 @@ public class Store
 	public readonly List<Complaint> Complaints = new();
 	public readonly List<Tracker> Trackers = new();
 	public readonly List<Notification> Notifications = new();
+	// The push service's part: the pushes waiting for each device token until the phone takes them.
+	public readonly Dictionary<string, List<string>> Pushes = new();
 	public readonly List<LoginTrack> Logins = new();
 	public readonly List<Review> Reviews = new();
 	public readonly Dictionary<string, byte[]> Uploads = new(StringComparer.OrdinalIgnoreCase);
@@ -231,7 +234,11 @@ public class Store
 		Notifications.Add(new Notification { Id = Next(), UserId = c.OwnerId, ComplaintId = c.Id, ComplaintNo = c.No, Status = status, Text = text, At = now });
 		var u = Users.First(x => x.Id == c.OwnerId);
 		if (u.GetPushUps && u.PushTokens.Count > 0)
+		{
 			Console.WriteLine($"Push for {u.UserName} to {u.PushTokens.Count} device(s): {text}");
+			foreach (var token in u.PushTokens)
+				(Pushes.TryGetValue(token, out var waiting) ? waiting : Pushes[token] = new()).Add(text);
+		}
 		return t;
 	}
 

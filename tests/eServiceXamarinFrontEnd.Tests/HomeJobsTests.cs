@@ -150,6 +150,8 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.StartsWith("ALERT \"Alert\" \"Your settings have been updated successfully.\"", phone.Do("tap GetSms", "type NotifyLanguage Arabic", "tap Save"));
 				var ahmed = Seeded(phone, "ahmed@example.com");
 				Assert.Equal((false, true, true, "ar"), (ahmed.GetSms, ahmed.GetEmail, ahmed.GetPushUps, ahmed.Lang));
+				Assert.StartsWith("ALERT \"Alert\" \"Your settings have been updated successfully.\"", phone.Do("answer OK", "tap GetPushUps", "tap Save"));
+				Assert.False(ahmed.GetPushUps);
 			}
 		}
 
@@ -258,26 +260,24 @@ namespace eServiceXamarinFrontEnd.Tests
 		}
 
 		[Fact]
-		public void TheBellListsTheServersNotificationsAndTheBadgeCountsPushes()
+		public void PushesShowAsNotificationsCountOnTheBadgeAndTheBellListsThem()
 		{
 			using (var phone = new Phone())
 			{
+				phone.SignIn();
+				phone.Do("tap NewComlaintReqst", "pick CategoryPicker 1", "pick PolicyNumber 1", "type Details Kept three weeks", "tap Submit");
+				var home = phone.Do("tap OK");
 				var store = phone.BackEnd.Store;
+				Assert.Contains("[notification] Your complaint " + store.Complaints[0].No + " has been registered.", home);
+				Assert.Contains("NotificationCountText Label \"1\"", home);
+				// The back office resolves it: a second push.
 				lock (store)
-					store.Notifications.Add(new Notification { Id = store.Next(), UserId = Seeded(phone, "ahmed@example.com").Id, ComplaintNo = "2026000001",
-						Status = 4, Text = "Your complaint 2026000001 has been resolved.", At = DateTime.Now });
-				Assert.DoesNotContain("NotificationCountText", phone.SignIn());
-				// A push arrives: the phone's messaging service keeps it with its count and tells the app.
-				BlobCache.LocalMachine.InsertObject("FCMMESSAGE", new List<NotificationMessage> { new NotificationMessage { message = "resolved", msgCount = 1 } });
-				MessagingCenter.Send((App)Application.Current, "FCM");
-				Assert.Contains("NotificationCountText Label \"1\"", phone.Do(""));
-				var popup = phone.Do("tap NotificationSection");
-				Assert.StartsWith("NotificationPage", popup);
-				Assert.Contains("ListView_Notification ListView 1 rows\n   [0] Your complaint 2026000001 has been resolved.", popup);
-				Assert.StartsWith("NotificationPage", phone.Do("back"));
-				var home = phone.Do("tap Close");
-				Assert.StartsWith("HomePage", home);
-				Assert.DoesNotContain("NotificationCountText", home);
+					store.SetStatus(store.Complaints[0], 4, Store.AgentName, "Resolved", null);
+				home = phone.Do("");
+				Assert.Contains("has been resolved.", home);
+				Assert.Contains("NotificationCountText Label \"2\"", home);
+				Assert.Contains("ListView_Notification ListView 2 rows\n   [0] Your complaint " + store.Complaints[0].No + " has been resolved.", phone.Do("tap NotificationSection"));
+				Assert.DoesNotContain("NotificationCountText", phone.Do("tap Close"));
 			}
 		}
 

@@ -114,9 +114,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 .Subscribe(response =>
             {
                 // A false result (the server refused the save) is shown through UpdateError;
-                // nothing here resets ShowAlert to false after an earlier success.
+                // ShowAlert is reset first, so that each save raises its own confirmation.
                 if (response)
                 {
+                    ShowAlert = false;
                     ShowAlert = true;
                 }
                 else

@@ -44,8 +44,7 @@ namespace eServiceXamarinFrontEnd.Views
             this.Bind(ViewModel, vm => vm.NotificationLanguage, v => v.NotifyLanguage.SelectedItem);
             this.BindCommand(ViewModel, vm => vm.UpdateSettings, v => v.Save);
 
-            // Only true values raise the alert. If ShowAlert is left true, a second save never
-            // changes it, so WhenAnyValue raises no new value and no new confirmation appears.
+            // Only true values raise the alert.
             this.WhenAnyValue(x => x.ViewModel.ShowAlert)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(x => x == true)
