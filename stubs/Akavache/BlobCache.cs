@@ -32,13 +32,11 @@ namespace Akavache
 		public static IBlobCache LocalMachine
 		{
 			get { return localMachine ?? (localMachine = new Sqlite3.SQLitePersistentBlobCache("LocalMachine")); }
-			set { localMachine = value; }
 		}
 
 		public static IBlobCache UserAccount
 		{
 			get { return userAccount ?? (userAccount = new Sqlite3.SQLitePersistentBlobCache("UserAccount")); }
-			set { userAccount = value; }
 		}
 	}
 

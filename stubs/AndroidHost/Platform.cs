@@ -4,7 +4,6 @@
 // main-thread scheduler.
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Reactive.Concurrency;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -79,11 +78,7 @@ namespace AndroidHost
 
 			public Color GetNamedColor(string name) => Color.Default;
 
-			public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
-			{
-				using (var client = new HttpClient())
-					return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
-			}
+			public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
 
 			public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 

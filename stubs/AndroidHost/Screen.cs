@@ -244,15 +244,12 @@ namespace AndroidHost
 			{
 				case Entry x: return "Entry " + Input(x.Text, x.Placeholder, x.IsPassword) + Off(x) + tap;
 				case Editor x: return "Editor " + Input(x.Text, (string)((dynamic)x).Placeholder) + Off(x) + tap;
-				case SearchBar x: return "SearchBar " + Input(x.Text, x.Placeholder) + Off(x);
-				case Label x: return "Label " + Q(x.FormattedText?.ToString() ?? x.Text) + tap;
+				case Label x: return "Label " + Q(x.Text) + tap;
 				case Button x: return "Button " + Q(x.Text) + Off(x) + tap;
 				case Picker x: return "Picker " + Q(x.Title) + " [" + string.Join(" | ", x.Items.Select((s, i) => (i == x.SelectedIndex ? "*" : "") + i + ":" + s)) + "]" + Off(x);
-				case DatePicker x: return "DatePicker " + x.Date.ToString("yyyy-MM-dd") + Off(x);
 				case TimePicker x: return "TimePicker " + x.Time.ToString(@"hh\:mm") + Off(x);
 				case Switch x: return "Switch " + (x.IsToggled ? "on" : "off") + Off(x);
-				case CheckBox x: return "CheckBox " + (x.IsChecked ? "on" : "off") + Off(x);
-				case Image x: return "Image " + ((x.Source as FileImageSource)?.File ?? (x.Source as UriImageSource)?.Uri?.ToString()) + tap;
+				case Image x: return "Image " + (x.Source as FileImageSource)?.File + tap;
 				case ActivityIndicator x: return x.IsRunning ? "ActivityIndicator running" : null;
 				case SfAutoComplete x: return "AutoComplete " + Input(x.Text, x.Watermark) + " suggestions [" + string.Join(" | ", x.Suggestions.Select((s, i) => i + ":" + s)) + "]";
 				case SfRating x: return "Rating " + x.Value + "/5";
@@ -260,7 +257,7 @@ namespace AndroidHost
 				case ListView x:
 					var rows = x.TemplatedItems;
 					return $"ListView {rows.Count} rows" + string.Concat(Enumerable.Range(0, rows.Count).Select(i => "\n" + (Equals(rows[i].BindingContext, x.SelectedItem) ? "*" : " ")
-						+ "[" + i + "] " + (rows[i] is TextCell t ? Q(t.Text) + (string.IsNullOrEmpty(t.Detail) ? "" : " " + Q(t.Detail)) : string.Join(" | ", Texts((rows[i] as ViewCell)?.View)))));
+						+ "[" + i + "] " + string.Join(" | ", Texts((rows[i] as ViewCell)?.View))));
 				default: return tap == "" ? null : e.GetType().Name + tap;
 			}
 		}
@@ -269,7 +266,7 @@ namespace AndroidHost
 		{
 			if (e == null || e is VisualElement v && !v.IsVisible)
 				return new string[0];
-			var text = e is Label l ? l.FormattedText?.ToString() ?? l.Text : (e as Button)?.Text;
+			var text = e is Label l ? l.Text : (e as Button)?.Text;
 			return (string.IsNullOrEmpty(text) ? new string[0] : new[] { text.Replace("\n", " ") }).Concat(((IElementController)e).LogicalChildren.SelectMany(Texts));
 		}
 
@@ -364,7 +361,6 @@ namespace AndroidHost
 				case InputView x when !x.IsReadOnly: x.Text = text.Length > x.MaxLength ? text.Substring(0, x.MaxLength) : text; return true;
 				case SfAutoComplete x: x.Text = text; return true;
 				case Picker x when x.Items.Contains(text): x.SelectedIndex = x.Items.IndexOf(text); return true;
-				case DatePicker x when DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d): x.Date = d; return true;
 				case TimePicker x when TimeSpan.TryParse(text, CultureInfo.InvariantCulture, out var t): x.Time = t; return true;
 				default: return false;
 			}
@@ -390,7 +386,6 @@ namespace AndroidHost
 				case Button x: ((IButtonController)x).SendClicked(); return true;
 				case ToolbarItem x: ((IMenuItemController)x).Activate(); return true;
 				case Switch x: x.IsToggled = !x.IsToggled; return true;
-				case CheckBox x: x.IsChecked = !x.IsChecked; return true;
 				case ListView x:
 					if (row < 0 || row >= x.TemplatedItems.Count)
 						return false;

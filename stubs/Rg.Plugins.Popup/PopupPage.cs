@@ -40,12 +40,6 @@ namespace Rg.Plugins.Popup.Pages
 
 		/// <summary>A tap on the background around the popup; true closes it.</summary>
 		protected internal virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-		public async Task SendBackgroundClicked()
-		{
-			if (OnBackgroundClicked())
-				await Services.PopupNavigation.PopAsync();
-		}
 	}
 }
 

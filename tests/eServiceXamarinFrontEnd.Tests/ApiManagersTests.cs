@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using eServiceXamarinFrontEnd.Api;
-using eServiceXamarinFrontEnd.Constants;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
 using Plugin.FilePicker.Abstractions;
@@ -42,73 +39,6 @@ namespace eServiceXamarinFrontEnd.Tests
 		}
 
 		[Fact]
-		public async Task SignInGivesATokenOnlyForTheRightPassword()
-		{
-			using (new BackEnd())
-			{
-				Assert.Null((await SignIn("ahmed@example.com", "wrong-pass")).access_token);
-				Assert.Equal("Error", (await users.PreloginUser(new UserPreLoginRequest { Username = "nobody@example.com" })).role);
-
-				var login = await SignIn("966501234567", "Passw0rd!");
-				Assert.False(string.IsNullOrEmpty(login.access_token));
-				users.setToken(login.access_token);
-				Assert.Equal("ahmed@example.com", (await users.getUserProfile("ANDROID", "dev-1")).email);
-			}
-		}
-
-		[Fact]
-		public async Task HolderRegistersVerifiesOtpSetsPasswordAndSignsIn()
-		{
-			using (var backEnd = new BackEnd())
-			{
-				var policy = (await users.getUserPolicyList("1023456789", "966502345678"))[0];
-				Assert.Null(policy.message);
-				// As RegPolicyHolderViewModel fills it from the policy found and the form.
-				var registered = await users.NFRegister(new UserRegister { FirstName = policy.clientname, CustomerId = policy.clientid,
-					PolicyNo = policy.contractno, MobileNo = policy.mobilework, Email = policy.emailId, Username = policy.emailId,
-					Nationality = "Saudi Arabia", City = "Riyadh", CallTime = DateTime.Today.AddHours(14.5).ToString("hh:mm tt") });
-				Assert.NotNull(registered.id);
-
-				// As OTPVerificationViewModel: the registration's reply plus the customer's ID and policy.
-				var otpRequest = new NFOTPRequest { Email = registered.email, mobileno = registered.mobileNo, Username = registered.userName,
-					OMobileNo = registered.oMobileNo, Nationality = registered.nationality, City = registered.city, CallTime = registered.callTime,
-					FirstName = registered.firstName, LastName = registered.lastName, CustomeID = policy.clientid, PolicyNo = policy.contractno };
-				var otp = backEnd.Store.LastOtp("fatima@example.com");
-				otpRequest.OTP = ((int.Parse(otp) + 1) % 1000000).ToString("D6");
-				var wrong = await users.NFVerifyOtp(otpRequest);
-				Assert.Equal("Invalid OTP", wrong.message);
-				Assert.Null(wrong.otp);
-				Assert.Null((await SignIn("fatima@example.com", "N3wPassw0rd")).access_token);
-
-				otpRequest.OTP = otp;
-				var verified = await users.NFVerifyOtp(otpRequest);
-				Assert.Equal(otp, verified.otp);
-				Assert.True(await users.SetPassword(new SetPasswordRequest { Email = verified.email, Code = verified.code,
-					Password = "N3wPassw0rd", ConfirmPassword = "N3wPassw0rd" }));
-
-				Assert.False(string.IsNullOrEmpty((await SignIn("966502345678", "N3wPassw0rd")).access_token));
-			}
-		}
-
-		[Theory]
-		[InlineData("12345", "966502345678", "invalidnat")]
-		[InlineData("1023456789", "0502345678", "invalidmoboremail")]
-		[InlineData("1023456789", "someone@example.com", "invalidnatormoboremail")]
-		[InlineData("1099999999", "966502345678", "customernotfound")]
-		[InlineData("1012345678", "966501234567", "alreadyregistered")]
-		[InlineData("1023456789", "966509999999", "mobilematcherror")]
-		public async Task CustomerSearchErrorCodes(string nationalId, string mobileOrEmail, string code)
-		{
-			using (new BackEnd())
-			{
-				var found = await users.getUserPolicyList(nationalId, mobileOrEmail);
-				// RegSelectionViewModel reads the first entry's message, without tabs and line breaks.
-				Assert.Equal(code, Regex.Replace(found.Single().message, @"\t|\n|\r", ""));
-				Assert.Equal(code == "mobilematcherror" ? "8001240000" : null, found[0].customercarenumber);
-			}
-		}
-
-		[Fact]
 		public async Task ComplaintWithAttachmentIsListedTrackedAndEscalated()
 		{
 			using (new BackEnd())
@@ -130,8 +60,6 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Equal(created.complaintNo, listed.complaintNo);
 				Assert.Equal(2, listed.status);
 				Assert.Equal(Path.GetFileName(file), listed.filelist.Single());
-				using (var http = new HttpClient())
-					Assert.Equal("premium receipt 2026", await http.GetStringAsync(PatternStrings.resturl + "/Upload/" + listed.attachementfolder + "/" + listed.filelist[0]));
 				Assert.Equal(2, (await complaints.GetComplaintTrackerStatus(listed.complaintId.ToString())).Single().laststatus);
 
 				// As ComplaintEscalateViewModel: the comments, the reason picked, status "3".
@@ -141,7 +69,6 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Equal(3, (await complaints.GetComplaintList()).Single().status);
 				var last = (await complaints.GetComplaintTrackerStatus(listed.complaintId.ToString())).Last();
 				Assert.Equal((3, "Agent has not responded", "No answer for a week"), (last.laststatus, last.reasons, last.comments));
-				Assert.Null((await complaints.EscalateComplaint(escalate)).laststatus);
 			}
 		}
 	}

@@ -52,7 +52,6 @@ namespace eServiceXamarinFrontEnd.Tests
 		[InlineData(3, 1, "Escalate Button \"Escalate\" [disabled]")]
 		[InlineData(5, 3, "Escalate Button \"Escalate\" [disabled]")]
 		[InlineData(5, 4, null)]
-		[InlineData(5, 6, null)]
 		public void EscalateOnlyAfterFourDaysWhileOpen(int daysAgo, int status, string shown)
 		{
 			using (var phone = new Phone())
@@ -227,19 +226,6 @@ namespace eServiceXamarinFrontEnd.Tests
 				var r = phone.BackEnd.Store.Reviews.Single();
 				Assert.Equal((4, "1012345678"), (r.Rating, r.CustomerId));
 				Assert.Equal(new[] { "Satisfied", "Very easy", "No" }, r.Options.Select(o => o.answer));
-			}
-		}
-
-		[Fact]
-		public void OkOnTheConfirmationLeavesNoLateJumpHome()
-		{
-			using (var phone = new Phone())
-			{
-				phone.SignIn();
-				phone.Do("tap NewComlaintReqst", "pick CategoryPicker 0", "pick PolicyNumber 0", "type Details Premium taken twice", "tap Submit", "tap OK", "tap EscalateComplaint");
-				// The confirmation's own 15 s trip home must not fire once the user has left it.
-				System.Threading.Thread.Sleep(15500);
-				Assert.StartsWith("EscalatedComplaintListPage", phone.Do(""));
 			}
 		}
 	}

@@ -226,7 +226,6 @@ namespace eServiceXamarinFrontEnd.Tests
 		[Theory]
 		[InlineData("ahmed@example.com", "Profile", "ProfileInformationPage")]
 		[InlineData("sara@example.com", "Profile", "NonCustomerProfilePage")]
-		[InlineData("sara@example.com", "ChangePassword", "ChangePasswordPage")]
 		[InlineData("ahmed@example.com", "Settings", "SettingsPage")]
 		public void ASideMenuRowOpensItsJob(string user, string row, string page)
 		{

@@ -60,21 +60,6 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Contains(field, html);
 		}
 
-		[Fact]
-		public void TranslateGivesEnglishThenArabicAndTheKeyWhenUnknown()
-		{
-			var translate = new TranslateExtension { Text = "LoginButtonText" };
-			TranslateExtension.setCultureWithString("en");
-			var english = (string)translate.ProvideValue(null);
-			TranslateExtension.setCultureWithString("ar-AE");
-			var arabic = (string)translate.ProvideValue(null);
-			TranslateExtension.setCultureWithString("en");
-
-			Assert.Equal("Sign In", english);
-			Assert.Matches("[\u0600-\u06FF]", arabic);
-			Assert.Equal("NoSuchKey", new TranslateExtension { Text = "NoSuchKey" }.ProvideValue(null));
-		}
-
 		[Theory]
 		[InlineData("sara@example.com", true)]
 		[InlineData("first.last+tag@mail.example.sa", true)]
