@@ -31,12 +31,17 @@ namespace eServiceXamarinFrontEnd
         public static ReviewManager reviewManager { get; private set; }
 
         /// <summary>
-        /// Startup order matters: culture first, then cache, managers, view registrations and
+        /// Startup order matters: cache first, then culture, managers, view registrations and
         /// finally the first route chosen by whether a token was saved.
         /// </summary>
         public App()
         {
             InitializeComponent();
+
+            // ApplicationName must be set before EnsureInitialized and before the first cache read
+            // below, so the cache files land under this app's name.
+            BlobCache.ApplicationName = "eServiceXamarinFrontEnd";
+            BlobCache.EnsureInitialized();
 
             // Language and locale are applied only on Android and iOS, where an ILocalize
             // implementation is expected from DependencyService.
@@ -57,10 +62,6 @@ namespace eServiceXamarinFrontEnd
            
 
             Router = new RoutingState();
-            // ApplicationName must be set before EnsureInitialized so the cache files land under
-            // this app's name.
-            BlobCache.ApplicationName = "eServiceXamarinFrontEnd";
-            BlobCache.EnsureInitialized();
 
             // One RestService is shared by all three managers, so a token set through userManager
             // is seen by the others only if they read it from this shared service.

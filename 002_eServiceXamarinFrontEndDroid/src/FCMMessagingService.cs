@@ -21,17 +21,19 @@ namespace eServiceXamarinFrontEnd.Droid
         public override void OnMessageReceived(RemoteMessage message)
         {
             Log.Debug(TAG, "From: " + message.From);
-            // GetNotification() is null for data-only messages, so this line expects a
-            // notification payload.
-            Log.Debug(TAG, "Notification Message Body: " + message.GetNotification().Body);
-            SendNotification(message.GetNotification().Body);
+            // GetNotification() is null for data-only messages, which have nothing to show.
+            var notification = message.GetNotification();
+            if (notification == null)
+                return;
+            Log.Debug(TAG, "Notification Message Body: " + notification.Body);
+            SendNotification(notification.Body);
             BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE")
                 .Subscribe(
                     (List<NotificationMessage> notifications) =>
                      {
                        LstMessages = notifications;
                        var localMessage=new NotificationMessage();
-                       localMessage.message=message.GetNotification().Body;
+                       localMessage.message=notification.Body;
                          if (LstMessages.Count > 0)
                          {
                              // The new count is the last entry's count plus one; with counts 1, 2,

@@ -161,7 +161,7 @@ public static class Endpoints
 			u.FirstName = r["FirstName"] ?? u.FirstName;
 			u.LastName = r["LastName"] ?? u.LastName;
 			u.Confirmed = true;
-			return Ok(new { email = u.Email, mobileno = u.Mobile, otp = r["OTP"], code = s.NewCode(u), username = u.UserName, firstName = u.FirstName,
+			return Ok(new { email = u.Email, mobileno = u.Mobile, code = s.NewCode(u), username = u.UserName, firstName = u.FirstName,
 				lastName = u.LastName, oMobileNo = u.OMobile, nationality = u.Nationality, city = u.City, callTime = u.CallTime,
 				isCustomer = u.IsCustomer, emailConfirmed = true, message = (string)null });
 		}, true);
@@ -172,7 +172,7 @@ public static class Endpoints
 			if (!s.CheckOtp(u, r["OTP"]))
 				return Fail(400, "Invalid OTP");
 			u.Confirmed = true;
-			return Ok(new { Email = u.Email ?? u.UserName, mobileno = u.Mobile, OTP = r["OTP"], code = s.NewCode(u), message = (string)null });
+			return Ok(new { Email = u.Email ?? u.UserName, mobileno = u.Mobile, code = s.NewCode(u), message = (string)null });
 		}, true);
 
 		Post("/api/accounts/Resend", r =>

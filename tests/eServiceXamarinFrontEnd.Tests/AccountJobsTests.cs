@@ -60,6 +60,22 @@ namespace eServiceXamarinFrontEnd.Tests
 		}
 
 		[Fact]
+		public void TheNonHolderFormStaysUpWhileTheServerCantBeReached()
+		{
+			using (var phone = new Phone())
+			{
+				phone.Do("tap Registration", "tap gridOption#2");
+				phone.BackEnd.Dispose();
+				phone.Do("tap Register", "type City Jed");
+				// The city lookup waits a quiet second.
+				System.Threading.Thread.Sleep(1500);
+				var form = phone.Do("");
+				Assert.StartsWith("RegNonPolicyHolderPage", form);
+				Assert.Contains("City AutoComplete \"Jed\" suggestions [0:Jeddah]", form);
+			}
+		}
+
+		[Fact]
 		public void OtpVerifiedAndResentThenPasswordSetAndSignedIn()
 		{
 			using (var phone = new Phone())

@@ -739,8 +739,7 @@ namespace eServiceXamarinFrontEnd.Api
 		}
 
 		/// <summary>
-		/// A non-success status sets errormessage to "Error", and exceptions leave a default
-		/// response. Neither case throws.
+		/// A non-success status or an exception sets errormessage to "Error". Neither case throws.
 		/// </summary>
 		public async Task<ForgotPasswordResponse> ForgotPasswordNewFlow(ForgotPasswordRequest passwordRequest)
 		{
@@ -764,6 +763,7 @@ namespace eServiceXamarinFrontEnd.Api
 			catch (Exception ex)
 			{
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
+				fpResponse.errormessage= "Error";
 			}
 			return fpResponse;
 		}
@@ -1297,9 +1297,8 @@ namespace eServiceXamarinFrontEnd.Api
 		{
 			List<NotificationResponse> notificationResponse = new List<NotificationResponse> ();
 			// The ?? "" binds to the whole concatenated string, which is never null, so it has no
-			// effect; DateTime.Now.ToString() is placed unescaped in the query string in the
-			// device's current culture format.
-			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + emailId + "&filter=1&afterDate=" + System.DateTime.Now.ToString () ?? "", string.Empty));
+			// effect; the user name and the date (in the invariant culture's format) are escaped.
+			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + Uri.EscapeDataString (emailId ?? "") + "&filter=1&afterDate=" + Uri.EscapeDataString (System.DateTime.Now.ToString (System.Globalization.CultureInfo.InvariantCulture)) ?? "", string.Empty));
 			try{
 				var response = await client.GetAsync(notifURI);
 				var content =  await response.Content.ReadAsStringAsync ();
@@ -1317,8 +1316,8 @@ namespace eServiceXamarinFrontEnd.Api
 
 		/// <summary>
 		/// A success returns an empty response with no message, so a null message means success. On
-		/// failure the server's validation text is returned, and exceptions yield the empty
-		/// response.
+		/// failure the server's validation text is returned, and exceptions yield the check
+		/// connection text.
 		/// </summary>
 		public async Task<ChangePasswordResponse> updatePassword(String oldPwd, String newPawd, String cnfrmPwd)
 		{
@@ -1340,6 +1339,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
+				cpResponse.message = Resx.AppResources.CheckInternetConnection;
 			}
 			return cpResponse;
 		}

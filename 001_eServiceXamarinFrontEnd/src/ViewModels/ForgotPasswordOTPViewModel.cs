@@ -62,7 +62,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 .Subscribe((otpresponse) =>
                 {
                     OtpError = "";
-                    if (otpresponse.OTP != null && otpresponse.OTP.Equals(OTPNo))
+                    // The server checks the OTP; the code it gives for setting the password says it passed.
+                    if (otpresponse.code != null)
                     {
                         BlobCache.LocalMachine.InvalidateObject<UserRegistrationResponse>("LASTREGISTERED")
                       .ObserveOn(RxApp.MainThreadScheduler)

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Plugin.Media;
 using System.Net.Http;
 using System.Collections.Generic;
+using System.Linq;
 using eServiceXamarinFrontEnd.Model;
 using System.Threading.Tasks;
 using System.Globalization;
@@ -164,9 +165,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 					IsPolicyHolder = user.customerId != null;
 					ID = user.id;
 					this.emailid = user.email;
-					// userdetails keeps its initial empty list until this emits. Commands that
-					// read userdetails[0] before then, or after a failed load, would index an
-					// empty list.
+					// userdetails keeps its initial empty list until this emits; commands that
+					// take its first policy before then, or after a failed load, get none.
 					GetUserPolicyData().ObserveOn(RxApp.MainThreadScheduler).Subscribe(userp =>
 					{
 						this.userdetails = userp;
@@ -192,17 +192,17 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		}
 
 		/// <summary>
-		/// Both branches read userdetails[0], so at least one policy must already be loaded.
+		/// Both branches take the first policy, or an empty one while none is loaded.
 		/// </summary>
 		IObservable<IRoutableViewModel> GotoProfile()
 		{
 			if (IsPolicyHolder)
 			{
-				return HostScreen.Router.Navigate.Execute(new ProfileInformationViewModel(userdetails[0], this.user, HostScreen));
+				return HostScreen.Router.Navigate.Execute(new ProfileInformationViewModel(userdetails.FirstOrDefault() ?? new UserPolicyDetail(), this.user, HostScreen));
 			}
 			else
 			{
-				return HostScreen.Router.Navigate.Execute(new NonCustomerProfileViewModel(userdetails[0], this.user, HostScreen));
+				return HostScreen.Router.Navigate.Execute(new NonCustomerProfileViewModel(userdetails.FirstOrDefault() ?? new UserPolicyDetail(), this.user, HostScreen));
 			}
 		}
 
@@ -248,8 +248,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 			if (IsPolicyHolder)
 			{
-				// A policy holder's complaint list needs the account number of the first policy.
-				HostScreen.Router.Navigate.Execute(new ComplaintsListViewModel(this.user, this.user.customerId, this.userdetails[0].accountno, IsPolicyHolder, StatusTypes.All, HostScreen)).Subscribe();
+				// A policy holder's complaint list takes the account number of the first policy, if one is loaded.
+				HostScreen.Router.Navigate.Execute(new ComplaintsListViewModel(this.user, this.user.customerId, this.userdetails.FirstOrDefault()?.accountno, IsPolicyHolder, StatusTypes.All, HostScreen)).Subscribe();
 			}
 			else
 			{
@@ -282,11 +282,11 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 			if (IsPolicyHolder)
 			{
-				HostScreen.Router.Navigate.Execute(new ProfileInformationViewModel(userdetails[0], this.user, HostScreen)).Subscribe();
+				HostScreen.Router.Navigate.Execute(new ProfileInformationViewModel(userdetails.FirstOrDefault() ?? new UserPolicyDetail(), this.user, HostScreen)).Subscribe();
 			}
 			else
 			{
-				HostScreen.Router.Navigate.Execute(new NonCustomerProfileViewModel(userdetails[0], this.user, HostScreen)).Subscribe();
+				HostScreen.Router.Navigate.Execute(new NonCustomerProfileViewModel(userdetails.FirstOrDefault() ?? new UserPolicyDetail(), this.user, HostScreen)).Subscribe();
 			}
 		}
 
@@ -340,7 +340,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 			
 
-			BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE").ObserveOn(RxApp.MainThreadScheduler).Subscribe(notifications =>
+			// Nothing stored yet counts as no message.
+			BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE")
+				.Catch<List<NotificationMessage>, KeyNotFoundException>(ke => Observable.Return(new List<NotificationMessage>()))
+				.ObserveOn(RxApp.MainThreadScheduler).Subscribe(notifications =>
 				{
 					if (notifications.Count>0)
 					{
@@ -361,7 +364,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 			// When nothing is stored, the Where filter lets nothing through, so the count is left
 			// unchanged.
-			BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE").Where(notifications => notifications.Count > 0).ObserveOn(RxApp.MainThreadScheduler).Subscribe(notifications =>
+			BlobCache.LocalMachine.GetObject<List<NotificationMessage>>("FCMMESSAGE")
+				.Catch<List<NotificationMessage>, KeyNotFoundException>(ke => Observable.Return(new List<NotificationMessage>()))
+				.Where(notifications => notifications.Count > 0).ObserveOn(RxApp.MainThreadScheduler).Subscribe(notifications =>
 			{
 				// The reset is written into the last message and saved back, so getNotifications
 				// also reads 0 later on.
@@ -381,7 +386,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 			}
 			// The cached value is emitted first, and FirstOrDefaultAsync then stops the refetched
 			// result from reaching the subscriber.
-			return BlobCache.LocalMachine.GetAndFetchLatest("QUESTIONS",
+			return BlobCache.LocalMachine.GetAndFetchLatest(isArabic ? "QUESTIONS_AR" : "QUESTIONS",
 				async () =>
 				{
 					return await App.userManager.GetQuestionList(isArabic);

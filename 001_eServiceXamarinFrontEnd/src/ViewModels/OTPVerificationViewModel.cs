@@ -65,7 +65,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
                 OtpError = "";
 
-                if (otpresponse.otp != null && otpresponse.otp.Equals(OTPNo))
+                // The server checks the OTP; the code it gives for setting the password says it passed.
+                if (otpresponse.code != null)
                 {
 
                     Akavache.BlobCache.LocalMachine.InvalidateObject<UserRegistrationResponse>("LASTREGISTERED").ObserveOn(RxApp.MainThreadScheduler)

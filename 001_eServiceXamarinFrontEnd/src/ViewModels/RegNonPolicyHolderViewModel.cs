@@ -244,17 +244,15 @@ namespace eServiceXamarinFrontEnd.ViewModels
                               }
 
                               // Enabled only when nationality, mobile, e-mail, city and first name
-                              // are all filled in, the e-mail matches and the mobile has more than
-                              // ten characters with no "+". A leading "0" does not block it here,
-                              // though it sets the error flag.
+                              // are all filled in, the e-mail matches and the mobile raises no
+                              // error flag.
                               return !string.IsNullOrWhiteSpace(nationid) &&
                               !string.IsNullOrWhiteSpace(mbno) &&
                               !string.IsNullOrWhiteSpace(email) &&
                               !ValidationerrorEmail &&
                               !string.IsNullOrWhiteSpace(city) &&
                               !string.IsNullOrWhiteSpace(fname) &&
-                              mbno.Length>10 &&
-                              !mbno.Contains("+");
+                              !ValidationerrorMobileNumber;
 
 
 
@@ -447,7 +445,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         IObservable<List<Countries>> GetAllCountries()
         {
             // GetAndFetchLatest can emit twice, first the cached list and then the fetched one, so
-            // the collection may be replaced a second time.
+            // the collection may be replaced a second time. A failed fetch just ends the sequence.
             return BlobCache.LocalMachine.GetAndFetchLatest<List<Countries>>("COUNTRIES", async () =>
             {
 
@@ -460,7 +458,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     // served from cache alone.
                     var elapsed = DateTimeOffset.Now - offset;
                     return elapsed > new TimeSpan(0, 30, 0);
-                });
+                }).Catch(Observable.Empty<List<Countries>>());
         }
         #endregion
 
@@ -472,6 +470,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // The cache key is the search text followed by the country code, so "Riy" with code
             // "SA" is cached as "RiySA" and each prefix and country pair gets its own entry.
+            // A failed fetch just ends the sequence, leaving the suggestions shown.
             string searchkey = searchstring + countrycode;
 
             return BlobCache.LocalMachine.GetAndFetchLatest<List<Cities>>(searchkey, async () =>
@@ -484,7 +483,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 {
                     var elapsed = DateTimeOffset.Now - offset;
                     return elapsed > new TimeSpan(0, 30, 0);
-                });
+                }).Catch(Observable.Empty<List<Cities>>());
         }
         #endregion
     }

@@ -38,7 +38,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // GetAndFetchLatest can call this handler twice, first with the cached "Notification"
             // entry and then with the fresh server copy, so the screen may update once more after
-            // it appears.
+            // it appears. A fetch that fails is shown as the connection message.
             GetAllSettings()
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(items => {
@@ -54,7 +54,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 {
                     NotificationLanguage = "Arabic";
                 }
-            });
+            }, ex => UpdateError = AppResources.CheckInternetConnection);
 
             // Set outside the bindings because the user name never changes on this screen.
             nSettings.UserName = prefetcheduser.email;

@@ -32,7 +32,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             }
             else
             {
-                transaction.SetCustomAnimations(Resource.Animation.side_in_right, 0, 0, Resource.Animation.side_out_right);
+                transaction.SetCustomAnimations(Resource.Animation.side_in_right, Resource.Animation.side_out_right, 0, Resource.Animation.side_out_right);
             }
         }
     }

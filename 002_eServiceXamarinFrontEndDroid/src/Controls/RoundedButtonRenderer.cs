@@ -42,6 +42,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                     _pressed = new GradientDrawable();
                     TypedArray typedArray = Context.ObtainStyledAttributes(new int[] { Android.Resource.Attribute.ColorActivatedHighlight });
                     var color = typedArray.GetColor(0, Android.Graphics.Color.Gray);
+                    typedArray.Recycle();
                     _pressed.SetColor(Android.Graphics.Color.ParseColor("#95c3a8"));
                     _pressed.SetCornerRadius(height);
 

@@ -41,6 +41,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                     _pressed = new GradientDrawable();
                     var attrs = Context.ObtainStyledAttributes(new int[] { global::Android.Resource.Attribute.ColorBackground });
                     var bgColor = attrs.GetColor(0, Android.Graphics.Color.Gray);
+                    attrs.Recycle();
                     _pressed.SetColor(Android.Graphics.Color.ParseColor("#95c3a8"));
                     _pressed.SetCornerRadius(radius);
                     var state = new StateListDrawable();
