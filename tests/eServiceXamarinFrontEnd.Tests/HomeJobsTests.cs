@@ -67,6 +67,20 @@ namespace eServiceXamarinFrontEnd.Tests
 		}
 
 		[Fact]
+		public void AHolderWithoutLoadedPoliciesOpensHisProfileAndComplaints()
+		{
+			using (var phone = new Phone())
+			{
+				lock (phone.BackEnd.Store)
+					phone.BackEnd.Store.CustomerOf("1012345678").Policies.Clear();
+				phone.SignIn();
+				Assert.StartsWith("ProfileInformationPage", phone.Do("tap ProfileInformation"));
+				Assert.StartsWith("ProfileInformationPage", phone.Do("back", "tap SideMenuButton", "tap Profile"));
+				Assert.StartsWith("ComplaintsListPage", phone.Do("back", "tap StatusInformation"));
+			}
+		}
+
+		[Fact]
 		public void AHolderUpdatesHisEmailAndAddress()
 		{
 			using (var phone = new Phone())
@@ -170,6 +184,23 @@ namespace eServiceXamarinFrontEnd.Tests
 				phone.BackEnd.Dispose();
 				Assert.StartsWith("ALERT \"Alert\" \"Please check your internet connection and try again.\"", phone.Do("answer OK", "tap Save"));
 				Assert.StartsWith("SettingsPage", phone.Do("answer OK"));
+			}
+		}
+
+		[Theory]
+		[InlineData("Settings", "ALERT \"Alert\" \"Please check your internet connection and try again.\"")]
+		[InlineData("ChangePassword", "Status Label \"Please check your internet connection and try again.\"")]
+		public void ASettingsPageOpenedOrSavedOfflineSaysSo(string row, string shown)
+		{
+			using (var phone = new Phone())
+			{
+				phone.SignIn();
+				phone.Do("tap SideMenuButton");
+				phone.BackEnd.Dispose();
+				var page = phone.Do("tap " + row);
+				if (row == "ChangePassword")
+					page = phone.Do("type OldPassword Passw0rd!", "type NewPassword N3wPass!", "type ConfirmPassword N3wPass!", "tap Save");
+				Assert.Contains(shown, page);
 			}
 		}
 
@@ -277,6 +308,21 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Contains("NotificationCountText Label \"2\"", home);
 				Assert.Contains("ListView_Notification ListView 2 rows\n   [0] Your complaint " + store.Complaints[0].No + " has been resolved.", phone.Do("tap NotificationSection"));
 				Assert.DoesNotContain("NotificationCountText", phone.Do("tap Close"));
+			}
+		}
+
+		[Fact]
+		public void HomeWithNoMessageStoredShowsNoBadgeAndTheBellOpens()
+		{
+			using (var phone = new Phone())
+			{
+				phone.SignIn();
+				BlobCache.LocalMachine.InvalidateObject<List<NotificationMessage>>("FCMMESSAGE");
+				phone.Restart();
+				// The guide opens on a 2 s timer.
+				Thread.Sleep(2500);
+				Assert.DoesNotContain("NotificationCountText", phone.Do("back"));
+				Assert.StartsWith("NotificationPage", phone.Do("tap NotificationSection"));
 			}
 		}
 
