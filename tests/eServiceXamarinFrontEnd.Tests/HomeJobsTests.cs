@@ -78,7 +78,8 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Contains("NationalID Label \"1012345678\"", profile);
 				Assert.Contains("Email Label \"ahmed@example.com\"", profile);
 				phone.Do("tap EditEmail", "type EmailEditor ahmed.salem@example.com", "tap SaveEmail",
-					"tap EditAddress", "type AddressEditor Olaya Street, Riyadh", "tap SaveAddress");
+					"tap EditAddress", "type AddressEditor Olaya Street, Riyadh", "tap SaveAddress",
+					"tap EditOtherMobile", "type OtherMobileEditor 966559876543", "tap SaveOtherMobile");
 				Assert.StartsWith("ALERT \"Alert\" \"Your profile information has been updated successfully.\"", phone.Do("tap Save"));
 				Assert.StartsWith("HomePage", phone.Do("answer OK"));
 				var ahmed = Seeded(phone, "ahmed@example.com");
@@ -106,7 +107,9 @@ namespace eServiceXamarinFrontEnd.Tests
 
 		[Theory]
 		[InlineData("ahmed@example.com", "OtherMobile", "0501234567", "OtherMobileNumberValidationMessage Label \"Enter a valid mobile number with the country code, without + or a leading zero.\"")]
+		[InlineData("ahmed@example.com", "OtherMobile", "", "OtherMobileNumberValidationMessage Label \"Enter a valid mobile number with the country code, without + or a leading zero.\"")]
 		[InlineData("ahmed@example.com", "Email", "ahmed@", "EmailValidationMessage Label \"Please enter a valid email ID.\"")]
+		[InlineData("ahmed@example.com", "Email", "", "EmailValidationMessage Label \"Please enter a valid email ID.\"")]
 		[InlineData("sara@example.com", "Email", "sara.example.com", "EmailValidationMessage Label \"Please enter a valid email ID.\"")]
 		[InlineData("sara@example.com", "Mobile", "9665012", "MobileNumberValidationMessage Label \"Enter a valid mobile number with the country code, without + or a leading zero.\"")]
 		[InlineData("sara@example.com", "LastName", "", "LastNameValidationMessage Label \"This field cannot be empty.\"")]

@@ -39,10 +39,9 @@ namespace eServiceXamarinFrontEnd.Behaviours
                 {
                     if (!String.IsNullOrEmpty(args.NewTextValue))
                     {
-                        // Only the last character is dropped, so a pasted non-digit run like
-                        // "12ab" becomes "12a" and stays non-numeric.
+                        // Non-digits are filtered out, so a pasted "a1b2" becomes "12".
                         var isDigit = args.NewTextValue.ToCharArray().All(x => Char.IsDigit(x));
-                        ((Entry)sender).Text = isDigit ? args.NewTextValue : args.NewTextValue.Remove(args.NewTextValue.Length - 1);
+                        ((Entry)sender).Text = isDigit ? args.NewTextValue : new string(args.NewTextValue.Where(Char.IsDigit).ToArray());
 
                     }
 

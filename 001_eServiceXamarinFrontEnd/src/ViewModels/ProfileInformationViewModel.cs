@@ -173,12 +173,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 userprofile.Mobileno = x;
             });
 
-            // This handler writes to the same Mobileno field as MobileNumber. Whichever of the two
-            // was edited last is the value sent.
+            // The update request has no field for the other number; it must not overwrite Mobileno.
             this.WhenAnyValue(x => x.OtherMobileNumber).Skip(1).DistinctUntilChanged().Subscribe(x =>
             {
                 ShouldSave = true;
-                userprofile.Mobileno = x;
             });
 
             this.WhenAnyValue(x => x.EmailID).Skip(1).DistinctUntilChanged().Subscribe(x =>

@@ -177,18 +177,19 @@ namespace eServiceXamarinFrontEnd.Views
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(mobNo =>
                 {
-                    // When the field is empty, the message is shown but the Save link and the
-                    // message text are left as they were, so a Save link that was visible stays
-                    // visible for an empty number.
+                    // When the field is empty, the message is shown and the Save link hidden.
                     if (string.IsNullOrEmpty(mobNo))
+                    {
                         OtherMobileNumberValidationMessage.IsVisible = true;
+                        SaveOtherMobile.IsVisible = false;
+                        OtherMobileNumberValidationMessage.Text = AppResources.PhoneNumberValidation;
+                    }
                     else
                     {
-                        // A number passes only when it is longer than 10 characters and does not
-                        // start with "0". So "0123456789012" and "9876543210" are both rejected,
-                        // while "91987654321" passes. Only length and the first character are
-                        // checked, not whether every character is a digit.
-                        if (mobNo.Length <= 10 || mobNo.StartsWith("0"))
+                        // A number passes only when it has digits alone, is longer than 10
+                        // characters and does not start with "0". So "0123456789012" and
+                        // "9876543210" are both rejected, while "91987654321" passes.
+                        if (mobNo.Length <= 10 || mobNo.StartsWith("0") || Regex.IsMatch(mobNo, "[^0-9]"))
                         {
                             OtherMobileNumberValidationMessage.IsVisible = true;
                             SaveOtherMobile.IsVisible = false;
@@ -242,15 +243,17 @@ namespace eServiceXamarinFrontEnd.Views
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(mobNo =>
                 {
-                    // An empty field only shows the message, as for the other mobile number. Save
-                    // visibility and the message text keep their last state.
+                    // An empty field shows the message and hides Save, as for the other mobile number.
                     if (string.IsNullOrEmpty(mobNo))
+                    {
                         MobileNumberValidationMessage.IsVisible = true;
+                        SaveMobile.IsVisible = false;
+                        MobileNumberValidationMessage.Text = AppResources.PhoneNumberValidation;
+                    }
                     else
                     {
-                        // This is the same length and leading-zero rule as for the other mobile
-                        // number. Keep both in step.
-                        if (mobNo.Length <= 10 || mobNo.StartsWith("0"))    
+                        // This is the same rule as for the other mobile number. Keep both in step.
+                        if (mobNo.Length <= 10 || mobNo.StartsWith("0") || Regex.IsMatch(mobNo, "[^0-9]"))
                         {
                             MobileNumberValidationMessage.IsVisible = true;
                             SaveMobile.IsVisible = false;
@@ -270,10 +273,12 @@ namespace eServiceXamarinFrontEnd.Views
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(email =>
                 {
-                    // An empty address shows the message but leaves SaveEmail enabled or disabled
-                    // as it last was.
+                    // An empty address shows the message and disables SaveEmail.
                     if (string.IsNullOrEmpty(email))
+                    {
                         EmailValidationMessage.IsVisible = true;
+                        SaveEmail.IsEnabled = false;
+                    }
                     else
                     {
                         // The email rule disables SaveEmail instead of hiding it, unlike the name
@@ -336,9 +341,8 @@ namespace eServiceXamarinFrontEnd.Views
             // Time is a TimeSpan since midnight, so turning its ticks into a DateTime gives day
             // one of year one with that time of day; only the time part is printed. For example,
             // 14:05 becomes "2:05 PM" in the same "h:mm tt" form that the edit handler parses
-            // back. The format uses the current culture, so a culture with different AM/PM
-            // designators may write text that the en-US parse on reopening does not accept.
-            string time = new DateTime(TimeToCallEditor.Time.Ticks).ToString("h:mm tt");
+            // back, with the same en-US culture so that AM and PM are written on any device.
+            string time = new DateTime(TimeToCallEditor.Time.Ticks).ToString("h:mm tt", new CultureInfo("en-US"));
             Timetocall.Text = time;
             Timetocall.IsVisible = true;
 

@@ -149,22 +149,21 @@ namespace eServiceXamarinFrontEnd.Views
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe((mobNo) =>
             {
-                // An empty or null entry shows the validation message and returns before the
-                // length check, so the Save label and message text keep whatever state the
-                // previous keystroke left.
+                // An empty or null entry shows the validation message and hides the Save label.
                 if (string.IsNullOrEmpty(mobNo))
                 {
                     OtherMobileNumberValidationMessage.IsVisible = true;
+                    SaveOtherMobile.IsVisible = false;
+                    OtherMobileNumberValidationMessage.Text = AppResources.PhoneNumberValidation;
                     return;
                 }
 
                 System.Text.RegularExpressions.Regex telFormat =new System.Text.RegularExpressions.Regex("[^0-9]");
 
-                // A number is accepted only when it is longer than 10 characters and does not
-                // start with "0". For example "0712345678" is rejected on both counts, while
-                // "254712345678" (12 characters) shows the Save label. Length counts every
-                // character, not only digits.
-                if (mobNo.Length <= 10 || mobNo.StartsWith("0"))
+                // A number is accepted only when it has digits alone, is longer than 10 characters
+                // and does not start with "0". For example "0712345678" is rejected on both counts,
+                // while "254712345678" (12 digits) shows the Save label.
+                if (mobNo.Length <= 10 || mobNo.StartsWith("0") || telFormat.IsMatch(mobNo))
                 {
                     OtherMobileNumberValidationMessage.IsVisible = true;
                     SaveOtherMobile.IsVisible = false;
@@ -182,9 +181,10 @@ namespace eServiceXamarinFrontEnd.Views
 				.ObserveOn(RxApp.MainThreadScheduler)
 				.Subscribe((email) =>
             {
-				if(string.IsNullOrEmpty(email))
+				if(string.IsNullOrEmpty(email)) {
                     EmailValidationMessage.IsVisible = true;
-                else {
+                    SaveEmail.IsEnabled = false;
+                } else {
 					// The 250 ms timeout bounds pattern matching on long or crafted input; if it
 					// is exceeded, Regex.IsMatch throws a RegexMatchTimeoutException instead of
 					// returning false.
