@@ -206,6 +206,43 @@ namespace eServiceXamarinFrontEnd.Tests
 			}
 		}
 
+		/// <summary>A second complaint's details opened offline: no crash, and no tracker rows of the first.</summary>
+		[Theory]
+		[InlineData("ahmed@example.com", 1, "StatusInformation", "ListView_Complaints", "ComplaintDetailsPage")]
+		[InlineData("ahmed@example.com", 3, "EscalateComplaint", "ListView_Escalated_Complaints", "EscalatedComplaintDetailsPage")]
+		[InlineData("ahmed@example.com", 7, "ReOpenComplaint", "ListView_Reopened_Complaints", "ReOpenedComplaintDetailsPage")]
+		[InlineData("sara@example.com", 2, "StatusInformation", "ListView_Complaints", "SuggestionsDetailsPage")]
+		public void DetailsOpenedOfflineShowNoOtherComplaintsTracker(string user, int status, string list, string rows, string details)
+		{
+			using (var phone = new Phone())
+			{
+				for (var i = 0; i < 2; i++)
+					if (status == 2) SuggestionJobsTests.Suggested(phone, "Open on Saturdays"); else Filed(phone, status);
+				phone.SignIn(user);
+				Assert.Contains("has been registered.", phone.Do("tap " + list, $"tap {rows} 0"));
+				phone.Do("back");
+				phone.BackEnd.Dispose();
+				var page = phone.Do($"tap {rows} 1");
+				Assert.StartsWith(details, page);
+				Assert.DoesNotContain("has been registered.", page);
+			}
+		}
+
+		[Theory]
+		[InlineData(4, "StatusInformation", "ListView_Complaints")]
+		[InlineData(7, "ReOpenComplaint", "ListView_Reopened_Complaints")]
+		public void FeedbackQuestionsFollowTheLanguage(int status, string list, string rows)
+		{
+			using (var phone = new Phone())
+			{
+				Filed(phone, status);
+				phone.SignIn();
+				Assert.Contains("How satisfied are you with our service?", phone.Do("tap " + list, $"tap {rows} 0", "tap Feedback"));
+				phone.Do("back", "back", "back", "tap SideMenuButton", "tap Language", "answer Arabic");
+				Assert.Contains("ما مدى رضاك عن خدماتنا؟", phone.Do("tap " + list, $"tap {rows} 0", "tap Feedback"));
+			}
+		}
+
 		[Fact]
 		public void FeedbackAnswersEachQuestionNeedsARatingThenGoesHome()
 		{

@@ -17,7 +17,7 @@ namespace eServiceXamarinFrontEnd.Tests
 		static readonly string Today = DateTime.Now.Day + ", " + DateTime.Now.ToString("MMMM yyyy", new CultureInfo("en"));
 
 		/// <summary>A suggestion of the seeded non-holder put straight in the server's store, as its create endpoint does, then given a status by the back office.</summary>
-		static Complaint Suggested(Phone phone, string details, int status = 2, string file = null)
+		internal static Complaint Suggested(Phone phone, string details, int status = 2, string file = null)
 		{
 			var s = phone.BackEnd.Store;
 			lock (s)

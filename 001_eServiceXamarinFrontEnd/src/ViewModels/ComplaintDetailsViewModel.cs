@@ -113,9 +113,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             CloseComplaint.Laststatus = IsClosed? "7": "6";
 
 
-            // Only the first emission is taken, so this may be the cached list rather than the
-            // refreshed one. Feedback sends whatever has arrived so far, which is null if nothing
-            // has.
+            // The cached list comes first and the fetched one replaces it. Feedback sends
+            // whatever has arrived so far, which is null if nothing has.
             GetQuestions()
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(items => items != null)
@@ -186,8 +185,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
         /// <summary>
         /// Loads feedback questions in Arabic when the device culture's English name contains
-        /// "arabic", otherwise the non-Arabic list. Both languages are stored under one cache key,
-        /// "QUESTIONS".
+        /// "arabic", otherwise the non-Arabic list, each language under its own cache key. A
+        /// failed fetch leaves what was already emitted.
         /// </summary>
         IObservable<Questions> GetQuestions()
         {
@@ -201,21 +200,22 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // The zero time span means any cached entry counts as stale. The cached value is
             // returned first, and a fetch follows every time.
-            return BlobCache.LocalMachine.GetAndFetchLatest("QUESTIONS",
+            return BlobCache.LocalMachine.GetAndFetchLatest(isArabic ? "QUESTIONS_AR" : "QUESTIONS",
                      async () => await App.userManager.GetQuestionList(isArabic),
                      offset => DateTimeOffset.Now - offset > new TimeSpan(0,0,0))
-                     .FirstOrDefaultAsync();
+                     .Catch(Observable.Empty<Questions>());
         }
 
         /// <summary>
         /// The cache key is the complaint id followed by a fixed suffix, so each complaint has its
-        /// own entry. A fetch is always started after any cached value is emitted.
+        /// own entry. A fetch is always started after any cached value is emitted; a failed one
+        /// ends in an empty list.
         /// </summary>
         IObservable<List<ComplaintTrackerResponse>> GetComplaintsTrackedData(string complaintid)
         {
             return BlobCache.LocalMachine.GetAndFetchLatest(complaintid+"TRACKED_COMPLAINTS",
                      async () => await App.complaintsManager.GetComplaintTrackerStatus(complaintid),
-                     offset => DateTimeOffset.Now - offset > new TimeSpan(0, 0,0));
+                     offset => DateTimeOffset.Now - offset > new TimeSpan(0, 0,0)).Catch(Observable.Return(new List<ComplaintTrackerResponse>()));
         }
         
 

@@ -95,14 +95,14 @@ namespace eServiceXamarinFrontEnd.ViewModels
         private IObservable<List<ComplaintTrackerResponse>> GetComplaintsTrackedData(string complaintid)
         {
 
-            // All complaints share the one cache key, so a cached history for another complaint
-            // can be shown before the fresh fetch arrives. A zero TimeSpan makes every cached
-            // entry stale, so the fetch always runs, and the subscriber may receive two results.
+            // Each complaint has its own cache key. A zero TimeSpan makes every cached entry
+            // stale, so the fetch always runs, and the subscriber may receive two results; a
+            // failed fetch ends in an empty list.
             return BlobCache.LocalMachine.GetAndFetchLatest(
-                "TRACKED_COMPLAINTS",
+                complaintid + "TRACKED_COMPLAINTS",
                 async () => await App.complaintsManager.GetComplaintTrackerStatus(complaintid),
                 offset => DateTimeOffset.Now - offset > new TimeSpan(0, 0, 0)
-            );
+            ).Catch(Observable.Return(new List<ComplaintTrackerResponse>()));
         }
 
         #region IRoutableViewModel implementation

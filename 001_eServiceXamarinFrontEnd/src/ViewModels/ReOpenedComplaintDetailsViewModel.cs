@@ -130,8 +130,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // is already closed (status 4 or 6), otherwise "6".
             CloseComplaint.Laststatus = IsClosed ? "7" : "6";
 
-            // GetAndFetchLatest can emit twice, first the cached value and then the fetched one.
-            // FirstOrDefaultAsync in GetQuestions keeps only the first emission.
+            // GetAndFetchLatest can emit twice, first the cached value and then the fetched one,
+            // which replaces it.
             GetQuestions().
                              ObserveOn(RxApp.MainThreadScheduler)
                              .Where(items => items != null).Subscribe(items =>
@@ -176,31 +176,30 @@ namespace eServiceXamarinFrontEnd.ViewModels
             }
 
 
-            // Cached questions count as stale after 45 minutes, and only then is a refetch
-            // triggered.
-            return BlobCache.LocalMachine.GetAndFetchLatest("QUESTIONS",
+            // Each language has its own cache key. Cached questions count as stale after 45
+            // minutes, and only then is a refetch triggered; a failed one leaves the cached list.
+            return BlobCache.LocalMachine.GetAndFetchLatest(isArabic ? "QUESTIONS_AR" : "QUESTIONS",
                                                             async () =>
                                                             {
                                                                 var groups = await App.userManager.GetQuestionList(isArabic);
                                                                 return groups;
                                                             },
-                                                            offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(45)).FirstOrDefaultAsync();
+                                                            offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(45)).Catch(Observable.Empty<Questions>());
         }
 
         IObservable<List<ComplaintTrackerResponse>> GetComplaintsTrackedData(string complaintid)
         {
 
-            // The cache key is the same for every complaint id, so the cached entry may belong to
-            // another complaint and can be emitted before the fresh fetch. The zero-minute offset
-            // makes any cached entry count as stale, so a fetch always follows.
+            // Each complaint has its own cache key. The zero-minute offset makes any cached entry
+            // count as stale, so a fetch always follows; a failed one ends in an empty list.
             return
-                BlobCache.LocalMachine.GetAndFetchLatest("TRACKED_COMPLAINTS",
+                BlobCache.LocalMachine.GetAndFetchLatest(complaintid + "TRACKED_COMPLAINTS",
                                                             async () =>
                                                             {
                                                                 var groups = await App.complaintsManager.GetComplaintTrackerStatus(complaintid);
                                                                 return groups;
                                                             },
-                                                            offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(0));
+                                                            offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(0)).Catch(Observable.Return(new List<ComplaintTrackerResponse>()));
         }
 
         public ObservableCollection<ComplaintTrackerResponse> TrackedComplaints { get { return _trackedComplaints; } set { this.RaiseAndSetIfChanged(ref _trackedComplaints, value); } }

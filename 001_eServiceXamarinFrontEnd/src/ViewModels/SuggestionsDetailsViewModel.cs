@@ -276,11 +276,11 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
         IObservable<List<ComplaintTrackerResponse>> GetComplaintsTrackedData(string complaintid)
         {
-            // GetAndFetchLatest can emit twice, first the cached list and then the fetched one. A
-            // zero TimeSpan means any cached entry counts as stale, so the server is queried on
-            // every call.
-            return BlobCache.LocalMachine.GetAndFetchLatest("TRACKED_COMPLAINTS", async () => await App.complaintsManager.GetComplaintTrackerStatus(complaintid),
-                offset => DateTimeOffset.Now - offset > new TimeSpan(0, 0, 0));
+            // GetAndFetchLatest can emit twice, first the cached list of this complaint and then the
+            // fetched one. A zero TimeSpan means any cached entry counts as stale, so the server is
+            // queried on every call; a failed query ends in an empty list.
+            return BlobCache.LocalMachine.GetAndFetchLatest(complaintid + "TRACKED_COMPLAINTS", async () => await App.complaintsManager.GetComplaintTrackerStatus(complaintid),
+                offset => DateTimeOffset.Now - offset > new TimeSpan(0, 0, 0)).Catch(Observable.Return(new List<ComplaintTrackerResponse>()));
         }
 
 
@@ -296,12 +296,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 isArabic = true;
             }
 
-            // Cached questions are refetched only when the entry is older than 45 minutes.
-            // FirstOrDefaultAsync passes on just the first value, which is the cached one when
-            // present, so a later fresh list never reaches the subscriber.
-            return BlobCache.LocalMachine.GetAndFetchLatest("QUESTIONS", async () => await App.userManager.GetQuestionList(isArabic),
+            // Each language has its own cache key. Cached questions are refetched only when the
+            // entry is older than 45 minutes, and the fresh list replaces the cached one; a failed
+            // fetch leaves the cached one.
+            return BlobCache.LocalMachine.GetAndFetchLatest(isArabic ? "QUESTIONS_AR" : "QUESTIONS", async () => await App.userManager.GetQuestionList(isArabic),
                  offset => DateTimeOffset.Now - offset > new TimeSpan(0, 45, 0))
-                .FirstOrDefaultAsync();
+                .Catch(Observable.Empty<Questions>());
         }
     }
 }
