@@ -149,6 +149,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // IsLoading follows the Close request, so the view can show progress while the server
             // call runs.
             Close.IsExecuting.ToProperty(this, x => x.IsLoading, out _isLoading);
+            // A failed request (e.g. no network) is observed here, not rethrown by RxApp's default handler.
+            Close.ThrownExceptions.Subscribe(ex => { });
 
             // The summary is rendered to HTML and put in an off-screen WebView for the platform
             // print service. The returned 1 has no meaning beyond completing the task.

@@ -77,6 +77,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             Close = ReactiveCommand.CreateFromTask(async (object _) => {
                 return await App.complaintsManager.EscalateComplaint(CloseComplaint);
             });
+            // A failed request (e.g. no network) is observed here, not rethrown by RxApp's default handler.
+            Close.ThrownExceptions.Subscribe(ex => { });
 
             // Only a reply whose laststatus is "7" or "6" returns home. Any other reply leaves the
             // user on this page.

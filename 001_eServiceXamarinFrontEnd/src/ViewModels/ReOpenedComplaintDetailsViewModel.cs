@@ -146,6 +146,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
             Feedback = ReactiveCommand.CreateFromObservable(() => HostScreen.Router.Navigate.Execute(new FeedBackViewModel(customerID, tquestions, screen)));
 
             Close = ReactiveCommand.CreateFromTask(async (object _) => await App.complaintsManager.EscalateComplaint(CloseComplaint));
+            // A failed request (e.g. no network) is observed here, not rethrown by RxApp's default handler.
+            Close.ThrownExceptions.Subscribe(ex => { });
 
             // Navigation only follows a response whose laststatus is "6" or "7". Any other value
             // leaves the user on this screen.

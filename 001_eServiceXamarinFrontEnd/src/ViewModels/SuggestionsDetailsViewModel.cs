@@ -233,6 +233,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 () => HostScreen.Router.Navigate.Execute(new ComplaintEscalateViewModel(complaint, screen)));
 
             Close = ReactiveCommand.CreateFromTask<object, EscalateComplaintResponse>(async _ => await App.complaintsManager.EscalateComplaint(CloseComplaint));
+            // A failed request (e.g. no network) is observed here, not rethrown by RxApp's default handler.
+            Close.ThrownExceptions.Subscribe(ex => { });
 
             // The loading flag follows only the Close command. Escalate and Print do not show it.
             _isLoading = Close.IsExecuting
