@@ -327,9 +327,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     }
                     SelectedCategoryName = n.categoryName;
 
-                    // If a policy was chosen before the category, the subcategory is rebuilt here.
-                    // Find returns null when no contractno matches, and the next lines then throw.
-                    if (string.IsNullOrEmpty(PolicyNo) == false)
+                    // If a policy was chosen before the category, the subcategory is rebuilt here;
+                    // the "Invalid" placeholder matches no policy and builds none.
+                    if (string.IsNullOrEmpty(PolicyNo) == false && userpolicydetails.Exists(x => x.contractno == PolicyNo))
                     {
                         var policy = userpolicydetails.Find(x => x.contractno == PolicyNo);
 
@@ -425,7 +425,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                          // Bytes are divided twice by 1024, so the limit is 1 MiB. For example,
                          // 1,048,576 bytes gives exactly 1 and is accepted, while 1,048,577 bytes
                          // is rejected.
-                         if((filedata.GetStream().Length / 1024f) / 1024f > 1) {
+                         long size;
+                         using (var stream = filedata.GetStream()) size = stream.Length;
+                         if((size / 1024f) / 1024f > 1) {
                              SavingError = "File size cannot be greater than 1 MB.";
 						    return;
                          }
@@ -458,7 +460,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
                              // The size is checked only after the format passes, so an unsupported
                              // file shows the format message.
-                             if ((filedata.GetStream().Length / 1024f) / 1024f > 1)
+                             long size;
+                             using (var stream = filedata.GetStream()) size = stream.Length;
+                             if ((size / 1024f) / 1024f > 1)
                              {
                                  SavingError = "File size cannot be greater than 1 MB.";
                                  return;
@@ -503,8 +507,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 complaintRequest.PolicyNo = pn;
 
                 // Find uses the first entry whose contractno matches. The "Invalid" placeholder
-                // matches only an entry whose contractno is also "Invalid".
+                // matches none, and then no subcategory is derived.
                 var policy = userpolicydetails.Find(x => x.contractno == pn);
+                if (policy == null) return;
 
                 var sub = new ComplaintCategory();
                 sub.complaintCategoryId = policy.complaintCategoryId;

@@ -83,7 +83,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 .Subscribe((filedata) =>
                  {
                      SavingError = "";
-                     if (filedata.GetStream().Length / (1024f * 1024f) > 1f)
+                     long size;
+                     using (var stream = filedata.GetStream()) size = stream.Length;
+                     if (size / (1024f * 1024f) > 1f)
                      {
                          SavingError = "File size cannot be greater than 1 MB.";
                          return;
@@ -100,7 +102,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     string extension = System.IO.Path.GetExtension(filedata.FilePath).ToLower();
                     if ((extension == ".jpg") || (extension == ".png") || (extension == ".tif") || (extension == ".pdf") || (extension == ".txt"))
                     {
-                        if (filedata.GetStream().Length / (1024f * 1024f) > 1f)
+                        long size;
+                        using (var stream = filedata.GetStream()) size = stream.Length;
+                        if (size / (1024f * 1024f) > 1f)
                         {
                             SavingError = "File size cannot be greater than 1 MB.";
                             return;
