@@ -148,17 +148,17 @@ namespace eServiceXamarinFrontEnd.Tests
 			{
 				Filed(phone, 1);
 				var c = Filed(phone, 3, 2, "garage-letter.pdf");
+				ComplaintJobsTests.Attach(phone, c, "invoice.pdf");
 				phone.SignIn();
 
 				var list = phone.Do("tap EscalateComplaint");
 				Assert.StartsWith("EscalatedComplaintListPage \"Escalated Complaints\"", list);
 				Assert.Contains($"ListView_Escalated_Complaints ListView 1 rows\n   [0] Complaint Reference Number | {c.No} | Escalation Date | {c.Modified.Day}, ", list);
 				var page = phone.Do("tap ListView_Escalated_Complaints 0");
-				foreach (var shown in new[] { $"ComplaintRefNumber Label \"{c.No}\"", "Status Label \"Escalated\"", "#2 Label \"garage-letter.pdf\"",
+				foreach (var shown in new[] { $"ComplaintRefNumber Label \"{c.No}\"", "Status Label \"Escalated\"", "#1 Label \"garage-letter.pdf\" (tap)", "#2 Label \"invoice.pdf\" (tap)",
 					"[0] Response on | " + c.Modified.Day + ", ", "| Agent | Customer Care | Moved by customer care", "[1] Response on", "| Agent | Your complaint has been registered.", "Close Button \"Close\"" })
 					Assert.Contains(shown, page);
-				phone.Do("tap AttachmentStack");
-				Assert.Equal(PatternStrings.resturl + "/Upload/" + c.Folder + "/garage-letter.pdf", AndroidHost.Platform.OpenedUris.Last().ToString());
+				Assert.Equal(new[] { PatternStrings.resturl + "/Upload/" + c.Folder + "/invoice.pdf" }, ComplaintJobsTests.Opened(phone, "tap #2"));
 
 				Assert.StartsWith("ALERT \"Alert\" \"Are you sure you want to Close this complaint?\"", phone.Do("tap Close"));
 				Assert.StartsWith("HomePage", phone.Do("answer Yes"));
@@ -173,7 +173,8 @@ namespace eServiceXamarinFrontEnd.Tests
 			using (var phone = new Phone())
 			{
 				Filed(phone, 3);
-				var c = Filed(phone, 4);
+				var c = Filed(phone, 4, 0, "damage-report.pdf");
+				ComplaintJobsTests.Attach(phone, c, "bumper-photo.jpg");
 				lock (phone.BackEnd.Store)
 					phone.BackEnd.Store.SetStatus(c, 7, "ahmed@example.com", "Car returned damaged", "The bumper was scratched.", null, null, "reply1", new List<string> { "bumper.jpg" });
 				phone.SignIn();
@@ -185,6 +186,7 @@ namespace eServiceXamarinFrontEnd.Tests
 				foreach (var shown in new[] { $"ComplaintRefNumber Label \"{c.No}\"", $"DateofReopening Label \"{Today}\"", "ListView_ComplaintsTracker ListView 3 rows",
 					$"[0] Response on | {Today} | Agent | Car returned damaged | bumper.jpg", "[2] Response on", "Feedback Button \"Feedback\"", "Escalate Button \"Escalate\" [disabled]", "Close Button \"Close\"" })
 					Assert.Contains(shown, page);
+				Assert.Equal(new[] { PatternStrings.resturl + "/Upload/" + c.Folder + "/damage-report.pdf" }, ComplaintJobsTests.Opened(phone, "tap #1"));
 				Assert.StartsWith("ReviewPage \"Feedback\" page 1/3", phone.Do("tap Feedback"));
 
 				phone.Do("back", "tap Close");

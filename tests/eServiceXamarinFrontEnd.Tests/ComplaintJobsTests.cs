@@ -35,6 +35,21 @@ namespace eServiceXamarinFrontEnd.Tests
 			}
 		}
 
+		/// <summary>One more file with the complaint, as the server keeps it.</summary>
+		internal static void Attach(Phone phone, Complaint c, string file)
+		{
+			lock (phone.BackEnd.Store)
+				c.Files.Add(phone.BackEnd.Store.Keep(c.Folder, file, Encoding.UTF8.GetBytes("scan of " + file)));
+		}
+
+		/// <summary>The links the phone opens on the commands.</summary>
+		internal static string[] Opened(Phone phone, params string[] commands)
+		{
+			var before = AndroidHost.Platform.OpenedUris.Count;
+			phone.Do(commands);
+			return AndroidHost.Platform.OpenedUris.Skip(before).Select(u => u.ToString()).ToArray();
+		}
+
 		internal static string Picked(Phone phone, string path, string command)
 		{
 			Environment.SetEnvironmentVariable("ESERVICE_PICK_FILE", path);
@@ -119,19 +134,19 @@ namespace eServiceXamarinFrontEnd.Tests
 			{
 				var details = "My claim was refused although the policy covers my son; I sent every paper the claims desk asked for and heard nothing since.";
 				var c = Filed(phone, "2", details, 1, "refusal-letter.pdf");
+				Attach(phone, c, "hospital-bill.pdf");
 				phone.SignIn();
 
 				var page = phone.Do("tap StatusInformation", "tap ListView_Complaints 0");
 				Assert.StartsWith("ComplaintDetailsPage", page);
 				foreach (var shown in new[] { $"ComplaintRefNumber Label \"{c.No}\"", $"DateofComplaint Label \"{Today}\"", "Status Label \"Assigned\"",
-					"ComplaintCategory Label \"Claim\"", $"ComplaintDetails Label \"{details}\"", "ReadMore Label \"Read more\" (tap)", "#2 Label \"refusal-letter.pdf\"",
+					"ComplaintCategory Label \"Claim\"", $"ComplaintDetails Label \"{details}\"", "ReadMore Label \"Read more\" (tap)", "#1 Label \"refusal-letter.pdf\" (tap)", "#2 Label \"hospital-bill.pdf\" (tap)",
 					$"[0] 2 | {Today} | Your complaint has been registered.", $"[1] 1 | {Today} | Moved by customer care" })
 					Assert.Contains(shown, page);
 				Assert.Contains("ReadMore Label \"Read less\"", phone.Do("tap ReadMore"));
 				Assert.Contains("ReadMore Label \"Read more\"", phone.Do("tap ReadMore"));
 
-				phone.Do("tap AttachmentStack");
-				Assert.Equal(PatternStrings.resturl + "/Upload/" + c.Folder + "/refusal-letter.pdf", AndroidHost.Platform.OpenedUris.Last().ToString());
+				Assert.Equal(new[] { PatternStrings.resturl + "/Upload/" + c.Folder + "/hospital-bill.pdf" }, Opened(phone, "tap #2"));
 			}
 		}
 
@@ -218,7 +233,7 @@ namespace eServiceXamarinFrontEnd.Tests
 				phone.SignIn();
 				var page = phone.Do("tap StatusInformation", "tap ListView_Complaints 0");
 				Assert.Equal(length > 120, page.Contains("ReadMore Label"));
-				Assert.Equal(file != null, page.Contains("AttachmentStack"));
+				Assert.Equal(file != null, page.Contains("Image attachment.png"));
 			}
 		}
 	}

@@ -103,11 +103,12 @@ namespace eServiceXamarinFrontEnd.Tests
 			{
 				var details = "Please open a branch in Abha; the nearest one is three hours away and the queue there is long every week, even for a short visit.";
 				var c = Suggested(phone, details, 1, "branch-plan.pdf");
+				ComplaintJobsTests.Attach(phone, c, "site-photo.jpg");
 
 				var page = Details(phone);
 				Assert.StartsWith("SuggestionsDetailsPage \"Your Suggestions\"", page);
 				foreach (var shown in new[] { $"ComplaintRefNumber Label \"{c.No}\"", $"DateofComplaint Label \"{Today}\"", "Status Label \"Assigned\"",
-					"ComplaintCategory Label \"Suggestions\"", $"ComplaintDetails Label \"{details}\"", "ReadMore Label \"Read more\" (tap)", "#2 Label \"branch-plan.pdf\"",
+					"ComplaintCategory Label \"Suggestions\"", $"ComplaintDetails Label \"{details}\"", "ReadMore Label \"Read more\" (tap)", "#1 Label \"branch-plan.pdf\" (tap)", "#2 Label \"site-photo.jpg\" (tap)",
 					$"[0] Response on | {Today} | Agent | Customer Care | Moved by customer care", $"[1] Response on | {Today} | Agent | Your suggestion has been registered.",
 					"Close Button \"Close\"" })
 					Assert.Contains(shown, page);
@@ -116,8 +117,7 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Contains("ReadMore Label \"less\"", phone.Do("tap ReadMore"));
 				Assert.Contains("ReadMore Label \"Read more\"", phone.Do("tap ReadMore"));
 
-				phone.Do("tap AttachmentStack");
-				Assert.Equal(PatternStrings.resturl + "/Upload/" + c.Folder + "/branch-plan.pdf", AndroidHost.Platform.OpenedUris.Last().ToString());
+				Assert.Equal(new[] { PatternStrings.resturl + "/Upload/" + c.Folder + "/branch-plan.pdf" }, ComplaintJobsTests.Opened(phone, "tap #1"));
 			}
 		}
 

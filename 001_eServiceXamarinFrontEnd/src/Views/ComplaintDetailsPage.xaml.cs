@@ -98,15 +98,13 @@ namespace eServiceXamarinFrontEnd.Views {
                         TextColor=Color.Black
                     };
                     AttachmentStack.Children.Add(itemlabel);
-                    // The tap recognizer goes on the whole stack, not on the label. Each
-                    // attachment adds one more recognizer, so a single tap runs the open command
-                    // for every attachment.
-                    AttachmentStack.GestureRecognizers.Add(new TapGestureRecognizer {
+                    // The tap goes on the name label, so it opens that attachment only.
+                    itemlabel.GestureRecognizers.Add(new TapGestureRecognizer {
                         Command = new Command(() => {                                                    
                             // The URL is built as resturl + "/Upload/" + folder + "/" + name. For
-                            // example, folder "A1" and file "x.pdf" give ".../Upload/A1/x.pdf".
-                            // The file name is not escaped.
-                            Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" + ViewModel.AttachmentFolder + "/" + item));
+                            // example, folder "A1" and file "x.pdf" give ".../Upload/A1/x.pdf"; the
+                            // file name is escaped.
+                            Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" + ViewModel.AttachmentFolder + "/" + Uri.EscapeDataString(item)));
                         })
                     });
                     AttachmentStack.IsVisible = true;

@@ -80,7 +80,8 @@ namespace eServiceXamarinFrontEnd.Views
 							FontSize = 14,
 							TextColor = Color.Black
 						});
-						AttachmentStack.GestureRecognizers.Add(new TapGestureRecognizer()
+						// The tap goes on the name label, so it opens that attachment only.
+						AttachmentStack.Children.Last().GestureRecognizers.Add(new TapGestureRecognizer()
 						{
 							Command = new Command(() =>
 							{
@@ -89,7 +90,7 @@ namespace eServiceXamarinFrontEnd.Views
 								Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" 
 								+ ViewModel.AttachmentFolder
 								+ "/"
-								+ item));
+								+ Uri.EscapeDataString(item)));
 							})
 						});
 						AttachmentStack.IsVisible = true;

@@ -100,14 +100,15 @@ namespace eServiceXamarinFrontEnd.Views
 						});
 					
 
-						AttachmentStack.GestureRecognizers.Add(new TapGestureRecognizer
+						// The tap goes on the name label, so it opens that attachment only.
+						AttachmentStack.Children.Last().GestureRecognizers.Add(new TapGestureRecognizer
 							{
 								Command = new Command(() =>
 								{
 									// The file URL is built from the REST base, the folder and the
 									// file name. For example, folder "A1" and file "x.pdf" give
 									// base + "/Upload/A1/x.pdf".
-									Device.OpenUri(new Uri(PatternStrings.resturl+"/Upload/" +ViewModel.AttachmentFolder+"/"+item));
+									Device.OpenUri(new Uri(PatternStrings.resturl+"/Upload/" +ViewModel.AttachmentFolder+"/"+Uri.EscapeDataString(item)));
 								}),
 							});
                         AttachmentStack.IsVisible = true;

@@ -107,14 +107,15 @@ namespace eServiceXamarinFrontEnd.Views
 							FontSize = 14 , TextColor = Color.Black
 						});
 
-						AttachmentStack.GestureRecognizers.Add(new TapGestureRecognizer
+						// The tap goes on the name label, so it opens that attachment only.
+						AttachmentStack.Children.Last().GestureRecognizers.Add(new TapGestureRecognizer
 						{
 							Command = new Command(() =>
 							{
 								// Each tap opens the browser at resturl + "/Upload/" +
 								// AttachmentFolder + "/" + the file name. For example, folder "A1"
 								// and file "x.pdf" give ".../Upload/A1/x.pdf".
-								Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" + ViewModel.AttachmentFolder + "/" + item));
+								Device.OpenUri(new Uri(PatternStrings.resturl + "/Upload/" + ViewModel.AttachmentFolder + "/" + Uri.EscapeDataString(item)));
 							})
 						});
 						AttachmentStack.IsVisible = true;
