@@ -132,8 +132,7 @@ namespace eServiceXamarinFrontEnd.Views
                         VerticalOptions = LayoutOptions.StartAndExpand
 
                     };
-                    // Each question adds exactly one ReviewOption, so rvmodel.options stays in the
-                    // same order as Children.
+                    // Each question adds exactly one ReviewOption, which its page's answer fills.
                     var options = complaint.options;
                     ReviewOption op = new ReviewOption();
                     op.question = complaint.name;
@@ -151,9 +150,7 @@ namespace eServiceXamarinFrontEnd.Views
 
                     foptionsGroup.SelectionChanged += (item) =>
                     {
-                        // The index of the current page plus one is both the target page and the
-                        // 1-based question number; options were added in page order, so cpos-1
-                        // addresses this page's answer slot.
+                        // The index of the current page plus one is the next page.
                         var cpos = Children.IndexOf(this.CurrentPage) + 1;
                         // On the last page there is no next page, so the carousel stays put but
                         // the answer is still recorded.
@@ -161,7 +158,7 @@ namespace eServiceXamarinFrontEnd.Views
                         {
                             this.CurrentPage = this.Children[cpos];
                         }
-                        rvmodel.options[cpos-1].answer = item.Label;
+                        op.answer = item.Label;
                     };
 
                     var cp = new ContentPage()
