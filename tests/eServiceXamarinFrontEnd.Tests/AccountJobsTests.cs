@@ -87,7 +87,7 @@ namespace eServiceXamarinFrontEnd.Tests
 				Assert.Contains("ALERT \"Alert\" \"" + Text("EnterValidEmailId") + "\"", phone.Do("tap Forgot", "type Email nobody@example.com", "tap Submit"));
 				var web = phone.Do("answer OK", "type Email sara@example.com", "tap Submit");
 				Assert.Contains("ALERT \"Alert\" \"" + Text("PasswordResetMessage") + "\"", web);
-				Assert.Contains("LoginPage", web);
+				Assert.Contains("ForgotPasswordPage", web);
 				Assert.StartsWith("ForgotPasswordOTPView", phone.Do("answer OK", "tap Forgot", "type Email 966501234567", "tap Submit"));
 				Assert.Contains("ALERT \"Alert\" \"Invalid OTP\"", phone.Do("type OTPNo 000000", "tap OTPNext"));
 				var otp = phone.Do("answer OK", "type OTPNo " + phone.BackEnd.Store.LastOtp("ahmed@example.com"), "tap OTPNext");

@@ -23,7 +23,7 @@ namespace eServiceXamarinFrontEnd.Views
             this.WhenAnyValue(x => x.ViewModel.PasswordError)
                 .Where(message => message != null && message.Length > 0)
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe((message) =>
+                .Subscribe(async (message) =>
             {
                 // PasswordError doubles as a result signal: the exact string "Error" means the
                 // entry was rejected; any other non-empty value is treated as a successful reset
@@ -33,7 +33,7 @@ namespace eServiceXamarinFrontEnd.Views
                     DisplayAlert("Alert", Resx.AppResources.EnterValidEmailId, Resx.AppResources.Ok);
                 }
                 else {
-                    DisplayAlert("Alert", Resx.AppResources.PasswordResetMessage, Resx.AppResources.Ok);
+                    await DisplayAlert("Alert", Resx.AppResources.PasswordResetMessage, Resx.AppResources.Ok);
                     // Setting GoBack after the success alert is what returns to the previous
                     // screen; the invalid-entry branch leaves it untouched so the user stays to
                     // correct the entry.

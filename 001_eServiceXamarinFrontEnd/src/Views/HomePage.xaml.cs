@@ -161,8 +161,8 @@ namespace eServiceXamarinFrontEnd.Views
                         StatusInformation.Text = StatusInformation.Text.Replace("Complaint", "Suggestion");
                         // The half-transparent grey marks the re-open and escalate buttons as
                         // disabled for non-holders.
-                        ReOpenComplaint.BackgroundColor = new Color(128, 128, 128, 0.5);
-                        EscalateComplaint.BackgroundColor = new Color(128, 128, 128, 0.5);
+                        ReOpenComplaint.BackgroundColor = new Color(0.5, 0.5, 0.5, 0.5);
+                        EscalateComplaint.BackgroundColor = new Color(0.5, 0.5, 0.5, 0.5);
                         NationalIDLabel.IsVisible = false;
                         PolicyDetails.IsEnabled = false;
                         ProfileInformation.IsEnabled = true;
