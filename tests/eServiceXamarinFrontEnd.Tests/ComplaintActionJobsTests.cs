@@ -208,7 +208,7 @@ namespace eServiceXamarinFrontEnd.Tests
 			}
 		}
 
-		/// <summary>A second complaint's details opened offline: no crash, and no tracker rows of the first.</summary>
+		/// <summary>A second complaint's details opened offline: no crash, no tracker rows of the first, and a Close that fails stays there.</summary>
 		[Theory]
 		[InlineData("ahmed@example.com", 1, "StatusInformation", "ListView_Complaints", "ComplaintDetailsPage")]
 		[InlineData("ahmed@example.com", 3, "EscalateComplaint", "ListView_Escalated_Complaints", "EscalatedComplaintDetailsPage")]
@@ -227,6 +227,7 @@ namespace eServiceXamarinFrontEnd.Tests
 				var page = phone.Do($"tap {rows} 1");
 				Assert.StartsWith(details, page);
 				Assert.DoesNotContain("has been registered.", page);
+				Assert.StartsWith(details, phone.Do("tap Close", "answer Yes"));
 			}
 		}
 

@@ -168,8 +168,9 @@ namespace eServiceXamarinFrontEnd.Views {
             }
 
             // Awaiting the observable returned by Execute subscribes to it, which is what makes
-            // the command run. The method finishes only after the close has completed.
-            await this.ViewModel.Close.Execute();
+            // the command run. The method finishes only after the close has completed; a failed
+            // request (its error observed by the view model) leaves the user on this page.
+            try { await this.ViewModel.Close.Execute(); } catch (Exception) { }
         }
         public static readonly BindableProperty ViewModelProperty =
         BindableProperty.Create("ViewModel", typeof(ComplaintDetailsViewModel), typeof(ComplaintDetailsPage),null);

@@ -148,8 +148,8 @@ namespace eServiceXamarinFrontEnd.Views
 		}
 
 		/// <summary>
-		/// Being async void, any exception thrown by Close.Execute escapes to the UI thread instead
-		/// of the caller.
+		/// Being async void, it catches a failed Close itself (the view model observes the error),
+		/// so the user stays on this page.
 		/// </summary>
 		async void Button_Close_Clicked_(object sender, EventArgs e)
 		{
@@ -157,7 +157,7 @@ namespace eServiceXamarinFrontEnd.Views
 			// (alert_yes). The prompt text is built by inserting the Close control's current text
 			// into complaint_close_alert.
 			if (await DisplayAlert(AppResources.alert, String.Format(AppResources.complaint_close_alert, Close.Text), AppResources.alert_yes, AppResources.alert_no))
-				await ViewModel.Close.Execute();
+				try { await ViewModel.Close.Execute(); } catch (Exception) { }
 		}
 
 		#region IViewFor

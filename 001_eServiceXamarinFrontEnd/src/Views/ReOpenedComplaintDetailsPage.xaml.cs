@@ -180,8 +180,8 @@ namespace eServiceXamarinFrontEnd.Views
             if (result)
             {
                 // Awaiting the command's observable waits for it to finish before the handler
-                // returns.
-                await (ViewModel.Close.Execute(null));
+                // returns; a failed request leaves the user on this page.
+                try { await (ViewModel.Close.Execute(null)); } catch (Exception) { }
             }
 
         }

@@ -180,15 +180,15 @@ namespace eServiceXamarinFrontEnd.Views
 
         /// <summary>
         /// Handler for the close control; async void so the confirmation dialog can be awaited
-        /// without blocking the UI thread. Exceptions from the close command are not caught here.
+        /// without blocking the UI thread. A failed close command is caught here.
         /// </summary>
         async void OnClose(object sender, EventArgs args) {
             // The prompt embeds the close control's current text into the localized message.
             if (await DisplayAlert(AppResources.alert, string.Format(AppResources.suggestion_close_alert,Close.Text), AppResources.alert_yes, AppResources.alert_no))
             {
                 // Runs only when the user answers yes; a no or dismissed dialog leaves the case
-                // open.
-                await ViewModel.Close.Execute(null);
+                // open, and so does a failed request.
+                try { await ViewModel.Close.Execute(null); } catch (Exception) { }
             }
         }
 
