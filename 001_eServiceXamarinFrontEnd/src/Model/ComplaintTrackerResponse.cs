@@ -81,7 +81,7 @@ namespace eServiceXamarinFrontEnd.Model
 				PatternStrings.resturl 
 				+ "/Upload/"
 				+ complaintTracker.attachementfolder
-				+ "/" + complaintTracker.filelist[0]; 
+				+ "/" + Uri.EscapeDataString(complaintTracker.filelist[0]); 
 			Device.OpenUri (new Uri (url)); 
 		}
 	}
