@@ -5,5 +5,5 @@ namespace eServiceXamarinFrontEnd.Controls
     /// <summary>
     /// Raised with the sender and the newly selected item.
     /// </summary>
-    public delegate void SelectedItemChangedHandler(Object seneder, ISelectable selectedItem);
+    public delegate void SelectedItemChangedHandler(Object sender, ISelectable selectedItem);
 }
