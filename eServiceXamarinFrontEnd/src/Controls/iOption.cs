@@ -19,22 +19,22 @@ namespace eServiceXamarinFrontEnd.Controls
 
 		#region Selected
 
-		protected bool _isSeleted;
+		protected bool _isSelected;
 		/// <summary>
 		/// Setting this alone leaves other options untouched. Exclusivity holds only when selection
 		/// goes through the owning set's SelectedItem.
 		/// </summary>
 		public virtual bool IsSelected
 		{
-			get { return _isSeleted; }
+			get { return _isSelected; }
 			set
 			{
 				// Equal-value writes return early, so bindings get no redundant change events.
-				if (value == _isSeleted)
+				if (value == _isSelected)
 				{
 					return;
 				}
-                _isSeleted = value;
+                _isSelected = value;
 				this.NotifyPropertyChanged(() => this.IsSelected);
 			}
 		}
