@@ -53,7 +53,7 @@ namespace eServiceXamarinFrontEnd.Controls
 			}
 			set
 			{
-				this.SelectedItem = (ISelectable)value;
+				this.SelectedItem = value;
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace eServiceXamarinFrontEnd.Controls
 			{
 				// The selection is not stored: it is the first item flagged IsSelected, or null
 				// when none is.
-				return (ISelectable)this.FirstOrDefault(i => i.IsSelected);
+				return this.FirstOrDefault(i => i.IsSelected);
 			}
 			set
 			{
