@@ -1,5 +1,7 @@
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq.Expressions;
 
 namespace eServiceXamarinFrontEnd.Controls
 {
@@ -9,7 +11,7 @@ namespace eServiceXamarinFrontEnd.Controls
 	/// </summary>
 	public abstract class XObjectListNotifier<T> : ObservableCollection<T>
 	{
-		protected void NotifyPropertyChanged<TProperty>(System.Linq.Expressions.Expression<System.Func<TProperty>> property)
+		protected void NotifyPropertyChanged<TProperty>(Expression<Func<TProperty>> property)
 		{
 			string property_name = XObjectNotifier.GetPropertyName(property);
 			if (!string.IsNullOrEmpty(property_name))
