@@ -25,15 +25,15 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             if (Control != null)
             {
 
-                string firstName = Control.Hint;
+                string hint = Control.Hint;
 
 
                 // A null hint is skipped; exactly one asterisk gets the red marker.
-                if (firstName != null && firstName.Split('*').Length - 1 == 1)
+                if (hint != null && hint.Split('*').Length - 1 == 1)
                 {
-                    firstName = firstName.Replace("*", "");
+                    hint = hint.Replace("*", "");
 
-                    Control.HintFormatted = Android.Text.Html.FromHtml(firstName + " <font color='#ff0000'> *</font>");
+                    Control.HintFormatted = Android.Text.Html.FromHtml(hint + " <font color='#ff0000'> *</font>");
 
                 }
 
