@@ -28,16 +28,16 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
 
             if (Control.Hint != null)
             {
-                string firstName = Control.Hint;
+                string hint = Control.Hint;
 
 
                 // Only when the hint holds exactly one asterisk; "Name*" shows as "Name" with a
                 // red " *".
-                if (firstName.Split('*').Length - 1 == 1)
+                if (hint.Split('*').Length - 1 == 1)
                 {
-                    firstName = firstName.Replace("*", "");
+                    hint = hint.Replace("*", "");
 
-                    Control.HintFormatted = Android.Text.Html.FromHtml(firstName + " <font color='#ff0000'> *</font>");
+                    Control.HintFormatted = Android.Text.Html.FromHtml(hint + " <font color='#ff0000'> *</font>");
                 }
             }
 
@@ -49,7 +49,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             if (DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic"))
             {
                
-                this.Control.TextDirection = Android.Views.TextDirection.Rtl; ;
+                this.Control.TextDirection = Android.Views.TextDirection.Rtl;
                 this.Control.Gravity = Android.Views.GravityFlags.Right;
 
                 
