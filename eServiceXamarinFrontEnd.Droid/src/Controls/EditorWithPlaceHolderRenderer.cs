@@ -24,11 +24,11 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                 var element = e.NewElement as EditorWithPlaceHolder;
                 Control.Hint = element.Placeholder;
 
-                var text = Control.Hint as string;
-                int textCount = text.Split(new char[] { '*' }).Length - 1;
+                var text = Control.Hint;
+                int starCount = text.Split(new char[] { '*' }).Length - 1;
                 // Only a placeholder with exactly one star gets the red star; "Name *" becomes
                 // "Name " plus a red " *", while two stars or none leave the hint as plain text.
-                if (textCount == 1)
+                if (starCount == 1)
                 {
                     text = text.Replace("*", "");
                     Control.HintFormatted = Android.Text.Html.FromHtml(text + " <font color='#ff0000'> *</font>");
