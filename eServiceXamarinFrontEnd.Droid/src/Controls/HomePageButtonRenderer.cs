@@ -61,8 +61,8 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             }
             
             this.Control.SetTextColor(Color.FromHex("#6f6f6f").ToAndroid());
-            Drawable[] drawablesz = button.GetCompoundDrawables();
-            Android.Graphics.Rect textRect = new Android.Graphics.Rect();
+            Drawable[] drawables = button.GetCompoundDrawables();
+            Android.Graphics.Rect iconBounds = new Android.Graphics.Rect();
             Android.Graphics.Rect bounds = new Android.Graphics.Rect();
 
             // -2 is WRAP_CONTENT, so the button is measured at its natural size before the icon is
@@ -84,14 +84,14 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
 
             // Index 1 is the top drawable; it is moved so icon and text sit together as a block,
             // raised by another 20 px.
-            if (drawablesz[1] != null)
+            if (drawables[1] != null)
             {
-                drawablesz[1].CopyBounds(textRect);
+                drawables[1].CopyBounds(iconBounds);
                 // E.g. content height 200, text 30, icon 80, offset 0 and drawable padding 10 give
                 // (200-110)/2-10 = 35, then 15 after the 20 px lift.
-                int verticalOffset = (buttonHeight - (bounds.Height() + textRect.Height()) + TopPaddingOffset) / 2 - button.CompoundDrawablePadding;
-                textRect.Offset(0, verticalOffset - 20);
-                drawablesz[1].Bounds = textRect;
+                int verticalOffset = (buttonHeight - (bounds.Height() + iconBounds.Height()) + TopPaddingOffset) / 2 - button.CompoundDrawablePadding;
+                iconBounds.Offset(0, verticalOffset - 20);
+                drawables[1].Bounds = iconBounds;
             }
         }
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
