@@ -42,35 +42,35 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                 }
 
 
-                page.Appearing += (sender, ev3) =>
+                page.Appearing += (sender, args) =>
                 {
                     if (toolbar != null)
                     {
-                        Android.Widget.TextView tvar = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
+                        Android.Widget.TextView title = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
                         if(page.Title!=null)
                         {
-                            tvar.Text = page.Title;
+                            title.Text = page.Title;
                         }
                         else
                         {
                             // Pages without a title show "Feedback".
-                            tvar.Text = "Feedback";
+                            title.Text = "Feedback";
                         }
                         
                         var navigationIcon = toolbar.NavigationIcon;
                     }
                 };
 
-                page.Disappearing += (sender, ev3) =>
+                page.Disappearing += (sender, args) =>
                 {
                     if (toolbar != null)
                     {
 
-                        Android.Widget.TextView tvar = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
+                        Android.Widget.TextView title = (Android.Widget.TextView)toolbar.FindViewById(Resource.Id.toolbar_title);
 
                         // Clearing on Disappearing stops the old title showing while the next page
                         // loads.
-                        tvar.Text = "";
+                        title.Text = "";
 
                         var navigationIcon = toolbar.NavigationIcon;
                     }
