@@ -34,14 +34,14 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
 					toolbar = context.FindViewById<Toolbar>(Resource.Id.toolbarX);
                 if (toolbar != null)
                 {
-                    toolbar.SetTitleTextColor(((Color)Color.White).ToAndroid());
+                    toolbar.SetTitleTextColor(Color.White.ToAndroid());
 				var ins = toolbar.ContentInsetStartWithNavigation;
 				toolbar.SetContentInsetsRelative(ins, ins);
                 }
 
 				// The title is set on Appearing rather than once, so returning to a page restores
 				// its own title; a null Title shows "Feedback".
-				page.Appearing += (object sender, EventArgs ev3) =>
+				page.Appearing += (object sender, EventArgs args) =>
 				{
 					if (toolbar != null)
                         {
@@ -58,7 +58,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                     }
 
 				};
-					page.Disappearing += (object sender, EventArgs ev3) =>
+					page.Disappearing += (object sender, EventArgs args) =>
 					{
 					};
 
