@@ -21,7 +21,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                 // Backgrounds are rebuilt on every size change.
                 button.SizeChanged += (s, args) =>
                 {
-                    int height = 148;
+                    int radius = 148;
 
                     _normal = new GradientDrawable();
                     // Forms reports an unset BackgroundColor as -1 channels, in which case green
@@ -36,7 +36,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                     }
                     // A radius of 148 is larger than the button height, so the ends come out fully
                     // round.
-                    _normal.SetCornerRadius(height);
+                    _normal.SetCornerRadius(radius);
                     _normal.SetStroke((int)Element.BorderWidth, Element.BorderColor.ToAndroid());
 
                     _pressed = new GradientDrawable();
@@ -44,7 +44,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
                     var color = typedArray.GetColor(0, Android.Graphics.Color.Gray);
                     typedArray.Recycle();
                     _pressed.SetColor(Android.Graphics.Color.ParseColor("#95c3a8"));
-                    _pressed.SetCornerRadius(height);
+                    _pressed.SetCornerRadius(radius);
 
                     var stateList = new StateListDrawable();
                     // Pressed must come before the empty state set or it never shows.
