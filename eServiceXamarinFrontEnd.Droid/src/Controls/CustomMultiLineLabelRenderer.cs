@@ -27,7 +27,7 @@ namespace eServiceXamarinFrontEnd.Droid.Controls
             // Width is measured with a fixed 40px paint, not the label's own font, and the row
             // counts are not used below.
             double textRowCount = Math.Ceiling(bounds.Width() / 40f);
-            int _rowCount = (int)textRowCount / 40;
+            int rowCount = (int)textRowCount / 40;
 
             if (element != null && element.Lines != -1)
             {
