@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading;
 using eServiceXamarinFrontEnd.Resx;
 using Java.Util;
@@ -15,52 +16,52 @@ namespace eServiceXamarinFrontEnd.Droid
     {
 
 
-        public System.Globalization.CultureInfo localCultureInfo;
+        public CultureInfo localCultureInfo;
 
-        public void SetLocale(System.Globalization.CultureInfo ci)
+        public void SetLocale(CultureInfo ci)
         {
-            System.Threading.Thread.CurrentThread.CurrentCulture = ci;
-            System.Threading.Thread.CurrentThread.CurrentUICulture = ci;
+            Thread.CurrentThread.CurrentCulture = ci;
+            Thread.CurrentThread.CurrentUICulture = ci;
             // GetLocalCultureInfo returns this field, so it stays null until SetLocale has run.
             localCultureInfo = ci;
         }
 
-        public System.Globalization.CultureInfo GetLocalCultureInfo()
+        public CultureInfo GetLocalCultureInfo()
         {
             return localCultureInfo;
         }
 
-        public System.Globalization.CultureInfo GetCurrentCultureInfo()
+        public CultureInfo GetCurrentCultureInfo()
         {
 
             var androidLanguage = "en";
 
 
-            Java.Util.Locale loc = Java.Util.Locale.Default;
+            Locale loc = Locale.Default;
             // Android writes locales as "en_US"; .NET wants "en-US", hence the underscore swap
             // before mapping.
             androidLanguage = AndroidToDotnetLanguage(loc.ToString().Replace("_", "-"));
 
-            System.Globalization.CultureInfo ci = null;
+            CultureInfo ci = null;
             try
             {
                 // The culture comes from the current thread, not from androidLanguage; the
                 // fallback branches run only if reading it throws CultureNotFoundException.
                 ci = Thread.CurrentThread.CurrentCulture;
             }
-            catch (System.Globalization.CultureNotFoundException exc1)
+            catch (CultureNotFoundException exc1)
             { //Android locale not valid .NET culture (eg. "en-ES" : English in Spain) - fallback to first characters, in this case "en"
                 try
                 {
                     var fallback = ToDotnetFallbackLanguage(new PlatformCulture(androidLanguage));
 
-                    ci = new System.Globalization.CultureInfo(fallback);
+                    ci = new CultureInfo(fallback);
                 }
-                catch (System.Globalization.CultureNotFoundException exc2)
+                catch (CultureNotFoundException exc2)
                 { //Android language not valid .NET culture, falling back to English
                     // Last resort, so the method still returns a culture when even the short
                     // language code is unknown to .NET.
-                    ci = new System.Globalization.CultureInfo("en");
+                    ci = new CultureInfo("en");
                 }
 
             }
