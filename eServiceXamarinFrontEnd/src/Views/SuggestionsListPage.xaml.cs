@@ -27,16 +27,16 @@ namespace eServiceXamarinFrontEnd.Views {
 	using Xamarin.Forms.Xaml;
 	
 	
-	[Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class SuggestionsListPage : Xamarin.Forms.ContentPage, ReactiveUI.IViewFor<SuggestionsListViewModel>, ReactiveUI.IViewFor {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class SuggestionsListPage : ContentPage, IViewFor<SuggestionsListViewModel> {
 		
 		public SuggestionsListPage() {
-			this.InitializeComponent();
-			ReactiveUI.PropertyBindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, string, string>(this, ViewModel, vm => vm.SearchString, v => v.SearchString.Text);
-			ReactiveUI.PropertyBindingMixins.Bind<ViewModels.SuggestionsListViewModel, Views.SuggestionsListPage, eServiceXamarinFrontEnd.Model.ComplaintModel, object>(this, ViewModel, vm => vm.SelectedComplaint, v => v.ListView_Complaints.SelectedItem);
+			InitializeComponent();
+			this.Bind(ViewModel, vm => vm.SearchString, v => v.SearchString.Text);
+			this.Bind(ViewModel, vm => vm.SelectedComplaint, v => v.ListView_Complaints.SelectedItem);
 
-			System.ObservableExtensions.Subscribe(System.Reactive.Linq.Observable.ObserveOn(this.WhenAnyValue(x => x.ViewModel.FilteredComplaints), ReactiveUI.RxApp.MainThreadScheduler), 
-				(System.Action<System.Collections.ObjectModel.ObservableCollection<eServiceXamarinFrontEnd.Model.ComplaintModel>>)((complaints) => {
+			this.WhenAnyValue(x => x.ViewModel.FilteredComplaints).ObserveOn(RxApp.MainThreadScheduler)
+				.Subscribe(complaints => {
 				if (complaints.Count == 0)
 				{
 					NoRecords.IsVisible = true;
@@ -48,38 +48,38 @@ namespace eServiceXamarinFrontEnd.Views {
 
 				ListView_Complaints.ItemsSource = null;
 				ListView_Complaints.ItemsSource = complaints;
-			}));
+			});
 
 		}
 		
 		private async void OnFilterClicked() {
-            await base.DisplayActionSheet("Filter", "Cancel", null, new string[] { "Resolved", "In Progress", "Initiated" });
+            await DisplayActionSheet("Filter", "Cancel", null, new string[] { "Resolved", "In Progress", "Initiated" });
         }    	
 
-		public static readonly Xamarin.Forms.BindableProperty ViewModelProperty = Xamarin.Forms.BindableProperty.Create("ViewModel", typeof(eServiceXamarinFrontEnd.ViewModels.SuggestionsListViewModel), typeof(Views.SuggestionsListPage), null, Xamarin.Forms.BindingMode.OneWay);
+		public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(SuggestionsListViewModel), typeof(SuggestionsListPage), null, BindingMode.OneWay);
 
-		public eServiceXamarinFrontEnd.ViewModels.SuggestionsListViewModel ViewModel {
+		public SuggestionsListViewModel ViewModel {
 			get {
-				return ((eServiceXamarinFrontEnd.ViewModels.SuggestionsListViewModel)(this.GetValue(Views.SuggestionsListPage.ViewModelProperty)));
+				return (SuggestionsListViewModel)GetValue(ViewModelProperty);
 			}
 			set {
-				this.SetValue(Views.SuggestionsListPage.ViewModelProperty, value);
+				SetValue(ViewModelProperty, value);
 			}
 		}
 
-		object ReactiveUI.IViewFor.ViewModel {
+		object IViewFor.ViewModel {
 			get {
 				return ViewModel;
 			}
 			set {
-				ViewModel = ((eServiceXamarinFrontEnd.ViewModels.SuggestionsListViewModel)(value));
+				ViewModel = (SuggestionsListViewModel)value;
 			}
 		}
 
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			this.ListView_Complaints.SelectedItem = null;
+			ListView_Complaints.SelectedItem = null;
 		}
     }
 }
