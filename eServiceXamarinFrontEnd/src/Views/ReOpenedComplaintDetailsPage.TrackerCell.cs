@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Reactive;
 using System.Reactive.Linq;
-using System.Globalization;
 using ReactiveUI;
 using eServiceXamarinFrontEnd.ViewModels;
 using Splat;
@@ -43,10 +42,8 @@ namespace eServiceXamarinFrontEnd.Views
 								TextColor = (Color)Application.Current.Resources["Color_Black"]
 							};
 							ResponseOnValue.SetBinding(Label.TextProperty, "lastStatusChangedon");
-							// Parsed with the invariant culture so a comma-decimal locale cannot
-							// change how the string converts; 12 gives the timestamp a smaller
-							// size than the agent name at 18.
-							ResponseOnValue.FontSize = Convert.ToDouble("12", CultureInfo.InvariantCulture);
+							// 12 gives the timestamp a smaller size than the agent name at 18.
+							ResponseOnValue.FontSize = 12;
 							var ResponseOnLayout = new StackLayout
 							{
 								Orientation = StackOrientation.Horizontal,
@@ -67,7 +64,7 @@ namespace eServiceXamarinFrontEnd.Views
 								VerticalOptions = LayoutOptions.Center
 							};
 							AgentValue.SetBinding(Label.TextProperty, "agentname");
-							AgentValue.FontSize = Convert.ToDouble("18", CultureInfo.InvariantCulture);
+							AgentValue.FontSize = 18;
 							AgentValue.TextColor = (Color)Application.Current.Resources["Color_Black"];
 							var AgentLayout = new StackLayout
 							{
@@ -79,7 +76,7 @@ namespace eServiceXamarinFrontEnd.Views
 							};
 							Label ResponseDetails = new Label();
 							ResponseDetails.SetBinding(Label.TextProperty, "comments");
-							ResponseDetails.FontSize = Convert.ToDouble("15", CultureInfo.InvariantCulture);
+							ResponseDetails.FontSize = 15;
 							ResponseDetails.TextColor = (Color)Application.Current.Resources["Color_Black"];
 							var ResponseDetailsLayout = new StackLayout
 							{
@@ -123,7 +120,7 @@ namespace eServiceXamarinFrontEnd.Views
 							// empty the binding fails quietly and the label stays blank, so
 							// attachmentVisiblity has to hide the row in that case.
 							Attachment.SetBinding(Label.TextProperty, "filelist[0]");
-							Attachment.FontSize = Convert.ToDouble("18", CultureInfo.InvariantCulture);
+							Attachment.FontSize = 18;
 							Attachment.TextColor = (Color)Application.Current.Resources["Color_Black"];
 							mainLayout.Children.Add(imgsend);
 							mainLayout.Children.Add(Attachment);
