@@ -103,15 +103,15 @@ namespace eServiceXamarinFrontEnd.Views
 							// command the full response, not just the file name.
 							ClickableLabel.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
-							StackLayout mainLayout = new StackLayout();
-							mainLayout.Orientation = StackOrientation.Horizontal;
-							mainLayout.GestureRecognizers.Add(ClickableLabel);
+							StackLayout attachmentLayout = new StackLayout();
+							attachmentLayout.Orientation = StackOrientation.Horizontal;
+							attachmentLayout.GestureRecognizers.Add(ClickableLabel);
 							// Visibility covers the icon and the name together, so both appear or
 							// vanish as one tappable unit.
-							mainLayout.SetBinding(StackLayout.IsVisibleProperty, "attachmentVisiblity");
-							var imgsend = new Image();
-							imgsend.Source = ImageSource.FromFile("attachment.png");
-							imgsend.VerticalOptions = LayoutOptions.Center;
+							attachmentLayout.SetBinding(StackLayout.IsVisibleProperty, "attachmentVisiblity");
+							var attachmentIcon = new Image();
+							attachmentIcon.Source = ImageSource.FromFile("attachment.png");
+							attachmentIcon.VerticalOptions = LayoutOptions.Center;
 							Label Attachment = new Label()
 							{
 								VerticalOptions = LayoutOptions.Center
@@ -122,9 +122,9 @@ namespace eServiceXamarinFrontEnd.Views
 							Attachment.SetBinding(Label.TextProperty, "filelist[0]");
 							Attachment.FontSize = 18;
 							Attachment.TextColor = (Color)Application.Current.Resources["Color_Black"];
-							mainLayout.Children.Add(imgsend);
-							mainLayout.Children.Add(Attachment);
-							DataLayout.Children.Add(mainLayout);
+							attachmentLayout.Children.Add(attachmentIcon);
+							attachmentLayout.Children.Add(Attachment);
+							DataLayout.Children.Add(attachmentLayout);
 							// The attachment row is appended last so it sits below the response
 							// text.
 							return new ViewCell { View = DataLayout };
