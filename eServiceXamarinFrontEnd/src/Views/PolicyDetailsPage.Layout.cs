@@ -199,7 +199,7 @@ namespace eServiceXamarinFrontEnd.Views
 		{
 			// Runs the XAML translate extension from code; the service provider is passed as null,
 			// so ProvideValue must not need one.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private Label CreateHeaderLabel(string key)

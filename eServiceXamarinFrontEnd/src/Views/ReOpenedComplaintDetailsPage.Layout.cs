@@ -41,7 +41,7 @@ namespace eServiceXamarinFrontEnd.Views
 		/// </summary>
 		private static string Translate(string key)
 		{
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private void InitializeComponent()

@@ -368,7 +368,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// </summary>
         static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>
