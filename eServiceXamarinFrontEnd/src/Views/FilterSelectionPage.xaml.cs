@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -80,12 +82,12 @@ namespace eServiceXamarinFrontEnd.Views
             base.OnDisappearing();
         }
 
-        protected override System.Threading.Tasks.Task OnAppearingAnimationEnd()
+        protected override Task OnAppearingAnimationEnd()
         {
             return Content.FadeTo(1);
         }
 
-        protected override System.Threading.Tasks.Task OnDisappearingAnimationBegin()
+        protected override Task OnDisappearingAnimationBegin()
         {
             return Content.FadeTo(1);
         }
@@ -112,35 +114,35 @@ namespace eServiceXamarinFrontEnd.Views
             currentfilter = Filters.All;
             // The message is sent before the pop starts, so listeners get the filter while this
             // page is still on the pop-up stack; the pop is not awaited.
-            Rg.Plugins.Popup.Services.PopupNavigation.PopAsync();
+            PopupNavigation.PopAsync();
         }
 
         void InitiatedButtonClicked(object sender, EventArgs e)
         {
             MessagingCenter.Send(this, Filters.Initiated.ToString());
             currentfilter = Filters.Initiated;
-            Rg.Plugins.Popup.Services.PopupNavigation.PopAsync();
+            PopupNavigation.PopAsync();
         }
 
         void EscalatedButtonClicked(object sender, EventArgs e)
         {
             MessagingCenter.Send(this, Filters.Escalated.ToString());
             currentfilter = Filters.Escalated;
-            Rg.Plugins.Popup.Services.PopupNavigation.PopAsync();
+            PopupNavigation.PopAsync();
         }
 
         void ClosedButtonClicked(object sender, EventArgs e)
         {
             MessagingCenter.Send(this, Filters.Closed.ToString());
             currentfilter = Filters.Closed;
-            Rg.Plugins.Popup.Services.PopupNavigation.PopAsync();
+            PopupNavigation.PopAsync();
         }
 
         void ReOpenButtonClicked(object sender, EventArgs e)
         {
             MessagingCenter.Send(this, Filters.ReOpened.ToString());
             currentfilter = Filters.ReOpened;
-            Rg.Plugins.Popup.Services.PopupNavigation.PopAsync();
+            PopupNavigation.PopAsync();
         }
     }
 }
