@@ -41,7 +41,7 @@ namespace eServiceXamarinFrontEnd.Views
 			.ObserveOn(RxApp.MainThreadScheduler)
 			.Subscribe(busy =>
 			{
-				Close.IsEnabled = busy ? false : true;
+				Close.IsEnabled = !busy;
 			});
 
 			Feedback.IsVisible = false;
