@@ -39,9 +39,9 @@ namespace eServiceXamarinFrontEnd.Views {
             });
             this.WhenAnyValue(x => x.ViewModel.CanEscalate)
             .ObserveOn(RxApp.MainThreadScheduler)
-            .Subscribe(visibile =>
+            .Subscribe(canEscalate =>
             {
-                Escalate.IsEnabled = visibile;
+                Escalate.IsEnabled = canEscalate;
             });
             this.WhenAnyValue(x => x.ViewModel.TrackedComplaints)
             .ObserveOn(RxApp.MainThreadScheduler)

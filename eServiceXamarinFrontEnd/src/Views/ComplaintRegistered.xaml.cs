@@ -56,7 +56,7 @@ namespace eServiceXamarinFrontEnd.Views
             this.WhenAnyValue(x => x.ViewModel.IsPolicyHolder)
             .ObserveOn(RxApp.MainThreadScheduler)
             .DistinctUntilChanged()
-            .Subscribe(ww => { if(!ww){
+            .Subscribe(isPolicyHolder => { if(!isPolicyHolder){
                     // Replace is case-sensitive and only swaps English words, so a translated
                     // label keeps its wording. The track label needs both casings; the others only
                     // hold the capitalised word.

@@ -33,7 +33,7 @@ namespace eServiceXamarinFrontEnd.Views
 			// These values change UI controls, so they are observed on the main thread.
 			this.WhenAnyValue(x => x.ViewModel.CanEscalate)
 				.ObserveOn(RxApp.MainThreadScheduler)
-				.Subscribe(visibile => Escalate.IsEnabled = visibile);
+				.Subscribe(canEscalate => Escalate.IsEnabled = canEscalate);
 
 				this.WhenAnyValue(x => x.ViewModel.TrackedComplaints)
 

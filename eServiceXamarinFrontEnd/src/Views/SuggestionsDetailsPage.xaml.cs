@@ -49,9 +49,9 @@ namespace eServiceXamarinFrontEnd.Views
 
 			this.WhenAnyValue(x => x.ViewModel.CanEscalate)
 			.ObserveOn(RxApp.MainThreadScheduler)
-			.Subscribe(visibile =>
+			.Subscribe(canEscalate =>
 			{
-				Escalate.IsEnabled = visibile;
+				Escalate.IsEnabled = canEscalate;
 			});
 
 
