@@ -58,7 +58,7 @@ namespace eServiceXamarinFrontEnd.Views
 				});
 
 			//event block
-            Close.Clicked += Button_Close_Clicked_;
+            Close.Clicked += Close_Clicked;
 
 			this.WhenAnyValue(x => x.ViewModel.ComplaintAttachment)
 				.Where(x => x != null && x.Count() != 0)
@@ -151,7 +151,7 @@ namespace eServiceXamarinFrontEnd.Views
 		/// Being async void, it catches a failed Close itself (the view model observes the error),
 		/// so the user stays on this page.
 		/// </summary>
-		async void Button_Close_Clicked_(object sender, EventArgs e)
+		async void Close_Clicked(object sender, EventArgs e)
 		{
 			// Nothing happens on "no": DisplayAlert returns true only for the accept button
 			// (alert_yes). The prompt text is built by inserting the Close control's current text
