@@ -288,37 +288,37 @@ namespace eServiceXamarinFrontEnd.Views
             // fixed colour would not.
             heading.SetDynamicResource(Label.TextColorProperty, "Color_Grey");
 
-            var HeadingLabel = new StackLayout { Orientation = StackOrientation.Horizontal };
+            var headingRow = new StackLayout { Orientation = StackOrientation.Horizontal };
 
-            HeadingLabel.Children.Add(heading);
+            headingRow.Children.Add(heading);
 
-            //heading part 2 LayoutDate
+            //heading date
 
-            var LayoutDate = new Label { FontSize = 12, VerticalOptions = LayoutOptions.Center };
-            LayoutDate.SetDynamicResource(Label.TextColorProperty, "Color_Black");
+            var responseDate = new Label { FontSize = 12, VerticalOptions = LayoutOptions.Center };
+            responseDate.SetDynamicResource(Label.TextColorProperty, "Color_Black");
 
-            LayoutDate.SetBinding(Label.TextProperty, "lastStatusChangedon");
+            responseDate.SetBinding(Label.TextProperty, "lastStatusChangedon");
 
-            HeadingLabel.Children.Add(LayoutDate);
+            headingRow.Children.Add(responseDate);
 
             //agent
-            var agentstatus = new Label { Text = Translate("AgentTextYourComplaints"), VerticalOptions = LayoutOptions.Center };
-            agentstatus.SetDynamicResource(Label.TextColorProperty, "Color_Grey");
-            var agentlabel = new StackLayout { Orientation = StackOrientation.Horizontal };
-            agentlabel.Children.Add(agentstatus);
+            var agentCaption = new Label { Text = Translate("AgentTextYourComplaints"), VerticalOptions = LayoutOptions.Center };
+            agentCaption.SetDynamicResource(Label.TextColorProperty, "Color_Grey");
+            var agentRow = new StackLayout { Orientation = StackOrientation.Horizontal };
+            agentRow.Children.Add(agentCaption);
 
             var agentname = new Label { FontSize = 18, VerticalOptions = LayoutOptions.Center };
             agentname.SetDynamicResource(Label.TextColorProperty, "Color_Black");
 
             agentname.SetBinding(Label.TextProperty, "agentname");
-            agentlabel.Children.Add(agentname);
+            agentRow.Children.Add(agentname);
 
             //comment
             var comment = new Label { FontSize = 15 };
             comment.SetDynamicResource(Label.TextColorProperty, "Color_Black");
             comment.SetBinding(Label.TextProperty, "comments");
-            var commentlabel = new StackLayout();
-            commentlabel.Children.Add(comment);
+            var commentRow = new StackLayout();
+            commentRow.Children.Add(comment);
 
             //attachment
             var attachment = new StackLayout { Orientation = StackOrientation.Horizontal };
@@ -352,10 +352,10 @@ namespace eServiceXamarinFrontEnd.Views
             // There is no bottom padding, and a spacing of 20 separates the heading, agent,
             // comment and attachment rows.
             var stack = new StackLayout { Padding = new Thickness(10, 10, 10, 0), Spacing = 20 };
-            stack.Children.Add(HeadingLabel);
-            stack.Children.Add(agentlabel);
+            stack.Children.Add(headingRow);
+            stack.Children.Add(agentRow);
 
-            stack.Children.Add(commentlabel);
+            stack.Children.Add(commentRow);
 
             stack.Children.Add(attachment);
 
