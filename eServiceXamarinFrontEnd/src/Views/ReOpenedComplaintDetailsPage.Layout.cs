@@ -9,7 +9,6 @@ namespace eServiceXamarinFrontEnd.Views
 	using eServiceXamarinFrontEnd.ViewModels;
 	using eServiceXamarinFrontEnd.Controls;
 	using eServiceXamarinFrontEnd.Resx;
-	using SlideOverKit;
 
 	public partial class ReOpenedComplaintDetailsPage : ContentPage, IViewFor<ReOpenedComplaintDetailsViewModel>
 	{

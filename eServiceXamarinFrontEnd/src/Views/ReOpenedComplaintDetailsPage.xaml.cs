@@ -181,7 +181,7 @@ namespace eServiceXamarinFrontEnd.Views
             {
                 // Awaiting the command's observable waits for it to finish before the handler
                 // returns; a failed request leaves the user on this page.
-                try { await (ViewModel.Close.Execute(null)); } catch (Exception) { }
+                try { await ViewModel.Close.Execute(null); } catch (Exception) { }
             }
 
         }
