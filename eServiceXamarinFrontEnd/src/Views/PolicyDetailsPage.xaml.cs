@@ -12,7 +12,7 @@ namespace eServiceXamarinFrontEnd.Views
 		{
 			// The named controls are created here, so every Bind below must come after this call.
 			InitializeComponent();
-			// Each Bind is two-way between a view model property and the Text of the XAML control
+			// Each Bind is two-way between a view model property and the Text of the label
 			// with the same name; renaming either side breaks that pair.
 			this.Bind(ViewModel, vm => vm.AccntNumber, v=>v.AccntNumber.Text);
 			this.Bind(ViewModel, vm => vm.PolicyName, v=>v.PolicyName.Text);
