@@ -9,7 +9,6 @@ namespace eServiceXamarinFrontEnd.Views
 	using eServiceXamarinFrontEnd.ViewModels;
 	using eServiceXamarinFrontEnd.Controls;
 	using eServiceXamarinFrontEnd.Resx;
-	using SlideOverKit;
 
 	public partial class ReOpenedComplaintDetailsPage : ContentPage, IViewFor<ReOpenedComplaintDetailsViewModel>
 	{
@@ -41,7 +40,7 @@ namespace eServiceXamarinFrontEnd.Views
 		/// </summary>
 		private static string Translate(string key)
 		{
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		private void InitializeComponent()

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Reactive;
 using System.Reactive.Linq;
-using System.Globalization;
 using ReactiveUI;
 using eServiceXamarinFrontEnd.ViewModels;
 using Splat;
@@ -43,10 +42,8 @@ namespace eServiceXamarinFrontEnd.Views
 								TextColor = (Color)Application.Current.Resources["Color_Black"]
 							};
 							ResponseOnValue.SetBinding(Label.TextProperty, "lastStatusChangedon");
-							// Parsed with the invariant culture so a comma-decimal locale cannot
-							// change how the string converts; 12 gives the timestamp a smaller
-							// size than the agent name at 18.
-							ResponseOnValue.FontSize = Convert.ToDouble("12", CultureInfo.InvariantCulture);
+							// 12 gives the timestamp a smaller size than the agent name at 18.
+							ResponseOnValue.FontSize = 12;
 							var ResponseOnLayout = new StackLayout
 							{
 								Orientation = StackOrientation.Horizontal,
@@ -67,7 +64,7 @@ namespace eServiceXamarinFrontEnd.Views
 								VerticalOptions = LayoutOptions.Center
 							};
 							AgentValue.SetBinding(Label.TextProperty, "agentname");
-							AgentValue.FontSize = Convert.ToDouble("18", CultureInfo.InvariantCulture);
+							AgentValue.FontSize = 18;
 							AgentValue.TextColor = (Color)Application.Current.Resources["Color_Black"];
 							var AgentLayout = new StackLayout
 							{
@@ -79,7 +76,7 @@ namespace eServiceXamarinFrontEnd.Views
 							};
 							Label ResponseDetails = new Label();
 							ResponseDetails.SetBinding(Label.TextProperty, "comments");
-							ResponseDetails.FontSize = Convert.ToDouble("15", CultureInfo.InvariantCulture);
+							ResponseDetails.FontSize = 15;
 							ResponseDetails.TextColor = (Color)Application.Current.Resources["Color_Black"];
 							var ResponseDetailsLayout = new StackLayout
 							{
@@ -106,15 +103,15 @@ namespace eServiceXamarinFrontEnd.Views
 							// command the full response, not just the file name.
 							ClickableLabel.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
-							StackLayout mainLayout = new StackLayout();
-							mainLayout.Orientation = StackOrientation.Horizontal;
-							mainLayout.GestureRecognizers.Add(ClickableLabel);
+							StackLayout attachmentLayout = new StackLayout();
+							attachmentLayout.Orientation = StackOrientation.Horizontal;
+							attachmentLayout.GestureRecognizers.Add(ClickableLabel);
 							// Visibility covers the icon and the name together, so both appear or
 							// vanish as one tappable unit.
-							mainLayout.SetBinding(StackLayout.IsVisibleProperty, "attachmentVisiblity");
-							var imgsend = new Image();
-							imgsend.Source = ImageSource.FromFile("attachment.png");
-							imgsend.VerticalOptions = LayoutOptions.Center;
+							attachmentLayout.SetBinding(StackLayout.IsVisibleProperty, "attachmentVisiblity");
+							var attachmentIcon = new Image();
+							attachmentIcon.Source = ImageSource.FromFile("attachment.png");
+							attachmentIcon.VerticalOptions = LayoutOptions.Center;
 							Label Attachment = new Label()
 							{
 								VerticalOptions = LayoutOptions.Center
@@ -123,11 +120,11 @@ namespace eServiceXamarinFrontEnd.Views
 							// empty the binding fails quietly and the label stays blank, so
 							// attachmentVisiblity has to hide the row in that case.
 							Attachment.SetBinding(Label.TextProperty, "filelist[0]");
-							Attachment.FontSize = Convert.ToDouble("18", CultureInfo.InvariantCulture);
+							Attachment.FontSize = 18;
 							Attachment.TextColor = (Color)Application.Current.Resources["Color_Black"];
-							mainLayout.Children.Add(imgsend);
-							mainLayout.Children.Add(Attachment);
-							DataLayout.Children.Add(mainLayout);
+							attachmentLayout.Children.Add(attachmentIcon);
+							attachmentLayout.Children.Add(Attachment);
+							DataLayout.Children.Add(attachmentLayout);
 							// The attachment row is appended last so it sits below the response
 							// text.
 							return new ViewCell { View = DataLayout };

@@ -33,7 +33,7 @@ namespace eServiceXamarinFrontEnd.Views
 			// These values change UI controls, so they are observed on the main thread.
 			this.WhenAnyValue(x => x.ViewModel.CanEscalate)
 				.ObserveOn(RxApp.MainThreadScheduler)
-				.Subscribe(visibile => Escalate.IsEnabled = visibile);
+				.Subscribe(canEscalate => Escalate.IsEnabled = canEscalate);
 
 				this.WhenAnyValue(x => x.ViewModel.TrackedComplaints)
 
@@ -181,7 +181,7 @@ namespace eServiceXamarinFrontEnd.Views
             {
                 // Awaiting the command's observable waits for it to finish before the handler
                 // returns; a failed request leaves the user on this page.
-                try { await (ViewModel.Close.Execute(null)); } catch (Exception) { }
+                try { await ViewModel.Close.Execute(null); } catch (Exception) { }
             }
 
         }

@@ -41,7 +41,7 @@ namespace eServiceXamarinFrontEnd.Views
 			.ObserveOn(RxApp.MainThreadScheduler)
 			.Subscribe(busy =>
 			{
-				Close.IsEnabled = busy ? false : true;
+				Close.IsEnabled = !busy;
 			});
 
 			Feedback.IsVisible = false;
@@ -49,9 +49,9 @@ namespace eServiceXamarinFrontEnd.Views
 
 			this.WhenAnyValue(x => x.ViewModel.CanEscalate)
 			.ObserveOn(RxApp.MainThreadScheduler)
-			.Subscribe(visibile =>
+			.Subscribe(canEscalate =>
 			{
-				Escalate.IsEnabled = visibile;
+				Escalate.IsEnabled = canEscalate;
 			});
 
 
