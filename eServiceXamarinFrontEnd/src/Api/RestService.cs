@@ -111,12 +111,12 @@ namespace eServiceXamarinFrontEnd.Api
 		{
 			ReOpenComplaintResponse complaintResponse = new ReOpenComplaintResponse();
 
-			Uri registerUri = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/Reopencomplaintwithupload", string.Empty));
+			Uri reopenUri = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/Reopencomplaintwithupload", string.Empty));
 
 			try
 			{
 
-				var content1 = new MultipartFormDataContent ();
+				var formContent = new MultipartFormDataContent ();
 
 				ByteArrayContent fileContent = null;
 				// Android reads files from AndroidFileList and other platforms read from fileList,
@@ -162,21 +162,21 @@ namespace eServiceXamarinFrontEnd.Api
 					}
 					// The multipart field name "File" and the form keys below are what the server
 					// binds to, so they must not be renamed.
-					content1.Add (fileContent, "File", imagename);
+					formContent.Add (fileContent, "File", imagename);
 				}
 
-				content1.Add(ComplaintIdContent, "ComplaintId");
+				formContent.Add(ComplaintIdContent, "ComplaintId");
 				if (CommentsContent != null) {
-					content1.Add(CommentsContent, "Comments");
+					formContent.Add(CommentsContent, "Comments");
 				}
 				if (reasonsContent != null) {
-					content1.Add(reasonsContent, "Reasons");
+					formContent.Add(reasonsContent, "Reasons");
 				}
 				if (LaststatusContent != null) {
-					content1.Add(LaststatusContent, "Laststatus");
+					formContent.Add(LaststatusContent, "Laststatus");
 				}
 
-				var response = await client.PostAsync(registerUri, content1);
+				var response = await client.PostAsync(reopenUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ReOpenComplaintResponse>(content);
@@ -202,7 +202,7 @@ namespace eServiceXamarinFrontEnd.Api
 			try
 			{
 
-				var content1 = new MultipartFormDataContent ();
+				var formContent = new MultipartFormDataContent ();
 
 				ByteArrayContent fileContent = null;
 				if (Device.OS == TargetPlatform.Android) {
@@ -244,25 +244,25 @@ namespace eServiceXamarinFrontEnd.Api
 					} else {
 						imagename = Path.GetFileName (complaint.fileList [0].Path);
 					}
-					content1.Add (fileContent, "File", imagename);
+					formContent.Add (fileContent, "File", imagename);
 				}
 
-				content1.Add(ComplaintCategoryIdContent, "ComplaintCategoryId");
+				formContent.Add(ComplaintCategoryIdContent, "ComplaintCategoryId");
 				if (PolicyNoContent != null) {
-					content1.Add(PolicyNoContent, "PolicyNo");
+					formContent.Add(PolicyNoContent, "PolicyNo");
 				}
 				if (ComplaintSubCategoryIdContent != null) {
-					content1.Add(ComplaintSubCategoryIdContent, "ComplaintSubCategoryId");
+					formContent.Add(ComplaintSubCategoryIdContent, "ComplaintSubCategoryId");
 				}
 				if (ComplaintDetailsContent != null) {
-					content1.Add(ComplaintDetailsContent, "ComplaintDetails");
+					formContent.Add(ComplaintDetailsContent, "ComplaintDetails");
 				}
 				if (ComplaintRegardingContent != null) {
-					content1.Add(ComplaintRegardingContent, "complaintRegarding");
+					formContent.Add(ComplaintRegardingContent, "complaintRegarding");
 				}
-				content1.Add(CategorynameContent, "Categoryname");
+				formContent.Add(CategorynameContent, "Categoryname");
 
-				var response = await client.PostAsync(registerUri, content1);
+				var response = await client.PostAsync(registerUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ComplaintModel>(content);
@@ -436,7 +436,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<UserProfileUpdateResponse> UpdateNonCustomerUserProfile(NonCustomerUserProfileUpdate profiledetails)
 		{
-			UserProfileUpdateResponse registerResponse = new UserProfileUpdateResponse();
+			UserProfileUpdateResponse updateResponse = new UserProfileUpdateResponse();
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/NonPolicyprofile", string.Empty));
 			try
 			{
@@ -457,9 +457,9 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
-					registerResponse = CreateErrorResponseForUpdate(response);
+					updateResponse = CreateErrorResponseForUpdate(response);
 				}
 			}
 			catch (Exception ex)
@@ -467,13 +467,13 @@ namespace eServiceXamarinFrontEnd.Api
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
 				throw ex;
 			}
-			return registerResponse;
+			return updateResponse;
 		}
 
 
 		public async Task<UserProfileUpdateResponse> UpdateUserProfile(UserProfileUpdate profiledetails)
 		{
-			UserProfileUpdateResponse registerResponse = new UserProfileUpdateResponse();
+			UserProfileUpdateResponse updateResponse = new UserProfileUpdateResponse();
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/UpdateCustomer", string.Empty));
 			try
 			{
@@ -488,9 +488,9 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
-					registerResponse = CreateErrorResponseForUpdate(response);
+					updateResponse = CreateErrorResponseForUpdate(response);
 				}
 			}
 			catch (Exception ex)
@@ -498,7 +498,7 @@ namespace eServiceXamarinFrontEnd.Api
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
 				throw ex;
 			}
-			return registerResponse;
+			return updateResponse;
 		}
 
 
@@ -853,13 +853,13 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserRegistrationResponse errorResponse = new UserRegistrationResponse ();
-			if (response1.ModelState != null) {
+			if (parsedResponse.ModelState != null) {
 				// Each ModelState entry becomes one line: the messages for a single field are
 				// joined with ". ", and the fields are separated by "\n". For example
 				// {"Email":["Required","Invalid"]} gives "Required. Invalid\n".
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
@@ -887,10 +887,10 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			NFUserRegistrationResponse errorResponse = new NFUserRegistrationResponse ();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
@@ -915,10 +915,10 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserProfileUpdateResponse errorResponse = new UserProfileUpdateResponse();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
@@ -948,10 +948,10 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserPolicyDetail errorResponse = new UserPolicyDetail();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				// Exactly two ModelState entries are taken as a message followed by a customer
 				// care number, in the dictionary's enumeration order; any other count is joined
 				// into message line by line, as in the other error builders.
@@ -1033,7 +1033,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<Questions> GetQuestionList(Boolean isArabic)
 		{
-			Questions policyList = new Questions ();
+			Questions questions = new Questions ();
 			// The boolean renders as "True" or "False" in the query string. The untyped
 			// deserialize just before the typed one has no effect on the result.
 			var uri = new Uri(string.Format(PatternStrings.resturl + "/api/reviews/getCreateReview?isArabic="+isArabic));
@@ -1043,7 +1043,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					var obj = Newtonsoft.Json.JsonConvert.DeserializeObject (content);
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <Questions>(content);
+					questions = Newtonsoft.Json.JsonConvert.DeserializeObject <Questions>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1052,7 +1052,7 @@ namespace eServiceXamarinFrontEnd.Api
 				throw ex;
 			}
 
-			return policyList;
+			return questions;
 		}
 
 		public async Task<EscalateComplaintResponse> EscalateComplaint(EscalateComplaintRequest complaint)
@@ -1132,10 +1132,10 @@ namespace eServiceXamarinFrontEnd.Api
 
 
 		public async Task<List<Countries>> getAllCountries () {
-			Uri view_all_cities = new Uri (string.Format (PatternStrings.resturl + "/api/city/country")); 
+			Uri view_all_countries = new Uri (string.Format (PatternStrings.resturl + "/api/city/country")); 
 			List<Countries> countries = new List<Countries>();
 			try {
-				var response = await client.GetAsync (view_all_cities);
+				var response = await client.GetAsync (view_all_countries);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					countries = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Countries>> (content);
@@ -1174,7 +1174,7 @@ namespace eServiceXamarinFrontEnd.Api
 		/// </summary>
 		public async Task<Boolean> ResendOTP(String email)
 		{
-			Uri passwordSetUri = new Uri (string.Format (PatternStrings.resturl + "/api/accounts/Resend", string.Empty));
+			Uri resendUri = new Uri (string.Format (PatternStrings.resturl + "/api/accounts/Resend", string.Empty));
 			try
 			{
 
@@ -1183,7 +1183,7 @@ namespace eServiceXamarinFrontEnd.Api
 					new KeyValuePair<string, string>("otpfor", "registration")
 				};
 
-				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(resendUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return true;
@@ -1218,7 +1218,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<Boolean> updateNotificationSettings(Settings notificationSettings)
 		{
-			Uri passwordSetUri = new Uri (string.Format (PatternStrings.resturl + "/api/customerfields/updateusernotifications", string.Empty));
+			Uri settingsUri = new Uri (string.Format (PatternStrings.resturl + "/api/customerfields/updateusernotifications", string.Empty));
 			try{
 				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (notificationSettings), Encoding.UTF8, "text/json");
 
@@ -1230,7 +1230,7 @@ namespace eServiceXamarinFrontEnd.Api
 					new KeyValuePair<string, string>("UserName", notificationSettings.UserName)
 				};
 
-				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(settingsUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return true;
@@ -1273,14 +1273,14 @@ namespace eServiceXamarinFrontEnd.Api
 		/// </summary>
 		public async Task<UserFCMRequest> removeFCMNotification(UserFCMRequest fcmToken,String customerID)
 		{
-			Uri setFCMtoken = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/deletepushnotificationtoken", string.Empty));
+			Uri removeFCMtoken = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/deletepushnotificationtoken", string.Empty));
 			try{
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("userid", customerID),
 					new KeyValuePair<string, string>("token", fcmToken.token)
 				};
 
-				var response = await client.PostAsync(setFCMtoken, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(removeFCMtoken, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return fcmToken;
@@ -1352,10 +1352,10 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			ChangePasswordResponse errorResponse = new ChangePasswordResponse();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
