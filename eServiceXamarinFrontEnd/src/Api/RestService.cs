@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using eServiceXamarinFrontEnd.Model;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -71,7 +72,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
+				complaints = JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
 			}
 			catch (Exception ex)
 			{
@@ -91,7 +92,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
+				complaints = JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
 			}
 			catch (Exception ex)
 			{
@@ -179,7 +180,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(reopenUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ReOpenComplaintResponse>(content);
+					complaintResponse = JsonConvert.DeserializeObject <ReOpenComplaintResponse>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -265,7 +266,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(registerUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ComplaintModel>(content);
+					complaintResponse = JsonConvert.DeserializeObject <ComplaintModel>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -285,7 +286,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintModel>>(content);
+					complaints = JsonConvert.DeserializeObject <List<ComplaintModel>>(content);
 				}
 			}
 			catch (Exception ex)
@@ -306,7 +307,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				userProfile = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfile>(content);
+				userProfile = JsonConvert.DeserializeObject <UserProfile>(content);
 			}
 			catch (Exception ex)
 			{
@@ -326,7 +327,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				userLogout = Newtonsoft.Json.JsonConvert.DeserializeObject <UserLogout>(content);
+				userLogout = JsonConvert.DeserializeObject <UserLogout>(content);
 			}
 			catch (Exception ex)
 			{
@@ -354,7 +355,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <Userprelogin>(content);
+					loginRespone = JsonConvert.DeserializeObject <Userprelogin>(content);
 				}
 				else{
 					loginRespone.username = "Not Found";
@@ -387,7 +388,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <UserPreLoginResponse>(content);
+					loginRespone = JsonConvert.DeserializeObject <UserPreLoginResponse>(content);
 				}
 				else{
 					loginRespone.userName = "Not Found";
@@ -414,7 +415,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/token", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
+				var json = new StringContent(JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("grant_type", "password"),
@@ -424,7 +425,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
-				loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <LoginResponse>(content);
+				loginRespone = JsonConvert.DeserializeObject <LoginResponse>(content);
 			}
 			catch (Exception ex)
 			{
@@ -442,7 +443,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				// Only the form-encoded fields are posted; this JSON content is unused. The same
 				// is true wherever a json variable appears below.
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", profiledetails.FirstName),
@@ -457,7 +458,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					updateResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
 					updateResponse = CreateErrorResponseForUpdate(response);
 				}
@@ -477,7 +478,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/UpdateCustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("Email", profiledetails.Email),
@@ -488,7 +489,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					updateResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
 					updateResponse = CreateErrorResponseForUpdate(response);
 				}
@@ -508,7 +509,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/create", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				// Username falls back to MobileNo only when Email is null. An empty Email is still
 				// used as the username.
@@ -539,7 +540,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
 				} else {
 					registerResponse = CreateErrorResponse(response);
 				}
@@ -562,7 +563,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/policyholder", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				String Username = "";
 				if (user.Email == null) {
@@ -591,7 +592,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
 				} else {
 					registerResponse = NFCreateErrorResponse(response);
 				}
@@ -610,7 +611,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/noncustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", user.FirstName),
@@ -630,7 +631,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
 				} else {
 					registerResponse = CreateErrorResponse(response);
 				}
@@ -650,7 +651,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/nonpolicyholder", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", user.FirstName),
@@ -670,7 +671,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
 				} else {
 					registerResponse = NFCreateErrorResponse(response);
 				}
@@ -754,7 +755,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					fpResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ForgotPasswordResponse>(content);
+					fpResponse = JsonConvert.DeserializeObject <ForgotPasswordResponse>(content);
 				}
 				else{
 					fpResponse.errormessage= "Error";
@@ -775,7 +776,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/otp/verification", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("Email", otpRequest.Email),
 					new KeyValuePair<string, string>("mobileno", otpRequest.mobileno),
@@ -785,7 +786,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					otpResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <OTPResponse>(content);
+					otpResponse= JsonConvert.DeserializeObject <OTPResponse>(content);
 				} else {
 					// Any non-success status is shown as "Invalid OTP", whatever the server's
 					// actual reason was.
@@ -806,7 +807,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/otp/otpverification", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
 				// The key is "CustomerId", but its value is read from the property named
 				// CustomeID.
 				var serialisedData = new List<KeyValuePair<string, string>>{
@@ -830,7 +831,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					otpResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <NFOTPResponse>(content);
+					otpResponse= JsonConvert.DeserializeObject <NFOTPResponse>(content);
 				} else {
 					otpResponse.message = "Invalid OTP";
 				}
@@ -853,7 +854,7 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserRegistrationResponse errorResponse = new UserRegistrationResponse ();
 			if (parsedResponse.ModelState != null) {
 				// Each ModelState entry becomes one line: the messages for a single field are
@@ -869,7 +870,7 @@ namespace eServiceXamarinFrontEnd.Api
 				// Without a ModelState object the body is read as a flat string-to-string map and
 				// its values are concatenated with no separator. A body whose values are not
 				// strings, or one that is not JSON, throws out of this method.
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -887,7 +888,7 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			NFUserRegistrationResponse errorResponse = new NFUserRegistrationResponse ();
 			if (parsedResponse.ModelState != null) {
 				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
@@ -897,7 +898,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -915,7 +916,7 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserProfileUpdateResponse errorResponse = new UserProfileUpdateResponse();
 			if (parsedResponse.ModelState != null) {
 				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
@@ -925,7 +926,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -948,7 +949,7 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserPolicyDetail errorResponse = new UserPolicyDetail();
 			if (parsedResponse.ModelState != null) {
 				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
@@ -966,7 +967,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -988,7 +989,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
+					policyList = JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
 				} else {
 					UserPolicyDetail upD = CreateErrorResponseForPolicy(response);
 					policyList.Add (upD);
@@ -1015,7 +1016,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
+					policyList = JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
 				} else {
 					UserPolicyDetail upD = CreateErrorResponseForPolicy(response);
 					policyList.Add (upD);
@@ -1042,8 +1043,8 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					var obj = Newtonsoft.Json.JsonConvert.DeserializeObject (content);
-					questions = Newtonsoft.Json.JsonConvert.DeserializeObject <Questions>(content);
+					var obj = JsonConvert.DeserializeObject (content);
+					questions = JsonConvert.DeserializeObject <Questions>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1061,7 +1062,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl + "/api/complaints/escalatecomplaintcustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (complaint), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (complaint), Encoding.UTF8, "text/json");
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("ComplaintId", complaint.ComplaintId),
 					new KeyValuePair<string, string>("Comments", complaint.Comments),
@@ -1072,7 +1073,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <EscalateComplaintResponse>(content);
+					complaintResponse= JsonConvert.DeserializeObject <EscalateComplaintResponse>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1094,7 +1095,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					trackerlist = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintTrackerResponse>>(content);
+					trackerlist = JsonConvert.DeserializeObject <List<ComplaintTrackerResponse>>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1115,7 +1116,7 @@ namespace eServiceXamarinFrontEnd.Api
 			ReviewSubmitResponse reviewSubmitResponse = new ReviewSubmitResponse ();
 			Uri reviewSubmitUri = new Uri (string.Format (PatternStrings.resturl + "/api/reviews/createReview", string.Empty));
 			try {
-				String serialRevSubmit = Newtonsoft.Json.JsonConvert.SerializeObject (revSubmit);
+				String serialRevSubmit = JsonConvert.SerializeObject (revSubmit);
 				String mediaType = "application/json";
 
 
@@ -1138,7 +1139,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync (view_all_countries);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					countries = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Countries>> (content);
+					countries = JsonConvert.DeserializeObject<List<Countries>> (content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1158,7 +1159,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync (view_all_cities);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					cities = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Cities>> (content);
+					cities = JsonConvert.DeserializeObject<List<Cities>> (content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1205,7 +1206,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(settingsUri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					settingsResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <SettingsResponse>(content);
+					settingsResponse = JsonConvert.DeserializeObject <SettingsResponse>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1220,7 +1221,7 @@ namespace eServiceXamarinFrontEnd.Api
 		{
 			Uri settingsUri = new Uri (string.Format (PatternStrings.resturl + "/api/customerfields/updateusernotifications", string.Empty));
 			try{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (notificationSettings), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (notificationSettings), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("GetEmail", notificationSettings.GetEmail.ToString()),
@@ -1298,12 +1299,12 @@ namespace eServiceXamarinFrontEnd.Api
 			List<NotificationResponse> notificationResponse = new List<NotificationResponse> ();
 			// The ?? "" binds to the whole concatenated string, which is never null, so it has no
 			// effect; the user name and the date (in the invariant culture's format) are escaped.
-			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + Uri.EscapeDataString (emailId ?? "") + "&filter=1&afterDate=" + Uri.EscapeDataString (System.DateTime.Now.ToString (System.Globalization.CultureInfo.InvariantCulture)) ?? "", string.Empty));
+			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + Uri.EscapeDataString (emailId ?? "") + "&filter=1&afterDate=" + Uri.EscapeDataString (DateTime.Now.ToString (CultureInfo.InvariantCulture)) ?? "", string.Empty));
 			try{
 				var response = await client.GetAsync(notifURI);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					notificationResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <List<NotificationResponse>>(content);
+					notificationResponse = JsonConvert.DeserializeObject <List<NotificationResponse>>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1352,7 +1353,7 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var parsedResponse = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			ChangePasswordResponse errorResponse = new ChangePasswordResponse();
 			if (parsedResponse.ModelState != null) {
 				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
@@ -1362,7 +1363,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
