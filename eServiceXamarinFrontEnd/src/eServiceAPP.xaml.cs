@@ -45,12 +45,12 @@ namespace eServiceXamarinFrontEnd
 
             // Language and locale are applied only on Android and iOS, where an ILocalize
             // implementation is expected from DependencyService.
-            if ((Xamarin.Forms.Device.OS == TargetPlatform.Android) || (Xamarin.Forms.Device.OS == TargetPlatform.iOS))
+            if ((Device.OS == TargetPlatform.Android) || (Device.OS == TargetPlatform.iOS))
             {
                 // A missing "Language" key falls back to "en"; Wait blocks startup until the cache
                 // replies, so the culture is set before any page is created or localized text is
                 // read.
-                var ci = new CultureInfo(Akavache.BlobCache.LocalMachine.GetObject<string>("Language")
+                var ci = new CultureInfo(BlobCache.LocalMachine.GetObject<string>("Language")
     .Catch<string, KeyNotFoundException>(ke => Observable.Return("en"))
     .Wait());
 
@@ -112,8 +112,8 @@ namespace eServiceXamarinFrontEnd
             appSideMenu = new SideMenuPage();
             // A missing "TOKEN" entry is mapped to null so first launch goes to sign-in instead of
             // throwing; Wait blocks the constructor until the cache answers.
-            var tokenn = BlobCache.LocalMachine.GetObject<LoginResponse>("TOKEN").Catch<LoginResponse, KeyNotFoundException>(ke => Observable.Return<LoginResponse>(null)).Wait();
-            if (tokenn == null)
+            var savedToken = BlobCache.LocalMachine.GetObject<LoginResponse>("TOKEN").Catch<LoginResponse, KeyNotFoundException>(ke => Observable.Return<LoginResponse>(null)).Wait();
+            if (savedToken == null)
             {
                 // Navigation is queued on the router before MainPage exists; RoutedViewHost shows
                 // whatever is already on the stack when it is assigned.
@@ -122,7 +122,7 @@ namespace eServiceXamarinFrontEnd
             else {
                 // The stored access token is handed to the user manager before HomeViewModel is
                 // built, so requests from the home screen carry it.
-                userManager.setToken(tokenn.access_token);
+                userManager.setToken(savedToken.access_token);
                 Router.Navigate.Execute(new HomeViewModel(shouldshowhelp: true)).Subscribe();
             }
             MainPage = new RoutedViewHost();
