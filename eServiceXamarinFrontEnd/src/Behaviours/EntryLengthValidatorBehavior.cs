@@ -41,7 +41,7 @@ namespace eServiceXamarinFrontEnd.Behaviours
                     {
                         // Non-digits are filtered out, so a pasted "a1b2" becomes "12".
                         var isDigit = args.NewTextValue.ToCharArray().All(x => Char.IsDigit(x));
-                        ((Entry)sender).Text = isDigit ? args.NewTextValue : new string(args.NewTextValue.Where(Char.IsDigit).ToArray());
+                        entry.Text = isDigit ? args.NewTextValue : new string(args.NewTextValue.Where(Char.IsDigit).ToArray());
 
                     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -22,7 +21,7 @@ namespace eServiceXamarinFrontEnd.Extensions
                 return null;
             }
 
-            return ImageSource.FromResource(Source, (Assembly)null);
+            return ImageSource.FromResource(Source);
         }
         #endregion
 

@@ -10,7 +10,7 @@ namespace eServiceXamarinFrontEnd.Extensions
         {
         }
 
-        public object Convert(object value, System.Type targetType,
+        public object Convert(object value, Type targetType,
                               object parameter, CultureInfo culture)
         {
             if (value != null)
@@ -39,7 +39,7 @@ namespace eServiceXamarinFrontEnd.Extensions
         /// <summary>
         /// One-way converter: converting back always returns null.
         /// </summary>
-        public object ConvertBack(object value, System.Type targetType,
+        public object ConvertBack(object value, Type targetType,
                                   object parameter, CultureInfo culture)
         {
             return null;
