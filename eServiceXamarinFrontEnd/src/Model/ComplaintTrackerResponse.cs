@@ -26,7 +26,7 @@ namespace eServiceXamarinFrontEnd.Model
 				// throws instead of showing a placeholder.
 				CultureInfo cultureInfo = DependencyService.Get<ILocalize> ().GetLocalCultureInfo ();
 				var dateTime = Convert.ToDateTime (value);
-				this._lastStatusChangedon = dateTime.Day+ ", "+ dateTime.ToString ("MMMM", cultureInfo)+ " "+ dateTime.Year; ;
+				this._lastStatusChangedon = dateTime.Day+ ", "+ dateTime.ToString ("MMMM", cultureInfo)+ " "+ dateTime.Year;
 			}
 		}
 		public string assignid{ get; set;}

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Plugin.FilePicker.Abstractions;
+using Plugin.Media.Abstractions;
 
 
 namespace eServiceXamarinFrontEnd.Model
@@ -144,7 +147,7 @@ namespace eServiceXamarinFrontEnd.Model
         /// Maps the service's modelState key onto this property, so validation errors land here
         /// instead of in an unmatched member.
         /// </summary>
-        [Newtonsoft.Json.JsonProperty("modelState")]
+        [JsonProperty("modelState")]
         public ModelState validationError { get; set; }
     }
     public class OTPResponse 
@@ -155,7 +158,7 @@ namespace eServiceXamarinFrontEnd.Model
         public string devicename { get; set; }
         public string code { get; set; }
         public string message { get; set; }
-        [Newtonsoft.Json.JsonProperty("modelState")]
+        [JsonProperty("modelState")]
         public ModelState validationError { get; set; }
     }
     public class ForgotPasswordRequest
@@ -207,7 +210,7 @@ namespace eServiceXamarinFrontEnd.Model
         public List<object> claims { get; set; }
         public string message { get; set; }
         public string mobileno { get; set; }
-        [Newtonsoft.Json.JsonProperty("modelState")]
+        [JsonProperty("modelState")]
         public ModelState validationError { get; set; }
     }
     /// <summary>
@@ -293,8 +296,8 @@ namespace eServiceXamarinFrontEnd.Model
 		/// Camera or gallery picks go in fileList and documents picked from storage go in
 		/// AndroidFileList; both may be null when nothing is attached.
 		/// </summary>
-		public List<Plugin.Media.Abstractions.MediaFile> fileList { get; set;}
-		public List<Plugin.FilePicker.Abstractions.FileData> AndroidFileList { get; set; }
+		public List<MediaFile> fileList { get; set;}
+		public List<FileData> AndroidFileList { get; set; }
         public string complaintRegarding { get; set; }
 
 
@@ -309,8 +312,8 @@ namespace eServiceXamarinFrontEnd.Model
         public String Comments { get; set; }
         public string Reasons { get; set; }
         public string Laststatus { get; set; }
-        public List<Plugin.Media.Abstractions.MediaFile> fileList { get; set; }
-        public List<Plugin.FilePicker.Abstractions.FileData> AndroidFileList { get; set; }
+        public List<MediaFile> fileList { get; set; }
+        public List<FileData> AndroidFileList { get; set; }
     }
     /// <summary>
     /// Status values come back as integers here, while the request sends Laststatus as a string.
