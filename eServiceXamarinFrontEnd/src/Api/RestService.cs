@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
+using System.Globalization;
 using eServiceXamarinFrontEnd.Model;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -71,7 +72,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
+				complaints = JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
 			}
 			catch (Exception ex)
 			{
@@ -91,7 +92,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
+				complaints = JsonConvert.DeserializeObject <List<ComplaintCategory>>(content);
 			}
 			catch (Exception ex)
 			{
@@ -111,12 +112,12 @@ namespace eServiceXamarinFrontEnd.Api
 		{
 			ReOpenComplaintResponse complaintResponse = new ReOpenComplaintResponse();
 
-			Uri registerUri = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/Reopencomplaintwithupload", string.Empty));
+			Uri reopenUri = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/Reopencomplaintwithupload", string.Empty));
 
 			try
 			{
 
-				var content1 = new MultipartFormDataContent ();
+				var formContent = new MultipartFormDataContent ();
 
 				ByteArrayContent fileContent = null;
 				// Android reads files from AndroidFileList and other platforms read from fileList,
@@ -162,24 +163,24 @@ namespace eServiceXamarinFrontEnd.Api
 					}
 					// The multipart field name "File" and the form keys below are what the server
 					// binds to, so they must not be renamed.
-					content1.Add (fileContent, "File", imagename);
+					formContent.Add (fileContent, "File", imagename);
 				}
 
-				content1.Add(ComplaintIdContent, "ComplaintId");
+				formContent.Add(ComplaintIdContent, "ComplaintId");
 				if (CommentsContent != null) {
-					content1.Add(CommentsContent, "Comments");
+					formContent.Add(CommentsContent, "Comments");
 				}
 				if (reasonsContent != null) {
-					content1.Add(reasonsContent, "Reasons");
+					formContent.Add(reasonsContent, "Reasons");
 				}
 				if (LaststatusContent != null) {
-					content1.Add(LaststatusContent, "Laststatus");
+					formContent.Add(LaststatusContent, "Laststatus");
 				}
 
-				var response = await client.PostAsync(registerUri, content1);
+				var response = await client.PostAsync(reopenUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ReOpenComplaintResponse>(content);
+					complaintResponse = JsonConvert.DeserializeObject <ReOpenComplaintResponse>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -202,7 +203,7 @@ namespace eServiceXamarinFrontEnd.Api
 			try
 			{
 
-				var content1 = new MultipartFormDataContent ();
+				var formContent = new MultipartFormDataContent ();
 
 				ByteArrayContent fileContent = null;
 				if (Device.OS == TargetPlatform.Android) {
@@ -244,28 +245,28 @@ namespace eServiceXamarinFrontEnd.Api
 					} else {
 						imagename = Path.GetFileName (complaint.fileList [0].Path);
 					}
-					content1.Add (fileContent, "File", imagename);
+					formContent.Add (fileContent, "File", imagename);
 				}
 
-				content1.Add(ComplaintCategoryIdContent, "ComplaintCategoryId");
+				formContent.Add(ComplaintCategoryIdContent, "ComplaintCategoryId");
 				if (PolicyNoContent != null) {
-					content1.Add(PolicyNoContent, "PolicyNo");
+					formContent.Add(PolicyNoContent, "PolicyNo");
 				}
 				if (ComplaintSubCategoryIdContent != null) {
-					content1.Add(ComplaintSubCategoryIdContent, "ComplaintSubCategoryId");
+					formContent.Add(ComplaintSubCategoryIdContent, "ComplaintSubCategoryId");
 				}
 				if (ComplaintDetailsContent != null) {
-					content1.Add(ComplaintDetailsContent, "ComplaintDetails");
+					formContent.Add(ComplaintDetailsContent, "ComplaintDetails");
 				}
 				if (ComplaintRegardingContent != null) {
-					content1.Add(ComplaintRegardingContent, "complaintRegarding");
+					formContent.Add(ComplaintRegardingContent, "complaintRegarding");
 				}
-				content1.Add(CategorynameContent, "Categoryname");
+				formContent.Add(CategorynameContent, "Categoryname");
 
-				var response = await client.PostAsync(registerUri, content1);
+				var response = await client.PostAsync(registerUri, formContent);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ComplaintModel>(content);
+					complaintResponse = JsonConvert.DeserializeObject <ComplaintModel>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -285,7 +286,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaints = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintModel>>(content);
+					complaints = JsonConvert.DeserializeObject <List<ComplaintModel>>(content);
 				}
 			}
 			catch (Exception ex)
@@ -306,7 +307,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				userProfile = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfile>(content);
+				userProfile = JsonConvert.DeserializeObject <UserProfile>(content);
 			}
 			catch (Exception ex)
 			{
@@ -326,7 +327,7 @@ namespace eServiceXamarinFrontEnd.Api
 			{
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
-				userLogout = Newtonsoft.Json.JsonConvert.DeserializeObject <UserLogout>(content);
+				userLogout = JsonConvert.DeserializeObject <UserLogout>(content);
 			}
 			catch (Exception ex)
 			{
@@ -354,7 +355,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <Userprelogin>(content);
+					loginRespone = JsonConvert.DeserializeObject <Userprelogin>(content);
 				}
 				else{
 					loginRespone.username = "Not Found";
@@ -387,7 +388,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <UserPreLoginResponse>(content);
+					loginRespone = JsonConvert.DeserializeObject <UserPreLoginResponse>(content);
 				}
 				else{
 					loginRespone.userName = "Not Found";
@@ -414,7 +415,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/token", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
+				var json = new StringContent(JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("grant_type", "password"),
@@ -424,7 +425,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
-				loginRespone = Newtonsoft.Json.JsonConvert.DeserializeObject <LoginResponse>(content);
+				loginRespone = JsonConvert.DeserializeObject <LoginResponse>(content);
 			}
 			catch (Exception ex)
 			{
@@ -436,13 +437,13 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<UserProfileUpdateResponse> UpdateNonCustomerUserProfile(NonCustomerUserProfileUpdate profiledetails)
 		{
-			UserProfileUpdateResponse registerResponse = new UserProfileUpdateResponse();
+			UserProfileUpdateResponse updateResponse = new UserProfileUpdateResponse();
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/NonPolicyprofile", string.Empty));
 			try
 			{
 				// Only the form-encoded fields are posted; this JSON content is unused. The same
 				// is true wherever a json variable appears below.
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", profiledetails.FirstName),
@@ -457,9 +458,9 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
-					registerResponse = CreateErrorResponseForUpdate(response);
+					updateResponse = CreateErrorResponseForUpdate(response);
 				}
 			}
 			catch (Exception ex)
@@ -467,17 +468,17 @@ namespace eServiceXamarinFrontEnd.Api
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
 				throw ex;
 			}
-			return registerResponse;
+			return updateResponse;
 		}
 
 
 		public async Task<UserProfileUpdateResponse> UpdateUserProfile(UserProfileUpdate profiledetails)
 		{
-			UserProfileUpdateResponse registerResponse = new UserProfileUpdateResponse();
+			UserProfileUpdateResponse updateResponse = new UserProfileUpdateResponse();
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/UpdateCustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (profiledetails), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("Email", profiledetails.Email),
@@ -488,9 +489,9 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
+					updateResponse = JsonConvert.DeserializeObject <UserProfileUpdateResponse>(content);
 				} else {
-					registerResponse = CreateErrorResponseForUpdate(response);
+					updateResponse = CreateErrorResponseForUpdate(response);
 				}
 			}
 			catch (Exception ex)
@@ -498,7 +499,7 @@ namespace eServiceXamarinFrontEnd.Api
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
 				throw ex;
 			}
-			return registerResponse;
+			return updateResponse;
 		}
 
 
@@ -508,7 +509,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/create", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				// Username falls back to MobileNo only when Email is null. An empty Email is still
 				// used as the username.
@@ -539,7 +540,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
 				} else {
 					registerResponse = CreateErrorResponse(response);
 				}
@@ -562,7 +563,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/policyholder", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				String Username = "";
 				if (user.Email == null) {
@@ -591,7 +592,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
 				} else {
 					registerResponse = NFCreateErrorResponse(response);
 				}
@@ -610,7 +611,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/noncustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", user.FirstName),
@@ -630,7 +631,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <UserRegistrationResponse>(content);
 				} else {
 					registerResponse = CreateErrorResponse(response);
 				}
@@ -650,7 +651,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/accounts/nonpolicyholder", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (user), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("FirstName", user.FirstName),
@@ -670,7 +671,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					registerResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
+					registerResponse = JsonConvert.DeserializeObject <NFUserRegistrationResponse>(content);
 				} else {
 					registerResponse = NFCreateErrorResponse(response);
 				}
@@ -754,7 +755,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					fpResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <ForgotPasswordResponse>(content);
+					fpResponse = JsonConvert.DeserializeObject <ForgotPasswordResponse>(content);
 				}
 				else{
 					fpResponse.errormessage= "Error";
@@ -775,7 +776,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/otp/verification", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("Email", otpRequest.Email),
 					new KeyValuePair<string, string>("mobileno", otpRequest.mobileno),
@@ -785,7 +786,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					otpResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <OTPResponse>(content);
+					otpResponse= JsonConvert.DeserializeObject <OTPResponse>(content);
 				} else {
 					// Any non-success status is shown as "Invalid OTP", whatever the server's
 					// actual reason was.
@@ -806,7 +807,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl+"/api/otp/otpverification", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (otpRequest), Encoding.UTF8, "text/json");
 				// The key is "CustomerId", but its value is read from the property named
 				// CustomeID.
 				var serialisedData = new List<KeyValuePair<string, string>>{
@@ -830,7 +831,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					otpResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <NFOTPResponse>(content);
+					otpResponse= JsonConvert.DeserializeObject <NFOTPResponse>(content);
 				} else {
 					otpResponse.message = "Invalid OTP";
 				}
@@ -853,13 +854,13 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserRegistrationResponse errorResponse = new UserRegistrationResponse ();
-			if (response1.ModelState != null) {
+			if (parsedResponse.ModelState != null) {
 				// Each ModelState entry becomes one line: the messages for a single field are
 				// joined with ". ", and the fields are separated by "\n". For example
 				// {"Email":["Required","Invalid"]} gives "Required. Invalid\n".
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
@@ -869,7 +870,7 @@ namespace eServiceXamarinFrontEnd.Api
 				// Without a ModelState object the body is read as a flat string-to-string map and
 				// its values are concatenated with no separator. A body whose values are not
 				// strings, or one that is not JSON, throws out of this method.
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -887,17 +888,17 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			NFUserRegistrationResponse errorResponse = new NFUserRegistrationResponse ();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -915,17 +916,17 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserProfileUpdateResponse errorResponse = new UserProfileUpdateResponse();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -948,10 +949,10 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			UserPolicyDetail errorResponse = new UserPolicyDetail();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				// Exactly two ModelState entries are taken as a message followed by a customer
 				// care number, in the dictionary's enumeration order; any other count is joined
 				// into message line by line, as in the other error builders.
@@ -966,7 +967,7 @@ namespace eServiceXamarinFrontEnd.Api
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
@@ -988,7 +989,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
+					policyList = JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
 				} else {
 					UserPolicyDetail upD = CreateErrorResponseForPolicy(response);
 					policyList.Add (upD);
@@ -1015,7 +1016,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
+					policyList = JsonConvert.DeserializeObject <List<UserPolicyDetail>>(content);
 				} else {
 					UserPolicyDetail upD = CreateErrorResponseForPolicy(response);
 					policyList.Add (upD);
@@ -1033,7 +1034,7 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<Questions> GetQuestionList(Boolean isArabic)
 		{
-			Questions policyList = new Questions ();
+			Questions questions = new Questions ();
 			// The boolean renders as "True" or "False" in the query string. The untyped
 			// deserialize just before the typed one has no effect on the result.
 			var uri = new Uri(string.Format(PatternStrings.resturl + "/api/reviews/getCreateReview?isArabic="+isArabic));
@@ -1042,8 +1043,8 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					var obj = Newtonsoft.Json.JsonConvert.DeserializeObject (content);
-					policyList = Newtonsoft.Json.JsonConvert.DeserializeObject <Questions>(content);
+					var obj = JsonConvert.DeserializeObject (content);
+					questions = JsonConvert.DeserializeObject <Questions>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1052,7 +1053,7 @@ namespace eServiceXamarinFrontEnd.Api
 				throw ex;
 			}
 
-			return policyList;
+			return questions;
 		}
 
 		public async Task<EscalateComplaintResponse> EscalateComplaint(EscalateComplaintRequest complaint)
@@ -1061,7 +1062,7 @@ namespace eServiceXamarinFrontEnd.Api
 			var uri = new Uri(string.Format(PatternStrings.resturl + "/api/complaints/escalatecomplaintcustomer", string.Empty));
 			try
 			{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (complaint), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (complaint), Encoding.UTF8, "text/json");
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("ComplaintId", complaint.ComplaintId),
 					new KeyValuePair<string, string>("Comments", complaint.Comments),
@@ -1072,7 +1073,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.PostAsync(uri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					complaintResponse= Newtonsoft.Json.JsonConvert.DeserializeObject <EscalateComplaintResponse>(content);
+					complaintResponse= JsonConvert.DeserializeObject <EscalateComplaintResponse>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1094,7 +1095,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(uri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					trackerlist = Newtonsoft.Json.JsonConvert.DeserializeObject <List<ComplaintTrackerResponse>>(content);
+					trackerlist = JsonConvert.DeserializeObject <List<ComplaintTrackerResponse>>(content);
 				}
 			}
 			catch (Exception ex)
@@ -1115,7 +1116,7 @@ namespace eServiceXamarinFrontEnd.Api
 			ReviewSubmitResponse reviewSubmitResponse = new ReviewSubmitResponse ();
 			Uri reviewSubmitUri = new Uri (string.Format (PatternStrings.resturl + "/api/reviews/createReview", string.Empty));
 			try {
-				String serialRevSubmit = Newtonsoft.Json.JsonConvert.SerializeObject (revSubmit);
+				String serialRevSubmit = JsonConvert.SerializeObject (revSubmit);
 				String mediaType = "application/json";
 
 
@@ -1132,13 +1133,13 @@ namespace eServiceXamarinFrontEnd.Api
 
 
 		public async Task<List<Countries>> getAllCountries () {
-			Uri view_all_cities = new Uri (string.Format (PatternStrings.resturl + "/api/city/country")); 
+			Uri view_all_countries = new Uri (string.Format (PatternStrings.resturl + "/api/city/country")); 
 			List<Countries> countries = new List<Countries>();
 			try {
-				var response = await client.GetAsync (view_all_cities);
+				var response = await client.GetAsync (view_all_countries);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					countries = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Countries>> (content);
+					countries = JsonConvert.DeserializeObject<List<Countries>> (content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1158,7 +1159,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync (view_all_cities);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					cities = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Cities>> (content);
+					cities = JsonConvert.DeserializeObject<List<Cities>> (content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1174,7 +1175,7 @@ namespace eServiceXamarinFrontEnd.Api
 		/// </summary>
 		public async Task<Boolean> ResendOTP(String email)
 		{
-			Uri passwordSetUri = new Uri (string.Format (PatternStrings.resturl + "/api/accounts/Resend", string.Empty));
+			Uri resendUri = new Uri (string.Format (PatternStrings.resturl + "/api/accounts/Resend", string.Empty));
 			try
 			{
 
@@ -1183,7 +1184,7 @@ namespace eServiceXamarinFrontEnd.Api
 					new KeyValuePair<string, string>("otpfor", "registration")
 				};
 
-				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(resendUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return true;
@@ -1205,7 +1206,7 @@ namespace eServiceXamarinFrontEnd.Api
 				var response = await client.GetAsync(settingsUri);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					settingsResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <SettingsResponse>(content);
+					settingsResponse = JsonConvert.DeserializeObject <SettingsResponse>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1218,9 +1219,9 @@ namespace eServiceXamarinFrontEnd.Api
 
 		public async Task<Boolean> updateNotificationSettings(Settings notificationSettings)
 		{
-			Uri passwordSetUri = new Uri (string.Format (PatternStrings.resturl + "/api/customerfields/updateusernotifications", string.Empty));
+			Uri settingsUri = new Uri (string.Format (PatternStrings.resturl + "/api/customerfields/updateusernotifications", string.Empty));
 			try{
-				var json = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject (notificationSettings), Encoding.UTF8, "text/json");
+				var json = new StringContent(JsonConvert.SerializeObject (notificationSettings), Encoding.UTF8, "text/json");
 
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("GetEmail", notificationSettings.GetEmail.ToString()),
@@ -1230,7 +1231,7 @@ namespace eServiceXamarinFrontEnd.Api
 					new KeyValuePair<string, string>("UserName", notificationSettings.UserName)
 				};
 
-				var response = await client.PostAsync(passwordSetUri, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(settingsUri, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return true;
@@ -1273,14 +1274,14 @@ namespace eServiceXamarinFrontEnd.Api
 		/// </summary>
 		public async Task<UserFCMRequest> removeFCMNotification(UserFCMRequest fcmToken,String customerID)
 		{
-			Uri setFCMtoken = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/deletepushnotificationtoken", string.Empty));
+			Uri removeFCMtoken = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/deletepushnotificationtoken", string.Empty));
 			try{
 				var serialisedData = new List<KeyValuePair<string, string>>{
 					new KeyValuePair<string, string>("userid", customerID),
 					new KeyValuePair<string, string>("token", fcmToken.token)
 				};
 
-				var response = await client.PostAsync(setFCMtoken, new FormUrlEncodedContent(serialisedData));
+				var response = await client.PostAsync(removeFCMtoken, new FormUrlEncodedContent(serialisedData));
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
 					return fcmToken;
@@ -1298,12 +1299,12 @@ namespace eServiceXamarinFrontEnd.Api
 			List<NotificationResponse> notificationResponse = new List<NotificationResponse> ();
 			// The ?? "" binds to the whole concatenated string, which is never null, so it has no
 			// effect; the user name and the date (in the invariant culture's format) are escaped.
-			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + Uri.EscapeDataString (emailId ?? "") + "&filter=1&afterDate=" + Uri.EscapeDataString (System.DateTime.Now.ToString (System.Globalization.CultureInfo.InvariantCulture)) ?? "", string.Empty));
+			Uri notifURI = new Uri (string.Format (PatternStrings.resturl + "/api/complaints/getusernotifications?userName=" + Uri.EscapeDataString (emailId ?? "") + "&filter=1&afterDate=" + Uri.EscapeDataString (DateTime.Now.ToString (CultureInfo.InvariantCulture)) ?? "", string.Empty));
 			try{
 				var response = await client.GetAsync(notifURI);
 				var content =  await response.Content.ReadAsStringAsync ();
 				if (response.IsSuccessStatusCode) {
-					notificationResponse = Newtonsoft.Json.JsonConvert.DeserializeObject <List<NotificationResponse>>(content);
+					notificationResponse = JsonConvert.DeserializeObject <List<NotificationResponse>>(content);
 				}
 			} catch (Exception ex) {
 				Debug.WriteLine (@"				ERROR {0}", ex.Message);
@@ -1352,17 +1353,17 @@ namespace eServiceXamarinFrontEnd.Api
 				ModelState = new Dictionary<string, string[]>()
 
 			};
-			var response1 = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
+			var parsedResponse = JsonConvert.DeserializeAnonymousType(jsonResponse, responseObject);
 			ChangePasswordResponse errorResponse = new ChangePasswordResponse();
-			if (response1.ModelState != null) {
-				IEnumerable<string> errorMessages = response1.ModelState.Select(kvp => string.Join(". ", kvp.Value));
+			if (parsedResponse.ModelState != null) {
+				IEnumerable<string> errorMessages = parsedResponse.ModelState.Select(kvp => string.Join(". ", kvp.Value));
 				for (int i = 0; i < errorMessages.Count (); i++) {
 					errorResponse.message += errorMessages.ElementAt (i);
 					errorResponse.message += "\n";
 				}
 			}
 			else{
-				var dictObj = Newtonsoft.Json.JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
+				var dictObj = JsonConvert.DeserializeObject <Dictionary<string,string>>(jsonResponse);
 
 				foreach(KeyValuePair<string, string> s in dictObj)
 				{
