@@ -20,7 +20,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// <summary>
         /// Backing store for ViewModel, readable by XAML bindings.
         /// </summary>
-        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(LandingPageViewModel), typeof(LandingPage), null, BindingMode.OneWay, null, null, null, null, null);
+        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(LandingPageViewModel), typeof(LandingPage), null, BindingMode.OneWay);
 
         public LandingPageViewModel ViewModel
         {

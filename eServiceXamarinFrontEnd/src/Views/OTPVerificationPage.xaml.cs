@@ -36,7 +36,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// <summary>
         /// Backing store for ViewModel, so XAML bindings and ReactiveUI see the same value.
         /// </summary>
-        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(OTPVerificationViewModel), typeof(OTPVerificationPage), null, BindingMode.OneWay, null, null, null, null, null);
+        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(OTPVerificationViewModel), typeof(OTPVerificationPage), null, BindingMode.OneWay);
 
         public OTPVerificationViewModel ViewModel
         {

@@ -15,7 +15,7 @@ namespace eServiceXamarinFrontEnd.Views
 {
     public class ReviewPage : CarouselPage, IViewFor<FeedBackViewModel>
     {
-        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(FeedBackViewModel), typeof(ReviewPage), default(FeedBackViewModel), BindingMode.TwoWay, (BindableProperty.ValidateValueDelegate)null, (BindableProperty.BindingPropertyChangedDelegate)null, null, (BindableProperty.CoerceValueDelegate)null, null);
+        public static readonly BindableProperty ViewModelProperty = BindableProperty.Create("ViewModel", typeof(FeedBackViewModel), typeof(ReviewPage), default(FeedBackViewModel), BindingMode.TwoWay);
 
         public FeedBackViewModel ViewModel
         {

@@ -140,7 +140,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// </summary>
         public static readonly BindableProperty ViewModelProperty =
           BindableProperty.Create("ViewModel", typeof(UserGuideViewModel),
-          typeof(UserGuideViewModel), null, BindingMode.OneWay, null);
+          typeof(UserGuideViewModel), null, BindingMode.OneWay);
 
         public UserGuideViewModel ViewModel
         {
