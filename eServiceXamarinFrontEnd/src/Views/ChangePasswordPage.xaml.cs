@@ -56,7 +56,7 @@ namespace eServiceXamarinFrontEnd.Views
                     DisplayAlert(AppResources.alert, AppResources.ChangePasswordSuccessText, AppResources.Ok);
                 });
 
-            string isEnglish = DependencyService.Get<eServiceXamarinFrontEnd.Resx.ILocalize>().GetLocalCultureInfo().EnglishName;
+            string isEnglish = DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName;
             // The culture's English name is matched case-insensitively, so any Arabic variant
             // takes the right-to-left branch; every other language uses left-to-right placement.
             if (isEnglish.ToLower().Contains("arabic"))

@@ -160,8 +160,8 @@ namespace eServiceXamarinFrontEnd.Views
 
 		protected override void OnDisappearing()
 		{
-            Xamarin.Forms.MessagingCenter.Unsubscribe<LanguageSideMenu>(this, "LanguageLogin");
-            Xamarin.Forms.MessagingCenter.Unsubscribe<IncompleteUserRegistration>(this, "GotoOTP");
+            MessagingCenter.Unsubscribe<LanguageSideMenu>(this, "LanguageLogin");
+            MessagingCenter.Unsubscribe<IncompleteUserRegistration>(this, "GotoOTP");
 			base.OnDisappearing();
 		}
 

@@ -39,7 +39,7 @@ namespace eServiceXamarinFrontEnd.Views
 		public NewComplaintRequestPage()
 		{
 			InitializeComponent();
-			var culture = DependencyService.Get<Resx.ILocalize>().GetLocalCultureInfo();
+			var culture = DependencyService.Get<ILocalize>().GetLocalCultureInfo();
 			// The inner button is what the Submit command binds to; the wrapper control only shows
 			// the busy state.
 			submitButton = ButtonWithBusyIndicator.GetButton(Submit);
@@ -83,7 +83,7 @@ namespace eServiceXamarinFrontEnd.Views
 					// raises an alert.
 					if (!string.IsNullOrWhiteSpace(message))
 					{
-						DisplayAlert(eServiceXamarinFrontEnd.Resx.AppResources.Error, message, eServiceXamarinFrontEnd.Resx.AppResources.Ok);
+						DisplayAlert(AppResources.Error, message, AppResources.Ok);
 					}
 				});
 
@@ -142,7 +142,7 @@ namespace eServiceXamarinFrontEnd.Views
 			// Arabic layouts put the label at the end and show the left asterisk; any other
 			// culture shows the right one. Both asterisks start hidden in XAML, so one branch must
 			// always run.
-			if (DependencyService.Get<Resx.ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic"))
+			if (DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic"))
 			{
 				TopCompText.HorizontalOptions = LayoutOptions.End;
 				TopCompText_Asterisk_left.HorizontalOptions = LayoutOptions.EndAndExpand;

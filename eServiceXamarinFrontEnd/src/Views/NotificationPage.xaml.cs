@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -33,12 +34,12 @@ namespace eServiceXamarinFrontEnd.Views
             base.OnDisappearing();
         }
 
-        protected override System.Threading.Tasks.Task OnAppearingAnimationEnd()
+        protected override Task OnAppearingAnimationEnd()
         {
             return Content.FadeTo(1, 250);
         }
 
-        protected override System.Threading.Tasks.Task OnDisappearingAnimationBegin()
+        protected override Task OnDisappearingAnimationBegin()
         {
             return Content.FadeTo(1, 250);
         }

@@ -12,7 +12,7 @@ using eServiceXamarinFrontEnd.Constants;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ProfileInformationPage : ContentPage, ReactiveUI.IViewFor<ProfileInformationViewModel>
+    public partial class ProfileInformationPage : ContentPage, IViewFor<ProfileInformationViewModel>
     {
         public static readonly BindableProperty ViewModelProperty =
             BindableProperty.Create(nameof(ViewModel), typeof(ProfileInformationViewModel), typeof(ProfileInformationPage));
@@ -27,7 +27,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// ReactiveUI sets the view model through this untyped member. Any object other than a
         /// ProfileInformationViewModel (or null) throws InvalidCastException here.
         /// </summary>
-        object ReactiveUI.IViewFor.ViewModel
+        object IViewFor.ViewModel
         {
             get
             {
@@ -158,7 +158,7 @@ namespace eServiceXamarinFrontEnd.Views
                     return;
                 }
 
-                System.Text.RegularExpressions.Regex telFormat =new System.Text.RegularExpressions.Regex("[^0-9]");
+                Regex telFormat = new Regex("[^0-9]");
 
                 // A number is accepted only when it has digits alone, is longer than 10 characters
                 // and does not start with "0". For example "0712345678" is rejected on both counts,

@@ -9,6 +9,7 @@ using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
 using ReactiveUI.XamForms;
 using Splat;
+using Syncfusion.SfAutoComplete.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -98,12 +99,12 @@ namespace eServiceXamarinFrontEnd.Views
             // Both boxes start with their full lists; City is replaced later according to the
             // chosen nationality.
             City.DataSource = PatternStrings.cities;
-            City.SuggestionBoxPlacement = Syncfusion.SfAutoComplete.XForms.SuggestionBoxPlacement.Bottom;
-            City.AutoCompleteMode = Syncfusion.SfAutoComplete.XForms.AutoCompleteMode.SuggestAppend;
+            City.SuggestionBoxPlacement = SuggestionBoxPlacement.Bottom;
+            City.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
 			Nationality.DataSource = PatternStrings.Countries;
-            Nationality.SuggestionBoxPlacement = Syncfusion.SfAutoComplete.XForms.SuggestionBoxPlacement.Bottom;
-            Nationality.AutoCompleteMode = Syncfusion.SfAutoComplete.XForms.AutoCompleteMode.SuggestAppend;
+            Nationality.SuggestionBoxPlacement = SuggestionBoxPlacement.Bottom;
+            Nationality.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
             // Null selections are filtered out, so clearing the city field does not reset
             // ViewModel.City through this path.

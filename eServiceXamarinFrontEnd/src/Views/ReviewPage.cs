@@ -40,7 +40,7 @@ namespace eServiceXamarinFrontEnd.Views
             // Only a true ShowAlert triggers the thank-you alert; navigation back waits until the
             // user dismisses it.
             this.WhenAnyValue(x => x.ViewModel.ShowAlert)
-                .ObserveOn(ReactiveUI.RxApp.MainThreadScheduler)
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(x => x == true)
                 .Subscribe(async show =>
                 {
@@ -51,7 +51,7 @@ namespace eServiceXamarinFrontEnd.Views
             // Each non-null question list appends a fresh set of pages to Children, and existing
             // pages are not removed.
             this.WhenAnyValue(x => x.ViewModel.tQuestions)
-                .ObserveOn(ReactiveUI.RxApp.MainThreadScheduler)
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(x => x != null)
                 .Subscribe(
             complaints =>

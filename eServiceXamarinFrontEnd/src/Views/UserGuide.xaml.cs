@@ -39,7 +39,7 @@ namespace eServiceXamarinFrontEnd.Views
         {
             // Any culture whose English name contains "arabic", whatever the region, counts as
             // Arabic. Every other culture uses the left-to-right branch.
-            var isArabic = DependencyService.Get<eServiceXamarinFrontEnd.Resx.ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic");
+            var isArabic = DependencyService.Get<Resx.ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic");
 
             if (isArabic)
             {
@@ -187,8 +187,8 @@ namespace eServiceXamarinFrontEnd.Views
 
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<eServiceXamarinFrontEnd.Views.LanguageSideMenu>(this, "LanguageLogin");
-            MessagingCenter.Unsubscribe<eServiceXamarinFrontEnd.Views.IncompleteUserRegistration>(this, "GotoOTP");
+            MessagingCenter.Unsubscribe<LanguageSideMenu>(this, "LanguageLogin");
+            MessagingCenter.Unsubscribe<IncompleteUserRegistration>(this, "GotoOTP");
 
             base.OnDisappearing();
         }
