@@ -56,10 +56,10 @@ namespace eServiceXamarinFrontEnd.Views
                     DisplayAlert(AppResources.alert, AppResources.ChangePasswordSuccessText, AppResources.Ok);
                 });
 
-            string isEnglish = DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName;
+            string cultureName = DependencyService.Get<ILocalize>().GetLocalCultureInfo().EnglishName;
             // The culture's English name is matched case-insensitively, so any Arabic variant
             // takes the right-to-left branch; every other language uses left-to-right placement.
-            if (isEnglish.ToLower().Contains("arabic"))
+            if (cultureName.ToLower().Contains("arabic"))
             {
                 OldPasswordText.HorizontalOptions = LayoutOptions.End;
                 // EndAndExpand lets the left asterisk take the spare row width, pushing the label

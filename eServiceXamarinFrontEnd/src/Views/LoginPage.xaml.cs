@@ -93,9 +93,9 @@ namespace eServiceXamarinFrontEnd.Views
 				);
 
 			this.WhenAnyValue(x => x.ViewModel.IsIncompleteRegistration).ObserveOn(RxApp.MainThreadScheduler).Subscribe(
-				(busy) =>
+				(incomplete) =>
 				{
-					shouldShowIncomplete = busy;
+					shouldShowIncomplete = incomplete;
 				}
 				);
 

@@ -108,23 +108,23 @@ namespace eServiceXamarinFrontEnd.Views
 
             // Null selections are filtered out, so clearing the city field does not reset
             // ViewModel.City through this path.
-            this.WhenAnyValue(x => x.City.SelectedValue).Where(message => message != null)
+            this.WhenAnyValue(x => x.City.SelectedValue).Where(city => city != null)
              .ObserveOn(RxApp.MainThreadScheduler)
-             .Subscribe(message => { ViewModel.City = message.ToString(); });
+             .Subscribe(city => { ViewModel.City = city.ToString(); });
 
  			// City suggestions exist only when the chosen nationality is exactly "Saudi Arabia";
  			// any other value, including a differently spelled or translated one, empties the city
  			// list. The view model's Nationality is set after the list is swapped.
- 			this.WhenAnyValue(x => x.Nationality.SelectedValue).Where(message => message != null)
+ 			this.WhenAnyValue(x => x.Nationality.SelectedValue).Where(nationality => nationality != null)
              .ObserveOn(RxApp.MainThreadScheduler)
-             .Subscribe(message => {
-					if (message.ToString() != "Saudi Arabia"){
+             .Subscribe(nationality => {
+					if (nationality.ToString() != "Saudi Arabia"){
 						City.DataSource = new List<String> ();
 					} 
 					else{
 						City.DataSource = PatternStrings.cities;
 					}
-					ViewModel.Nationality = message.ToString();
+					ViewModel.Nationality = nationality.ToString();
 			 });
              // City reaches the view model by two paths: SelectedValue when a suggestion is
              // picked, and ValueChanged for typed text. Removing this handler would leave

@@ -34,8 +34,8 @@ namespace eServiceXamarinFrontEnd.Views
             InitializeComponent();
             // The picker binds to these exact strings, so NotificationLanguage must hold "Arabic"
             // or "English" for an item to appear selected.
-            var filter = new List<string> { "Arabic", "English" };
-            NotifyLanguage.ItemsSource = filter;
+            var languages = new List<string> { "Arabic", "English" };
+            NotifyLanguage.ItemsSource = languages;
 
             this.Bind(ViewModel, vm => vm.GetSms, v => v.GetSms.IsToggled);
             this.Bind(ViewModel, vm => vm.GetEmail, v => v.GetEmail.IsToggled);
