@@ -54,7 +54,7 @@ namespace eServiceXamarinFrontEnd.Views
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(x => x != null)
                 .Subscribe(
-            complaints =>
+            questions =>
             {
                 // One ReviewSubmit is shared by every page built from this question list; each
                 // page's handlers write into it, and the last page submits it.
@@ -66,7 +66,7 @@ namespace eServiceXamarinFrontEnd.Views
 
                 int nCount = 0;
 
-                foreach (var complaint in complaints)
+                foreach (var question in questions)
                 {
                     nCount++;
 
@@ -74,7 +74,7 @@ namespace eServiceXamarinFrontEnd.Views
 
                     // Only the final question's page shows the overall rating label, the stars and
                     // the submit button; the rest keep them hidden.
-                    if (nCount == complaints.Count)
+                    if (nCount == questions.Count)
                     {
                         isLast = true;
                     }
@@ -93,7 +93,7 @@ namespace eServiceXamarinFrontEnd.Views
                     setting.UnRatedStroke = Color.FromHex("#d8d8d8");
                     rating.RatingSettings = setting;
 
-                    Button btnNext = new Button
+                    Button btnSubmit = new Button
                     {
                         Text = AppResources.Submit,
                         BackgroundColor = Color.FromHex("#008737"),
@@ -105,7 +105,7 @@ namespace eServiceXamarinFrontEnd.Views
                         IsVisible = isLast
                     };
 
-                    btnNext.Clicked += async (sender, e) =>
+                    btnSubmit.Clicked += async (sender, e) =>
                     {
                         // An unrated SfRating reports 0, which is treated as "no rating given" and
                         // blocks submission.
@@ -133,9 +133,9 @@ namespace eServiceXamarinFrontEnd.Views
 
                     };
                     // Each question adds exactly one ReviewOption, which its page's answer fills.
-                    var options = complaint.options;
+                    var options = question.options;
                     ReviewOption op = new ReviewOption();
-                    op.question = complaint.name;
+                    op.question = question.name;
                     rvmodel.options.Add(op);
                     var optionsGroup = new iOptionGroup("");
 
@@ -169,11 +169,11 @@ namespace eServiceXamarinFrontEnd.Views
                             HorizontalOptions = LayoutOptions.CenterAndExpand,
                             Children =
                         {
-                            new Label { Text = complaint.name,HorizontalOptions=LayoutOptions.Center, FontSize=Device.GetNamedSize(NamedSize.Medium, typeof(Label))},
+                            new Label { Text = question.name,HorizontalOptions=LayoutOptions.Center, FontSize=Device.GetNamedSize(NamedSize.Medium, typeof(Label))},
                             foptionsGroup,
                             new Label{ Text=AppResources.OverAllRatingText,HorizontalOptions=LayoutOptions.Center,Margin=new Thickness(0,20,0,10),TextColor=Color.FromHex("#6f6f6f"),IsVisible=isLast, FontSize=Device.GetNamedSize(NamedSize.Medium, typeof(Label))},
                             rating,
-                            btnNext,
+                            btnSubmit,
                         }
                         },
 
