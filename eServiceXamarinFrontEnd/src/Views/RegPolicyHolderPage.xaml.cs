@@ -183,8 +183,8 @@ namespace eServiceXamarinFrontEnd.Views
             MobNumberLabel = new Label { TextColor = grey, Text = Translate("MobileNumberLabel") };
             MobNumber_asterisk_right = CreateAsterisk();
             Mobile1 = new NextKeyEntry { Placeholder = Translate("MobileNumberPlaceHolder"), Keyboard = Keyboard.Telephone };
-            Mobile1.SetValue(NextKeyEntry.NextViewProperty, null);
-            Mobile1.SetValue(NextKeyEntry.ReturnButtonProperty, ReturnButtonType.Next);
+            Mobile1.NextView = null;
+            Mobile1.ReturnButton = ReturnButtonType.Next;
             Mobile1.Behaviors.Add(new EntryLengthValidatorBehavior { MaxLength = 12 });
             MobileNoValidationMessage = new Label
             {
@@ -210,8 +210,8 @@ namespace eServiceXamarinFrontEnd.Views
             // Other mobile number
             OthrMobNumberLabel = new Label { TextColor = grey, Text = Translate("OtherMobileNumberPlaceHolder") };
             Mobile2 = new NextKeyEntry { Placeholder = Translate("OtherMobileNumberPlaceHolder"), Keyboard = Keyboard.Telephone };
-            Mobile2.SetValue(NextKeyEntry.NextViewProperty, null);
-            Mobile2.SetValue(NextKeyEntry.ReturnButtonProperty, ReturnButtonType.Next);
+            Mobile2.NextView = null;
+            Mobile2.ReturnButton = ReturnButtonType.Next;
             Mobile2.Behaviors.Add(new EntryLengthValidatorBehavior { MaxLength = 12 });
             var otherMobileLayout = new StackLayout
             {
@@ -245,8 +245,8 @@ namespace eServiceXamarinFrontEnd.Views
             EmailIdLabel = new Label { TextColor = grey, Text = Translate("EmailLabel") };
             EmailIdLabel_Asterisk_right = CreateAsterisk();
             Email = new NextKeyEntry { Placeholder = Translate("EmailLabel"), Keyboard = Keyboard.Email };
-            Email.SetValue(NextKeyEntry.NextViewProperty, null);
-            Email.SetValue(NextKeyEntry.ReturnButtonProperty, ReturnButtonType.Next);
+            Email.NextView = null;
+            Email.ReturnButton = ReturnButtonType.Next;
             EmailValidationMessage = new Label
             {
                 IsVisible = false,
@@ -332,8 +332,8 @@ namespace eServiceXamarinFrontEnd.Views
                 WidthRequest = 145,
                 HeightRequest = 52
             };
-            HolderRegister.SetValue(ButtonWithBusyIndicator.ButtonBgColorProperty, Color.FromHex("#008737"));
-            HolderRegister.SetValue(ButtonWithBusyIndicator.ButtonTextColorProperty, Color.FromHex("#FFFFFF"));
+            HolderRegister.ButtonBgColor = Color.FromHex("#008737");
+            HolderRegister.ButtonTextColor = Color.FromHex("#FFFFFF");
 
             Content = new ScrollView
             {
