@@ -65,7 +65,7 @@ namespace eServiceXamarinFrontEnd.Views
             Nationality.DataSource = PatternStrings.Countries;
             City.DataSource = PatternStrings.cities;
 
-            // Joined as on RegNonPolicyHolderPage: fields, command on the inner button, busy state,
+            // Wired as on RegNonPolicyHolderPage: fields, command on the inner button, busy state,
             // the error alert and one hint label per validation flag.
             this.OneWayBind(ViewModel, vm => vm.FirstName, v => v.FirstName.Text);
             this.Bind(ViewModel, vm => vm.CustomerID, v => v.CustomerID.Text);
