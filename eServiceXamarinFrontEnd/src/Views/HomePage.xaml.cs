@@ -71,7 +71,7 @@ namespace eServiceXamarinFrontEnd.Views
             this.BindCommand(ViewModel, vm => vm.PolicyDetails, v => v.PolicyDetails);
             this.BindCommand(ViewModel, vm => vm.ProfileInformation, v => v.ProfileInformation);
             // The status button is wired by hand to showList instead of through BindCommand.
-            StatusInformation.Clicked += (object sender, System.EventArgs e) => { ViewModel.showList(); };
+            StatusInformation.Clicked += (object sender, EventArgs e) => { ViewModel.showList(); };
             
             //INfo - Notification logic
             this.WhenAnyValue(x => x.ViewModel.NotificationCount)
