@@ -22,7 +22,7 @@ namespace eServiceXamarinFrontEnd.Views
         private readonly Button registerButton;
 
         /// <summary>
-        /// The view model is held in a bindable property so that the WhenAnyValue observers above
+        /// The view model is held in a bindable property so that the WhenAnyValue observers below
         /// fire when it is assigned after construction.
         /// </summary>
         public static readonly BindableProperty ViewModelProperty =
