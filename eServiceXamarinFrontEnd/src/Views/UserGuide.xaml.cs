@@ -1,5 +1,6 @@
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
+using SlideOverKit;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
@@ -9,7 +10,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class UserGuide : SlideOverKit.MenuContainerPage, IViewFor<UserGuideViewModel>
+    public partial class UserGuide : MenuContainerPage, IViewFor<UserGuideViewModel>
     {
 
 
