@@ -9,6 +9,7 @@ using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
 using ReactiveUI.XamForms;
 using Splat;
+using Syncfusion.SfAutoComplete.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -21,7 +22,7 @@ namespace eServiceXamarinFrontEnd.Views
         private readonly Button registerButton;
 
         /// <summary>
-        /// The view model is held in a bindable property so that the WhenAnyValue observers above
+        /// The view model is held in a bindable property so that the WhenAnyValue observers below
         /// fire when it is assigned after construction.
         /// </summary>
         public static readonly BindableProperty ViewModelProperty =
@@ -98,32 +99,32 @@ namespace eServiceXamarinFrontEnd.Views
             // Both boxes start with their full lists; City is replaced later according to the
             // chosen nationality.
             City.DataSource = PatternStrings.cities;
-            City.SuggestionBoxPlacement = Syncfusion.SfAutoComplete.XForms.SuggestionBoxPlacement.Bottom;
-            City.AutoCompleteMode = Syncfusion.SfAutoComplete.XForms.AutoCompleteMode.SuggestAppend;
+            City.SuggestionBoxPlacement = SuggestionBoxPlacement.Bottom;
+            City.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
 			Nationality.DataSource = PatternStrings.Countries;
-            Nationality.SuggestionBoxPlacement = Syncfusion.SfAutoComplete.XForms.SuggestionBoxPlacement.Bottom;
-            Nationality.AutoCompleteMode = Syncfusion.SfAutoComplete.XForms.AutoCompleteMode.SuggestAppend;
+            Nationality.SuggestionBoxPlacement = SuggestionBoxPlacement.Bottom;
+            Nationality.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 
             // Null selections are filtered out, so clearing the city field does not reset
             // ViewModel.City through this path.
-            this.WhenAnyValue(x => x.City.SelectedValue).Where(message => message != null)
+            this.WhenAnyValue(x => x.City.SelectedValue).Where(city => city != null)
              .ObserveOn(RxApp.MainThreadScheduler)
-             .Subscribe(message => { ViewModel.City = message.ToString(); });
+             .Subscribe(city => { ViewModel.City = city.ToString(); });
 
  			// City suggestions exist only when the chosen nationality is exactly "Saudi Arabia";
  			// any other value, including a differently spelled or translated one, empties the city
  			// list. The view model's Nationality is set after the list is swapped.
- 			this.WhenAnyValue(x => x.Nationality.SelectedValue).Where(message => message != null)
+ 			this.WhenAnyValue(x => x.Nationality.SelectedValue).Where(nationality => nationality != null)
              .ObserveOn(RxApp.MainThreadScheduler)
-             .Subscribe(message => {
-					if (message.ToString() != "Saudi Arabia"){
+             .Subscribe(nationality => {
+					if (nationality.ToString() != "Saudi Arabia"){
 						City.DataSource = new List<String> ();
 					} 
 					else{
 						City.DataSource = PatternStrings.cities;
 					}
-					ViewModel.Nationality = message.ToString();
+					ViewModel.Nationality = nationality.ToString();
 			 });
              // City reaches the view model by two paths: SelectedValue when a suggestion is
              // picked, and ValueChanged for typed text. Removing this handler would leave

@@ -1,5 +1,6 @@
 using eServiceXamarinFrontEnd.ViewModels;
 using ReactiveUI;
+using SlideOverKit;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
@@ -9,7 +10,7 @@ using Xamarin.Forms.Xaml;
 namespace eServiceXamarinFrontEnd.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class UserGuide : SlideOverKit.MenuContainerPage, IViewFor<UserGuideViewModel>
+    public partial class UserGuide : MenuContainerPage, IViewFor<UserGuideViewModel>
     {
 
 
@@ -39,7 +40,7 @@ namespace eServiceXamarinFrontEnd.Views
         {
             // Any culture whose English name contains "arabic", whatever the region, counts as
             // Arabic. Every other culture uses the left-to-right branch.
-            var isArabic = DependencyService.Get<eServiceXamarinFrontEnd.Resx.ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic");
+            var isArabic = DependencyService.Get<Resx.ILocalize>().GetLocalCultureInfo().EnglishName.ToLower().Contains("arabic");
 
             if (isArabic)
             {
@@ -140,7 +141,7 @@ namespace eServiceXamarinFrontEnd.Views
         /// </summary>
         public static readonly BindableProperty ViewModelProperty =
           BindableProperty.Create("ViewModel", typeof(UserGuideViewModel),
-          typeof(UserGuideViewModel), null, BindingMode.OneWay, null);
+          typeof(UserGuideViewModel), null, BindingMode.OneWay);
 
         public UserGuideViewModel ViewModel
         {
@@ -187,8 +188,8 @@ namespace eServiceXamarinFrontEnd.Views
 
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<eServiceXamarinFrontEnd.Views.LanguageSideMenu>(this, "LanguageLogin");
-            MessagingCenter.Unsubscribe<eServiceXamarinFrontEnd.Views.IncompleteUserRegistration>(this, "GotoOTP");
+            MessagingCenter.Unsubscribe<LanguageSideMenu>(this, "LanguageLogin");
+            MessagingCenter.Unsubscribe<IncompleteUserRegistration>(this, "GotoOTP");
 
             base.OnDisappearing();
         }
