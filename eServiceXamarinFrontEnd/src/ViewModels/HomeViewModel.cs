@@ -55,7 +55,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string GotoList
 		{
 			get { return _gotoList; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._gotoList, value, "GotoList"); }
+			set { this.RaiseAndSetIfChanged(ref _gotoList, value); }
 		}
 
 		private string _customername;
@@ -63,7 +63,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string CustomerName
 		{
 			get { return _customername; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._customername, value, "CustomerName"); }
+			set { this.RaiseAndSetIfChanged(ref _customername, value); }
 		}
 
 		private string _id;
@@ -71,7 +71,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string ID
 		{
 			get { return _id; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._id, value, "ID"); }
+			set { this.RaiseAndSetIfChanged(ref _id, value); }
 		}
 
 		bool _languageChanged = false;
@@ -79,7 +79,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public bool LanguageChanged
 		{
 			get { return _languageChanged; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, bool>(ref this._languageChanged, value, "LanguageChanged"); }
+			set { this.RaiseAndSetIfChanged(ref _languageChanged, value); }
 		}
 
 		private string _customerid;
@@ -87,7 +87,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string CustomerID
 		{
 			get { return _customerid; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._customerid, value, "CustomerID"); }
+			set { this.RaiseAndSetIfChanged(ref _customerid, value); }
 		}
 
 		private string _search;
@@ -95,7 +95,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string Search
 		{
 			get { return _search; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._search, value, "Search"); }
+			set { this.RaiseAndSetIfChanged(ref _search, value); }
 		}
 
 		string _signOffSignal;
@@ -103,7 +103,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string SignOffSignal
 		{
 			get { return _signOffSignal; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._signOffSignal, value, "SignOffSignal"); }
+			set { this.RaiseAndSetIfChanged(ref _signOffSignal, value); }
 		}
 
 		string _feedbackSignal;
@@ -111,7 +111,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public string FeedbackSignal
 		{
 			get { return _feedbackSignal; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, string>(ref this._feedbackSignal, value, "FeedbackSignal"); }
+			set { this.RaiseAndSetIfChanged(ref _feedbackSignal, value); }
 		}
 
 		bool _isPolicyHolder = true;
@@ -119,7 +119,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		public bool IsPolicyHolder
 		{
 			get { return _isPolicyHolder; }
-			set { this.RaiseAndSetIfChanged<HomeViewModel, bool>(ref this._isPolicyHolder, value, "IsPolicyHolder"); }
+			set { this.RaiseAndSetIfChanged(ref _isPolicyHolder, value); }
 		}
 		int _notificationcount;
 		public int NotificationCount
@@ -130,7 +130,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 			}
 			set
 			{
-				this.RaiseAndSetIfChanged<HomeViewModel, int>(ref this._notificationcount, value, "NotificationCount");
+				this.RaiseAndSetIfChanged(ref _notificationcount, value);
 			}
 		}
 		public List<NotificationResponse> NotificationList = new List<NotificationResponse>();
@@ -167,9 +167,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 					this.emailid = user.email;
 					// userdetails keeps its initial empty list until this emits; commands that
 					// take its first policy before then, or after a failed load, get none.
-					GetUserPolicyData().ObserveOn(RxApp.MainThreadScheduler).Subscribe(userp =>
+					GetUserPolicyData().ObserveOn(RxApp.MainThreadScheduler).Subscribe(policies =>
 					{
-						this.userdetails = userp;
+						this.userdetails = policies;
 					});	
 					// This runs after ID is set because registration sends this.ID along with the
 					// token.
@@ -234,9 +234,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 					BlobCache.LocalMachine.InsertObject("Language", lan).Subscribe(x => { });
 
 					// Policy data is reloaded after the culture changes.
-					GetUserPolicyData().ObserveOn(RxApp.MainThreadScheduler).Subscribe(userp =>
+					GetUserPolicyData().ObserveOn(RxApp.MainThreadScheduler).Subscribe(policies =>
 					{
-						this.userdetails = userp;
+						this.userdetails = policies;
 					});
 				}
 
@@ -318,7 +318,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 					{
 					}		
 				});
-			var temp = await App.userManager.Logout(platform, deviceid);
+			await App.userManager.Logout(platform, deviceid);
 			// Clearing LocalMachine removes the cached profile, policies, notifications and
 			// language, so the next user starts from a clean cache.
 			await BlobCache.LocalMachine.InvalidateAll();
@@ -329,7 +329,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		{
 
 			// The token is kept in UserAccount, where SubcribeFCM reads it.
-			BlobCache.UserAccount.InsertObject<UserFCMRequest>("FCM_TOKEN", fcmToken).Subscribe(x => {});
+			BlobCache.UserAccount.InsertObject("FCM_TOKEN", fcmToken).Subscribe(x => {});
 			var result = await App.userManager.RemoveFCMPushNotification(fcmToken, this.ID);
 			// This navigates to login as well, so login can be pushed both here and in signOut.
 			HostScreen.Router.NavigateAndReset.Execute(new LoginViewModel(HostScreen)).Subscribe();
@@ -355,8 +355,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
 						NotificationCount = 0;
 					}
 				});
-			GetAllNotfications (emailid).Subscribe (List => {
-				NotificationList = List;
+			GetAllNotifications (emailid).Subscribe (notifications => {
+				NotificationList = notifications;
 			});
 		}
 
@@ -372,7 +372,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 				// also reads 0 later on.
 				notifications[notifications.Count -1].msgCount = 0;
 				NotificationCount = 0;
-				BlobCache.LocalMachine.InsertObject<List<NotificationMessage>>("FCMMESSAGE", notifications).Subscribe();
+				BlobCache.LocalMachine.InsertObject("FCMMESSAGE", notifications).Subscribe();
 			});
 		}
 
@@ -433,7 +433,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 				});
 		}
 
-		IObservable<List<NotificationResponse>> GetAllNotfications(string emailId)
+		IObservable<List<NotificationResponse>> GetAllNotifications(string emailId)
 		{
 			return BlobCache.LocalMachine.GetAndFetchLatest("NOTIFICATIONS",
 				async () =>
