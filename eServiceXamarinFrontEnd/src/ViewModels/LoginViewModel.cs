@@ -124,7 +124,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 {
                     // The token is cached under "TOKEN" first; the token is set and the home
                     // screen opened only after that write completes.
-                    BlobCache.LocalMachine.InsertObject<LoginResponse>("TOKEN", response).Subscribe((x) =>
+                    BlobCache.LocalMachine.InsertObject("TOKEN", response).Subscribe((x) =>
                     {
 
                         App.userManager.setToken(response.access_token);
@@ -148,9 +148,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 lastRegisteredUser = obj;
             });
 
-            List<NotificationMessage> nm = new List<NotificationMessage>();
             // Overwrites "FCMMESSAGE" with an empty list every time this view model is created.
-            BlobCache.LocalMachine.InsertObject<List<NotificationMessage>>("FCMMESSAGE", nm).Subscribe();
+            BlobCache.LocalMachine.InsertObject("FCMMESSAGE", new List<NotificationMessage>()).Subscribe();
         }
 
         /// <summary>
@@ -185,7 +184,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     AppResources.Culture = ci;
                     DependencyService.Get<ILocalize>().SetLocale(ci);
                     TranslateExtension.setCultureWithString(language);
-                    BlobCache.LocalMachine.InsertObject<string>("Language", language).Subscribe(x => { });
+                    BlobCache.LocalMachine.InsertObject("Language", language).Subscribe(x => { });
                     // Resets navigation to a fresh login page so its text reloads in the new
                     // culture.
                     HostScreen.Router.NavigateAndReset.Execute(new LoginViewModel()).Subscribe();
