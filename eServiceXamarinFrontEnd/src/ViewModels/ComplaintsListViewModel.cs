@@ -25,8 +25,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // Null or empty results are dropped, so FullComplaints and Complaints keep their empty
             // starting lists and no status filter is applied.
-            var customers =
-                GetComplaintsNoCache()
+            GetComplaintsNoCache()
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Where(items => items != null && items.Count > 0)
                 .Subscribe((items) =>
@@ -45,7 +44,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     { this.SearchStringByType = "Re Opened"; }
                 });
 
-            var selectComplaint = this.WhenAnyValue(x => x.SelectedComplaint)
+            this.WhenAnyValue(x => x.SelectedComplaint)
                 .Subscribe((n) =>
                 {
                     // SelectedComplaint becomes null when the selection is cleared, and that must
@@ -58,7 +57,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     }
                 });
 
-                var search = this
+            this
               .WhenAnyValue(x => x.SearchString)
               .ObserveOn(RxApp.MainThreadScheduler)
               .Subscribe((searchtext) =>
@@ -71,7 +70,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // WhenAnyValue also emits the current value on subscribe. At that point FullComplaints
             // is still empty, so the Where predicate never runs and the result is an empty list.
-            var searchType = this
+            this
            .WhenAnyValue(x => x.SearchStringByType)
            .ObserveOn(RxApp.MainThreadScheduler)
            .Subscribe((searchtext) =>
@@ -97,7 +96,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // Both filters are applied together, so either subscription produces the same
             // intersection. For example, search "12" with type "Escalated" keeps complaint 1234
             // only if its statusText contains "escalated" in any case.
-            var result = this.FullComplaints.Where(p => p.complaintNo.ToString().IndexOf(search, 
+            var result = this.FullComplaints.Where(p => p.complaintNo.IndexOf(search, 
                                 StringComparison.CurrentCultureIgnoreCase) != -1 && p.statusText.IndexOf(SearchStringByType, StringComparison.CurrentCultureIgnoreCase) != -1).ToList();
             return result;
         }
@@ -108,12 +107,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // reruns the number-filter subscription.
             if (string.IsNullOrEmpty(SearchString)) { SearchString = ""; }
 
-            var result = this.FullComplaints.Where(p => p.statusText.ToString().IndexOf(search,
-                                StringComparison.CurrentCultureIgnoreCase) != -1 && p.complaintNo.ToString().IndexOf(SearchString, StringComparison.CurrentCultureIgnoreCase) != -1).ToList();
+            var result = this.FullComplaints.Where(p => p.statusText.IndexOf(search,
+                                StringComparison.CurrentCultureIgnoreCase) != -1 && p.complaintNo.IndexOf(SearchString, StringComparison.CurrentCultureIgnoreCase) != -1).ToList();
             return result;
         }
 
-        private System.Collections.ObjectModel.ObservableCollection<ComplaintModel> ComplaintList { get; }
+        private ObservableCollection<ComplaintModel> ComplaintList { get; }
 
         private List<ComplaintModel> FullComplaints = new List<ComplaintModel>();
 
@@ -157,7 +156,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
 
             // This bypasses Akavache, so each construction hits the back end.
-            return App.complaintsManager.GetComplaintList().ToObservable<List<ComplaintModel>>();
+            return App.complaintsManager.GetComplaintList().ToObservable();
 
         }
         #endregion
