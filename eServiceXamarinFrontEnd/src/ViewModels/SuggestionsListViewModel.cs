@@ -117,7 +117,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             {
                 // Matches are case-insensitive substring matches on the reference number. For
                 // example, "12" matches both 120 and 312.
-                returnList = FullComplaints.Where(p => p.complaintNo.ToString().IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
+                returnList = FullComplaints.Where(p => p.complaintNo.IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
             }
 
             return returnList;
@@ -134,7 +134,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             {
                 // Status matching is also a substring match, so "Opened" would match both "Re
                 // Opened" and any other status text containing "Opened".
-                returnList = FullComplaints.Where(p => p.statusText.ToString().IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
+                returnList = FullComplaints.Where(p => p.statusText.IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
             }
 
             return returnList;
@@ -144,18 +144,14 @@ namespace eServiceXamarinFrontEnd.ViewModels
         string _searchstringByType;
         public string SearchString { get { return _searchstring; } set { this.RaiseAndSetIfChanged(ref _searchstring, value); } }
         public string SearchStringByType { get { return _searchstringByType; } set { this.RaiseAndSetIfChanged(ref _searchstringByType, value); } }
-        System.Collections.ObjectModel.ObservableCollection<ComplaintModel> ComplaintList { get; }
+        ObservableCollection<ComplaintModel> ComplaintList { get; }
 
         IObservable<List<ComplaintModel>> GetComplaints()
         {
 
             return
                 BlobCache.LocalMachine.GetAndFetchLatest("COMPLAINTS",
-                                                            async () =>
-                                                            {
-                                                                var groups = await App.complaintsManager.GetComplaintList();
-                                                                return groups;
-                                                            },
+                                                            async () => await App.complaintsManager.GetComplaintList(),
                                                             offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(0));
         }
 
