@@ -100,7 +100,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             {
                 filteredcomplaints = FullComplaints;
             }else {
-                filteredcomplaints = FullComplaints.Where(p => !string.IsNullOrEmpty(p.statusText) && p.statusText.ToString().IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
+                filteredcomplaints = FullComplaints.Where(p => !string.IsNullOrEmpty(p.statusText) && p.statusText.IndexOf(search, StringComparison.OrdinalIgnoreCase) != -1).ToList();
 			}
 			return filteredcomplaints;
 		}
