@@ -80,7 +80,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 }
                 );
 
-            ComplaintRefNumber = complaint.complaintNo.ToString();
+            ComplaintRefNumber = complaint.complaintNo;
             DateofComplaint = complaint.createdDate;
             Status = complaint.statusText;
             ComplaintCategory = complaint.complaintCategoryName;

@@ -95,7 +95,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                TrackedComplaints = new ObservableCollection<ComplaintTrackerResponse>(items);
            });
 
-            ComplaintRefNumber = complaint.complaintNo.ToString();
+            ComplaintRefNumber = complaint.complaintNo;
             DateofComplaint = complaint.createdDate;
             Status = complaint.statusText;
             ComplaintCategory = complaint.complaintCategoryName;

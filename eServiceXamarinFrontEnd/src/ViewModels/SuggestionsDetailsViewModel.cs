@@ -198,7 +198,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     printcomplaint.complainttrackers = new List<ComplaintTrackerResponse>(items);
                 });
 
-            ComplaintRefNumber = complaint.complaintNo.ToString();
+            ComplaintRefNumber = complaint.complaintNo;
             DateofComplaint = complaint.createdDate;
             Status = complaint.statusText;
             ComplaintCategory = complaint.complaintCategoryName;
