@@ -104,7 +104,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             if ((DateTime.Now - creation).TotalDays  <= 4)
                 CanEscalate = false;
 
-            ColorCode = Xamarin.Forms.Color.FromHex(complaint.ColorForStatus);
+            ColorCode = Color.FromHex(complaint.ColorForStatus);
 
 
             CloseComplaint.ComplaintId = complaint.complaintId.ToString();
@@ -404,8 +404,8 @@ namespace eServiceXamarinFrontEnd.ViewModels
         }
 
 
-        Xamarin.Forms.Color _colorcode;
-        public Xamarin.Forms.Color ColorCode
+        Color _colorcode;
+        public Color ColorCode
         {
             get { return _colorcode; }
             set { this.RaiseAndSetIfChanged(ref _colorcode, value); }
