@@ -181,11 +181,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // Each language has its own cache key. Cached questions count as stale after 45
             // minutes, and only then is a refetch triggered; a failed one leaves the cached list.
             return BlobCache.LocalMachine.GetAndFetchLatest(isArabic ? "QUESTIONS_AR" : "QUESTIONS",
-                                                            async () =>
-                                                            {
-                                                                var groups = await App.userManager.GetQuestionList(isArabic);
-                                                                return groups;
-                                                            },
+                                                            async () => await App.userManager.GetQuestionList(isArabic),
                                                             offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(45)).Catch(Observable.Empty<Questions>());
         }
 
@@ -196,11 +192,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // count as stale, so a fetch always follows; a failed one ends in an empty list.
             return
                 BlobCache.LocalMachine.GetAndFetchLatest(complaintid + "TRACKED_COMPLAINTS",
-                                                            async () =>
-                                                            {
-                                                                var groups = await App.complaintsManager.GetComplaintTrackerStatus(complaintid);
-                                                                return groups;
-                                                            },
+                                                            async () => await App.complaintsManager.GetComplaintTrackerStatus(complaintid),
                                                             offset => DateTimeOffset.Now - offset > TimeSpan.FromMinutes(0)).Catch(Observable.Return(new List<ComplaintTrackerResponse>()));
         }
 
