@@ -7,6 +7,7 @@ using ReactiveUI;
 using Splat;
 using System.Linq.Expressions;
 using eServiceXamarinFrontEnd.Model;
+using eServiceXamarinFrontEnd.Resx;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using eServiceXamarinFrontEnd.Views;
@@ -27,7 +28,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
             get
             {
-                return eServiceXamarinFrontEnd.Resx.AppResources.YourSuggestions;
+                return AppResources.YourSuggestions;
             }
         }
 
@@ -291,7 +292,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
             // Arabic is chosen by looking for "arabic" in the culture's English name, compared in
             // lower case. Any other culture gets the non-Arabic question list.
-            var localeCulture = DependencyService.Get<eServiceXamarinFrontEnd.Resx.ILocalize>().GetLocalCultureInfo();
+            var localeCulture = DependencyService.Get<ILocalize>().GetLocalCultureInfo();
             bool isArabic = false;
             if (localeCulture.EnglishName.ToLower().Contains("arabic"))
             {
