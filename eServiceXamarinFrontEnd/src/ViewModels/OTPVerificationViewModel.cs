@@ -47,13 +47,13 @@ namespace eServiceXamarinFrontEnd.ViewModels
             otpRequest.CustomeID = custID;
             otpRequest.PolicyNo = policyNo;
 
-            var check = this.WhenAnyValue(x => x.OTPNo, otp => {
+            var canVerify = this.WhenAnyValue(x => x.OTPNo, otp => {
                 otpRequest.OTP = otp;
                 return !string.IsNullOrWhiteSpace(otp);
 });
             OTPNext = ReactiveCommand.CreateFromTask<object, NFOTPResponse>(async _ => {
-                return (await App.userManager.NFVerifyOtp(otpRequest) as NFOTPResponse);
-            }, check);
+                return await App.userManager.NFVerifyOtp(otpRequest);
+            }, canVerify);
 
             OTPNext.ThrownExceptions.Subscribe(ex => {
                 OtpError = "";
@@ -69,7 +69,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 if (otpresponse.code != null)
                 {
 
-                    Akavache.BlobCache.LocalMachine.InvalidateObject<UserRegistrationResponse>("LASTREGISTERED").ObserveOn(RxApp.MainThreadScheduler)
+                    BlobCache.LocalMachine.InvalidateObject<UserRegistrationResponse>("LASTREGISTERED").ObserveOn(RxApp.MainThreadScheduler)
                         .Subscribe(x =>
                 {
                     HostScreen.Router.NavigateAndReset.Execute(new SetPasswordViewModel(otpresponse.mobileno,otpresponse.email,otpresponse.code)).Subscribe();
