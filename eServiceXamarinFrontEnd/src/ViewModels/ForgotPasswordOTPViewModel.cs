@@ -42,7 +42,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             otpRequest.Email = email;
             otpRequest.mobileno = mobileno;
            
-            var validSubjectText = this.WhenAnyValue(
+            var canVerify = this.WhenAnyValue(
                 x => x.OTPNo,
                 (otp) =>
                 {
@@ -51,7 +51,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 }
                 );
             OTPNext = ReactiveCommand.CreateFromTask(async (object _) =>
-                       await App.userManager.VerifyOtp(otpRequest), validSubjectText);
+                       await App.userManager.VerifyOtp(otpRequest), canVerify);
             OTPNext.ThrownExceptions
               .Subscribe(ex =>
               {
