@@ -18,24 +18,24 @@ namespace eServiceXamarinFrontEnd.ViewModels
     /// </summary>
     public class ForgotPasswordViewModel : ReactiveObject, IRoutableViewModel
     {
-        private ForgotPasswordRequest setpasswordRequestModel;
+        private ForgotPasswordRequest forgotPasswordRequest;
 
         public ForgotPasswordViewModel(IScreen screen = null)
         {
-            setpasswordRequestModel = new ForgotPasswordRequest();
+            forgotPasswordRequest = new ForgotPasswordRequest();
             HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             // The selector runs each time Email changes. It clears the old error, copies the value
             // into the request, and allows submission only when the address is not blank.
             var canSubmit = this.WhenAnyValue(x => x.Email, (em) =>
             {
                 PasswordError = "";
-                setpasswordRequestModel.Email = em;
+                forgotPasswordRequest.Email = em;
                 return !string.IsNullOrWhiteSpace(em);
             });
 
             SubmitEmail = ReactiveCommand.CreateFromTask(async (object _) =>
             {
-                return await App.userManager.ForgotPasswordNewFlow(setpasswordRequestModel);
+                return await App.userManager.ForgotPasswordNewFlow(forgotPasswordRequest);
             }, canSubmit);
 
             // Runs only on a completed call. A reply with no error message is treated as success,

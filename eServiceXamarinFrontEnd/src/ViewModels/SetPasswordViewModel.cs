@@ -11,20 +11,20 @@ namespace eServiceXamarinFrontEnd.ViewModels
     {
         public SetPasswordViewModel(string mobile, string email, string code, IScreen screen = null)
         {
-            setpasswordRequetModel = new SetPasswordRequest();
+            setPasswordRequest = new SetPasswordRequest();
 
             HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             // The mobile number goes into the Email field when no e-mail is given, so the same
             // request shape serves both reset paths.
             if (email != null && email != "")
             {
-                setpasswordRequetModel.Email = email;
+                setPasswordRequest.Email = email;
             }
             else
             {
-                setpasswordRequetModel.Email = mobile;
+                setPasswordRequest.Email = mobile;
             }
-            setpasswordRequetModel.Code = code;
+            setPasswordRequest.Code = code;
             // Submission is allowed only when both entries are non-blank and exactly equal, so
             // confirmation becomes the value sent.
             var canSubmit = this.WhenAnyValue(
@@ -33,10 +33,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 (pwd, cpwd) =>
                 {
                     PasswordError = "";
-                    setpasswordRequetModel.ConfirmPassword = cpwd;
+                    setPasswordRequest.ConfirmPassword = cpwd;
                     // Password is filled from the confirmation field. This gives the same value
                     // only because canSubmit requires the two to match.
-                    setpasswordRequetModel.Password = cpwd;
+                    setPasswordRequest.Password = cpwd;
 
 
                     return !string.IsNullOrWhiteSpace(pwd) && !string.IsNullOrWhiteSpace(cpwd) && pwd.Equals(cpwd);
@@ -44,7 +44,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             SubmitPassword = ReactiveCommand.CreateFromTask(async (object _) =>
             {
-                return await App.userManager.SetPassword(setpasswordRequetModel);
+                return await App.userManager.SetPassword(setPasswordRequest);
             }, canSubmit);
 
             this.WhenAnyObservable(x => x.SubmitPassword)
@@ -71,7 +71,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             }
         }
         public ReactiveCommand<object, bool> SubmitPassword { get; protected set; }
-        private SetPasswordRequest setpasswordRequetModel;
+        private SetPasswordRequest setPasswordRequest;
         private string _password;
         public string Password
         {
