@@ -52,13 +52,13 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
             replyRequest = new ReOpenComplaintRequest();
             _savingError = " ";
-            HostScreen = screen ?? Splat.Locator.Current.GetService<IScreen>();
+            HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             replyRequest.fileList = new List<MediaFile>();
             replyRequest.AndroidFileList = new List<FileData>();
-            var validSubjectText = this.WhenAnyValue(
+            var canReply = this.WhenAnyValue(
                 x => x.ReplySubject, x => x.ReplyComments,
-                (subjct, comment) =>
-                !string.IsNullOrWhiteSpace(subjct)
+                (subject, comment) =>
+                !string.IsNullOrWhiteSpace(subject)
                 && !string.IsNullOrWhiteSpace(comment)
                 );
             replyRequest.ComplaintId = complaintID;
@@ -68,7 +68,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             this.WhenAnyValue(x => x.ReplyComments).Subscribe((n) =>
             { replyRequest.Reasons = n; });
             Reply = ReactiveCommand.CreateFromTask(async (object _) =>
-                       await App.complaintsManager.ReOpenComplaint(replyRequest), validSubjectText);
+                       await App.complaintsManager.ReOpenComplaint(replyRequest), canReply);
 
             this.WhenAnyObservable(x => x.Reply)
                 .Subscribe((response) =>
@@ -99,7 +99,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 .Subscribe((filedata) =>
                 {
                     SavingError = "";
-                    string extension = System.IO.Path.GetExtension(filedata.FilePath).ToLower();
+                    string extension = Path.GetExtension(filedata.FilePath).ToLower();
                     if ((extension == ".jpg") || (extension == ".png") || (extension == ".tif") || (extension == ".pdf") || (extension == ".txt"))
                     {
                         long size;
