@@ -48,7 +48,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
         public ReactiveCommand<object, ComplaintModel> Submit { get; protected set; }
         List<UserPolicyDetail> userpolicydetails;
-        IObservable<List<ComplaintCategory>> GetComplaintCategores()
+        IObservable<List<ComplaintCategory>> GetComplaintCategories()
         {
             var cache = BlobCache.LocalMachine;
 
@@ -58,7 +58,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
         }
 
-        IObservable<List<ComplaintCategory>> GetComplaintSubCategores(int id)
+        IObservable<List<ComplaintCategory>> GetComplaintSubCategories(int id)
         {
             var cache = BlobCache.LocalMachine;
 
@@ -290,7 +290,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             // Names are added to the existing list instance rather than assigned, so no change
             // notification fires for ComplaintCategoriesNames after the new empty list is set.
-            GetComplaintCategores().ObserveOn(RxApp.MainThreadScheduler).Subscribe(items =>
+            GetComplaintCategories().ObserveOn(RxApp.MainThreadScheduler).Subscribe(items =>
             {
                 ComplaintCategories = items;
                 ComplaintCategoriesNames = new List<string>();
@@ -372,21 +372,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
             this.UploadIos = ReactiveCommand.CreateFromTask<object, MediaFile>(async (_) =>
             {
-                MediaFile filedata = null;
-
-                filedata = await CrossMedia.Current.PickPhotoAsync();
-
-
-                return filedata;
+                return await CrossMedia.Current.PickPhotoAsync();
             });
 
             this.UploadAndroid = ReactiveCommand.CreateFromTask<object, FileData>(async (_) =>
             {
-                FileData filedata = null;
-
-                filedata = await CrossFilePicker.Current.PickFile();
-
-                return filedata;
+                return await CrossFilePicker.Current.PickFile();
             });
 
 
@@ -400,9 +391,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 					complaintRequest.Categoryname = "Suggestions";
 				}
 
-                var response = await App.complaintsManager.CreateComplaint(complaintRequest);
-
-                return response;
+                return await App.complaintsManager.CreateComplaint(complaintRequest);
 
             },canSubmit);
 
@@ -453,7 +442,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
                          // The extension is lower-cased, so ".JPG" passes. A ".jpeg" file does not
                          // match this list.
-                         var ext = System.IO.Path.GetExtension(filedata.FilePath).ToLower();
+                         var ext = Path.GetExtension(filedata.FilePath).ToLower();
 
                          if (ext == ".jpg" || ext == ".png" || ext == ".tif" || ext == ".pdf" || ext == ".txt")
                          {
