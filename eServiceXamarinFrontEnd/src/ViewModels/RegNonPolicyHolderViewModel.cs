@@ -109,11 +109,11 @@ namespace eServiceXamarinFrontEnd.ViewModels
             set { this.RaiseAndSetIfChanged(ref _validationerrorFirstName, value); }
         }
 
-        bool _validationerrorLasttName;
+        bool _validationerrorLastName;
         public bool ValidationerrorLastName
         {
-            get { return _validationerrorLasttName; }
-            set { this.RaiseAndSetIfChanged(ref _validationerrorLasttName, value); }
+            get { return _validationerrorLastName; }
+            set { this.RaiseAndSetIfChanged(ref _validationerrorLastName, value); }
         }
 
         bool _validationerrorMobileNumber;
@@ -187,12 +187,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
             HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             
 
-            #region Command Enable Ibservables
+            #region Command Enable Observables
 
             // Enables the register command and copies the current values into the shared request
             // object each time any of these six fields changes. LastName, OMobileNo and TimeTOCall
             // are not part of this check.
-            IObservable<bool> nonholderlogin =
+            IObservable<bool> canRegister =
                   this.WhenAnyValue(
                           x => x.Nationality,
                           x => x.MobileNo,
@@ -200,9 +200,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
                           x => x.Password,
                           x => x.City,
                           x => x.FirstName,
-                          (nationid, mbno, email, pwd, city,fname) =>
+                          (nationality, mbno, email, pwd, city,fname) =>
                           {
-                              user.NationalID = nationid;
+                              user.NationalID = nationality;
                               // The e-mail doubles as the user name.
                               user.Username = user.Email = email;
                               user.MobileNo = mbno;
@@ -240,13 +240,13 @@ namespace eServiceXamarinFrontEnd.ViewModels
                               // starts with.
                               if (city != "")
                               {
-                                  ValidationerrorCity = string.IsNullOrWhiteSpace((string)city);
+                                  ValidationerrorCity = string.IsNullOrWhiteSpace(city);
                               }
 
                               // Enabled only when nationality, mobile, e-mail, city and first name
                               // are all filled in, the e-mail matches and the mobile raises no
                               // error flag.
-                              return !string.IsNullOrWhiteSpace(nationid) &&
+                              return !string.IsNullOrWhiteSpace(nationality) &&
                               !string.IsNullOrWhiteSpace(mbno) &&
                               !string.IsNullOrWhiteSpace(email) &&
                               !ValidationerrorEmail &&
@@ -268,7 +268,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             NonHolderRegister = ReactiveCommand.CreateFromTask<object, NFUserRegistrationResponse>(async _ =>
             {
                 return await App.userManager.NFRegisterNonCustomer(user);
-            }, nonholderlogin); 
+            }, canRegister); 
 
 
             #endregion
@@ -310,7 +310,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 if (response.id != null)
                 {
                     // Save the Registration Details
-                    BlobCache.LocalMachine.InsertObject<NFUserRegistrationResponse>("LASTREGISTERED", response).
+                    BlobCache.LocalMachine.InsertObject("LASTREGISTERED", response).
                   ObserveOn(RxApp.MainThreadScheduler).
                   Subscribe((x) =>
                  {
@@ -328,7 +328,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                     {
                         // Keeps only the text after the first "Email" in the message; for "Email
                         // already used" the user sees " already used".
-                        string[] n = response.message.Split(new string[] { "Email" },0);
+                        string[] n = response.message.Split(new string[] { "Email" }, StringSplitOptions.None);
                         RegisterError = n[1];
                     }
                     else{
@@ -352,9 +352,9 @@ namespace eServiceXamarinFrontEnd.ViewModels
 
                     // The country code is taken from the Abbreviations entry at the same index as
                     // Nationality in Countries, so the two arrays must stay in step.
-                    string abbrevation = PatternStrings.Abbreviations[Array.IndexOf(PatternStrings.Countries, Nationality)];
+                    string abbreviation = PatternStrings.Abbreviations[Array.IndexOf(PatternStrings.Countries, Nationality)];
 
-                    GetAllCitiesFor(abbrevation,n).ObserveOn(RxApp.MainThreadScheduler).Subscribe((cities) =>
+                    GetAllCitiesFor(abbreviation,n).ObserveOn(RxApp.MainThreadScheduler).Subscribe((cities) =>
                     {
 
                             CityCollection = new ObservableCollection<Cities>(cities);
@@ -446,7 +446,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
             // GetAndFetchLatest can emit twice, first the cached list and then the fetched one, so
             // the collection may be replaced a second time. A failed fetch just ends the sequence.
-            return BlobCache.LocalMachine.GetAndFetchLatest<List<Countries>>("COUNTRIES", async () =>
+            return BlobCache.LocalMachine.GetAndFetchLatest("COUNTRIES", async () =>
             {
 
                 return await App.userManager.GetAllCountries();
@@ -473,7 +473,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             // A failed fetch just ends the sequence, leaving the suggestions shown.
             string searchkey = searchstring + countrycode;
 
-            return BlobCache.LocalMachine.GetAndFetchLatest<List<Cities>>(searchkey, async () =>
+            return BlobCache.LocalMachine.GetAndFetchLatest(searchkey, async () =>
             {
 
                 return await App.userManager.GetAllCitiesByCountry(countrycode, searchstring);
