@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Reactive.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using eServiceXamarinFrontEnd.Model;
 using eServiceXamarinFrontEnd.Resx;
 using ReactiveUI;
@@ -30,7 +31,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             IsHolder = true;
             // Any edit to the inputs or holder choice clears a shown error, which enables Register
             // again; non-holders may register with both fields empty.
-            var canRegister = this.WhenAnyValue(x => x.NationalID, x => x.Mobile, x => x.IsHolder, (nid, mob, holder) => {
+            var inputsValid = this.WhenAnyValue(x => x.NationalID, x => x.Mobile, x => x.IsHolder, (nid, mob, holder) => {
                 Error = false; 
                 ErrorText = "";
                 if (string.IsNullOrWhiteSpace(nid) || string.IsNullOrWhiteSpace(mob))
@@ -38,7 +39,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                         return false;
                 return true;
             });
-            var canRegister2 = this.WhenAnyValue(x => x.Error, err =>
+            var noError = this.WhenAnyValue(x => x.Error, err =>
             {
                 if (err)
                     return false;
@@ -46,7 +47,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
             });
             // Register runs only when the inputs pass and no error is showing;
             // DistinctUntilChanged sends only real changes in this state.
-            var canRegister3 = canRegister.CombineLatest(canRegister2, (a,b) => a && b).DistinctUntilChanged();
+            var canRegister = inputsValid.CombineLatest(noError, (a,b) => a && b).DistinctUntilChanged();
             Register = ReactiveCommand.CreateFromTask<object, List<UserPolicyDetail>>(async _ =>
             {
                 // Non-holders skip the policy lookup; the subscriber below sends them on without
@@ -54,7 +55,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 if (IsHolder == false)
                     return await MyNullTask();
                 return await App.userManager.getUserPolicyList(NationalID, Mobile);
-            },canRegister3);
+            },canRegister);
             // IsLoading is true while Register is executing.
             _isLoading = Register.IsExecuting.ToProperty(this, x => x.IsLoading);
             // Every failure, whatever its cause, is shown as a connection message and disables
@@ -127,10 +128,10 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// <summary>
         /// Returns an empty list so the non-holder path matches the command's result type.
         /// </summary>
-        public async System.Threading.Tasks.Task<List<UserPolicyDetail>> MyNullTask()
+        public async Task<List<UserPolicyDetail>> MyNullTask()
         {
             List<UserPolicyDetail> userDetails = new List<UserPolicyDetail>();
-            await System.Threading.Tasks.Task.FromResult(true);
+            await Task.FromResult(true);
             return userDetails;
         }
         public string UrlPathSegment
