@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using System.Reactive;
 using eServiceXamarinFrontEnd.Model;
 using Akavache;
+using eServiceXamarinFrontEnd.Resx;
 
 namespace eServiceXamarinFrontEnd.ViewModels
 {
@@ -21,7 +22,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         {
             get
             {
-                return eServiceXamarinFrontEnd.Resx.AppResources.ChangePasswordText;
+                return AppResources.ChangePasswordText;
             }
         }
 

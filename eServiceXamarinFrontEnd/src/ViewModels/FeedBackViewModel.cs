@@ -75,7 +75,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         /// </summary>
         private async Task<Questions> GetQuestions()
         {
-            var localize = Xamarin.Forms.DependencyService.Get<ILocalize>();
+            var localize = DependencyService.Get<ILocalize>();
             CultureInfo ci = localize.GetLocalCultureInfo();
 
             bool is_arabic = false;
@@ -120,7 +120,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         public bool ShowAlert
         {
             get { return _showAlert; }
-            set { this.RaiseAndSetIfChanged(ref _showAlert, (value)); }
+            set { this.RaiseAndSetIfChanged(ref _showAlert, value); }
         }
     }
 

@@ -26,12 +26,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
         public LandingPageViewModel( IScreen screen = null)
         {
         
-            HostScreen = screen ?? Splat.Locator.Current.GetService<IScreen>();
+            HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             LoginResponse response = new LoginResponse();
 
             var token = BlobCache.LocalMachine.GetObject<LoginResponse>("TOKEN").Catch<LoginResponse, KeyNotFoundException>((ke) =>
             {
-                return Observable.Return<LoginResponse>(response);
+                return Observable.Return(response);
             });
             token.Subscribe((x) =>
             {

@@ -47,7 +47,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         public RegPolicyHolderViewModel(UserPolicyDetail userDetails, IScreen screen = null)
         {
 
-            HostScreen = screen ?? Splat.Locator.Current.GetService<IScreen>();
+            HostScreen = screen ?? Locator.Current.GetService<IScreen>();
             // Each value is written to both user and the property. The WhenAnyValue mirrors are
             // attached later, so they must not be relied on for these first values.
             user.FirstName = FirstName = userDetails.clientname;
