@@ -421,14 +421,12 @@ namespace eServiceXamarinFrontEnd.ViewModels
 		}
 		public void SubcribeFCM()
 		{
-			UserFCMRequest fcmToken = null;
 			// Null tokens are skipped, as is a phone that has given no token yet.
 			// RegisterFCMPushNotification is not awaited, so its result and errors are not observed.
 			BlobCache.UserAccount.GetObject<UserFCMRequest>("FCM_TOKEN")
 				.Catch<UserFCMRequest, KeyNotFoundException>(ke => Observable.Return<UserFCMRequest>(null))
 				.Where(obj => obj != null).Subscribe(obj =>
 				{
-					fcmToken = obj;
 					App.userManager.RegisterFCMPushNotification(obj, this.ID);
 				});
 		}
