@@ -49,8 +49,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
         }
 
         /// <summary>
-        /// Declared as an untyped ReactiveCommand and never created in the code shown, so binding
-        /// to it gives a null command.
+        /// Never created in this class, so binding to it gives a null command.
         /// </summary>
         public ReactiveCommand<Unit, Unit> Close
         {
