@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reactive;
 using ReactiveUI;
@@ -180,7 +181,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                         language = "en";
                     }
 
-                    var ci = new System.Globalization.CultureInfo(language);
+                    var ci = new CultureInfo(language);
                     AppResources.Culture = ci;
                     DependencyService.Get<ILocalize>().SetLocale(ci);
                     TranslateExtension.setCultureWithString(language);
