@@ -477,7 +477,7 @@ namespace eServiceXamarinFrontEnd.ViewModels
                 // and resets the navigation stack.
                 if (response.complaintId != 0)
                 {
-                    HostScreen.Router.NavigateAndReset.Execute(new ComplaintRegisteredViewModel(IsPolicyHolder,response.complaintNo.ToString())).Subscribe();
+                    HostScreen.Router.NavigateAndReset.Execute(new ComplaintRegisteredViewModel(IsPolicyHolder,response.complaintNo)).Subscribe();
                 }
                 else {
                     SavingError = "Error Saving complaint!";
